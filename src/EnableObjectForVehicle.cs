@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class EnableObjectForVehicle : MonoBehaviour {
+	public VehicleType[] vehicles;
+	public bool disableForSelected;
+
+	void Awake () {
+		bool check = CheckVehicle();
+		gameObject.SetActive(check);
+	}
+
+	/// <summary>
+	/// Listed vehicles are shown and others hidden; disableForSelected inverts that.
+	/// </summary>
+	bool CheckVehicle(){
+		foreach (VehicleType type in vehicles){
+			if (Settings.GameSettings.Instance.levelSettings.VehicleType == type){
+				return !disableForSelected;
+			}
+		}
+		return disableForSelected;
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; adds no behaviour where attached.
+/// </summary>
+public class TestGeiName : MonoBehaviour
+{
+}
