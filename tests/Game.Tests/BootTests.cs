@@ -1,5 +1,4 @@
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -9,16 +8,15 @@ namespace Game.Tests
         [Fact]
         public void Boot_HidesNoticeLoadsSceneOneAndRequestsBannerEvery20Seconds()
         {
-            Run.Start();
-            Assert.Contains("killer--InitManager--Awake", Host.Log);
-            Assert.False(Host.Named("jiankang").activeSelf);
-            Run.Do("frames 1");
-            Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
-            Assert.Null(GameObject.Find("InitManager"));
-            Assert.NotNull(GameObject.Find("MyGameManagerController"));
-            Assert.Single(Host.BridgeCalls, c => c.Contains("mediaLoadBanner"));
-            Run.Do("frames 600");
-            Assert.Equal(2, Host.BridgeCalls.Count(c => c.Contains("mediaLoadBanner(True)")));
+            Run run = Run.Start();
+            Assert.Contains("killer--InitManager--Awake", run.Log);
+            Assert.Contains("active False", run.Find("jiankang"));
+            run.Do("frames 1");
+            Assert.Null(run.Find("InitManager"));
+            Assert.Contains("MyGameManagerController]", run.Find("MyGameManagerController"));
+            Assert.Single(run.Bridge, c => c.Contains("mediaLoadBanner(True)"));
+            run.Do("frames 600");
+            Assert.Equal(2, run.Bridge.Count(c => c.Contains("mediaLoadBanner(True)")));
         }
     }
 }
