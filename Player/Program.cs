@@ -25,8 +25,10 @@ namespace Player
     {
         public static void Register()
         {
-            Host.AddScene(0, "Init", Init);
-            Host.AddScene(1, "AfterInit", AfterInit);
+            Host.AddScene(0, "init", Init);
+            Host.AddScene(1, "[Scenes]/loading", Loading);
+            Host.AddScene(2, "menu", Menu);
+            Host.AddScene(3, "game", Game);
         }
 
         static void Init()
@@ -38,9 +40,17 @@ namespace Player
             init._loading = loading;
         }
 
-        static void AfterInit()
+        static void Loading()
         {
-            new GameObject("LoadSceneAfterInit");
+            new GameObject("LoadSceneAfterInit").AddComponent<LoadSceneAfterInit>();
+        }
+
+        static void Menu()
+        {
+        }
+
+        static void Game()
+        {
         }
     }
 }

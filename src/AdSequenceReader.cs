@@ -15,6 +15,7 @@ public class AdSequenceReader
     protected int impressionCounter;
     protected bool prioritiesMayChange = true;
     protected bool havePriorities;
+    protected string loadedSequence;
 
     public AdSequenceReader()
     { }
@@ -29,6 +30,7 @@ public class AdSequenceReader
     {
         this.variant = variant;
         this.sequenceType = sequenceType;
+        loadedSequence = sequence;
         // Format: entries are separated by ';'. An entry is either "name" or "count-name", and
         // "3-x" adds three separate Ad instances for x. Empty entries are skipped, entries with
         // more than one '-' are dropped, and a non-numeric count drops the entry.
@@ -102,6 +104,17 @@ public class AdSequenceReader
         }
         if (PMLogger.DEBUG)
             PMLogger.Log("Sequence " + sequence + " is splitted to " + adQueue.Count + " parts");
+    }
+
+    // Loads the same sequence again: fresh entries, limits cleared, from the first one.
+    public virtual void ConstructNewSequence()
+    {
+        if (loadedSequence != null)
+        {
+            forcePriorities = null;
+            havePriorities = false;
+            LoadAdSequence(loadedSequence, variant, sequenceType);
+        }
     }
 
     public virtual Ad GetNextAd()

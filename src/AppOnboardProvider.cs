@@ -1,4 +1,4 @@
-using BRANODEX.Utils;
+using PM.Utils;
 using System.Collections;
 using UnityEngine;
 

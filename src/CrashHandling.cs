@@ -20,7 +20,9 @@ public class CrashHandling : MonoBehaviour
     {
         EndGame,
         ContinueGame,
-        CrashHandlingCanceled
+        CrashHandlingCanceled,
+        CanceledOrNotAvailable = EndGame,
+        Win = ContinueGame
     }
     public enum EndGameEvent
     {

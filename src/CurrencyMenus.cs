@@ -3,9 +3,7 @@ using UnityEngine;
 using IAP;
 using SimpleAnalytics;
 using ParkingGame.Gameplay;
-using ParkingGame.SaveLoad;
 using ParkingGame;
-using ParkingGame.Missions;
 
 /// <summary>
 /// Opens and tracks the enough and not enough currency menus for unlocking one garage vehicle, and
@@ -292,7 +290,7 @@ public class CurrencyMenus : MonoBehaviour
             // on the end screen.
             if(GameManager.Instance == null || GameManager.Instance.GameState == GameState.EndGameScreen)
             {
-                ParkingGame.Garage.GarageConfigDataManager.Instance.Config.CurrentVehicleType = vehicleType;
+                Garage.GarageConfigDataManager.Instance.Config.CurrentVehicleType = vehicleType;
             }
             OnSpecificGarageVehicleBought();
         }

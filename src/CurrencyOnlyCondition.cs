@@ -3,9 +3,7 @@ using System.Collections;
 using IAP;
 using ParkingGame;
 using ParkingGame.Gameplay;
-using ParkingGame.SaveLoad;
 using SimpleAnalytics;
-using ParkingGame.Missions;
 
 /// <summary>
 /// Buys an item with currency, or buys the cheapest currency pack that covers it when the player

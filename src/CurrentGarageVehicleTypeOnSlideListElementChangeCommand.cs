@@ -1,6 +1,6 @@
 using UnityEngine;
 using ParkingGame.Garage.Data;
-using ParkingGame.Garage;
+using Garage;
 
 /// <summary>
 /// Makes the focused element of the SlideList on this object the garage's current vehicle.

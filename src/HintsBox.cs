@@ -1,4 +1,5 @@
 using UnityEngine;
+using TextDisplayMode = MessageDisplayManager.TextDisplayMode;
 
 public class HintsBox : MonoBehaviour
 {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using ParkingGame.Vehicles;
 using ParkingGame.Gameplay;
+using ParkingGame.Core;
 
 /// <summary>
 /// Lift that moves between floorYPosition heights, running its config's sequences in order; each

@@ -1,3 +1,4 @@
+using PlacementManagerPMGUI = PlacementManager;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

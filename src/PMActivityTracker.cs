@@ -326,7 +326,7 @@ public class PMActivityTracker : MonoBehaviour
     /// </summary>
     public void OnGUI()
     {
-        if (BRANODEX.Utils.PMLogger.DEBUG)
+        if (PM.Utils.PMLogger.DEBUG)
         {
             if (activitiesQueue != null)
             {

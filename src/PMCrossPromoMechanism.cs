@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using PM.Utils;
 using UnityEngine;
+using PM.iOS;
 
 public class PMCrossPromoMechanism : MonoBehaviour
 {
@@ -400,7 +401,7 @@ public class PMCrossPromoMechanism : MonoBehaviour
 				PlayerPrefs.GetInt("PM_BLOCK_ADS_AFTER_INAPP")
 			}));
 		}
-		if (this.isFirstInit && PlayerPrefs.GetString("PM_CP_START_ON", "TRUE") != "FALSE" && PlayerPrefs.GetInt("PM_BLOCK_ADS_AFTER_INAPP", 0) != 1 && !blockAllAds && PluginManager.GetGameState() != GameState.IN_APP && PlayerPrefs.GetInt("PM_NUMBER_OF_STARTS", 1) >= PlayerPrefs.GetInt("PM_CP_AFTER_WHICH_START", 0))
+		if (this.isFirstInit && PlayerPrefs.GetString("PM_CP_START_ON", "TRUE") != "FALSE" && PlayerPrefs.GetInt("PM_BLOCK_ADS_AFTER_INAPP", 0) != 1 && !blockAllAds && PluginManager.GetGameState() != PMGameState.gameplay && PlayerPrefs.GetInt("PM_NUMBER_OF_STARTS", 1) >= PlayerPrefs.GetInt("PM_CP_AFTER_WHICH_START", 0))
 		{
 			if (PMLogger.DEBUG)
 			{

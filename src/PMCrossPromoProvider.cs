@@ -1,5 +1,5 @@
 using UnityEngine;
-using BRANODEX.Utils;
+using PM.Utils;
 using System.Collections;
 using System.Collections.Generic;
 using ex2D;
@@ -133,7 +133,7 @@ public class PMCrossPromoProvider : MonoBehaviour, IProvider, IAdsProvider, ITou
 		}
 		
 		GameObject gameObject = new GameObject("CrossPromoAdsManager");
-		CrossPromoAdsManager crossPromoAdsManager = gameObject.AddComponent<CrossPromoAdsManager>() as CrossPromoAdsManager;
+		CrossPromoInterstitialVideoAdsManager crossPromoAdsManager = gameObject.AddComponent<CrossPromoInterstitialVideoAdsManager>() as CrossPromoInterstitialVideoAdsManager;
 		// The manager object is parented to the argument, not to this provider, so it is left at
 		// the root when parent is null.
 		gameObject.transform.parent = parent;

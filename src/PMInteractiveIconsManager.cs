@@ -388,7 +388,7 @@ public class PMInteractiveIconsManager : MonoBehaviour
                 {
                     // Banners pick their artwork by orientation: field 1 in landscape, field 2 in
                     // portrait.
-                    PMNewResourceManager.AddResourceFromInternet(PMNResourceType.texture, "PMMGB_" + fields[0], Screen.width > Screen.height ? fields[1] : fields[2]);
+                    PMNewResourceManager.AddResourceFromInternet(PMNResourceType.texture, "PMMGB_" + fields[0], Screen.width > Screen.height ? fields[1] : fields[2], false);
                 }
                 PlayerPrefs.SetInt("PMMGB_" + fields[0], 0);
                 int mgBannerVersion = 0;
@@ -431,7 +431,7 @@ public class PMInteractiveIconsManager : MonoBehaviour
                     {
                         if (!PMNewResourceManager.IsReourceExist("PMII_" + fields[0]))
                         {
-                            PMNewResourceManager.AddResourceFromInternet(PMNResourceType.texture, "PMII_" + fields[0], useBiggerIcons ? fields[2] : fields[1]);
+                            PMNewResourceManager.AddResourceFromInternet(PMNResourceType.texture, "PMII_" + fields[0], useBiggerIcons ? fields[2] : fields[1], false);
                         }
                     }
                     // Stores the version just processed, so the next parse compares against it.
@@ -490,7 +490,7 @@ public class PMInteractiveIconsManager : MonoBehaviour
                 {
                     if (!PMNewResourceManager.IsReourceExist("PMII_" + fields[0] + "_" + alternativesIconIndex))
                     {
-                        PMNewResourceManager.AddResourceFromInternet(PMNResourceType.texture, "PMII_" + fields[0] + "_" + alternativesIconIndex, useBiggerIcons ? fields[2] : fields[1]);
+                        PMNewResourceManager.AddResourceFromInternet(PMNResourceType.texture, "PMII_" + fields[0] + "_" + alternativesIconIndex, useBiggerIcons ? fields[2] : fields[1], false);
                     }
 
                 }

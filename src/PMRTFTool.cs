@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
-using Console;
 
 public class PMRTFTool : MonoBehaviour
 {

@@ -2,6 +2,7 @@ using System.Collections;
 using UnityEngine;
 using System.Collections.Generic;
 using PMResources;
+using PM.Utils;
 
 public class PMResourcesManager : MonoBehaviour {
 

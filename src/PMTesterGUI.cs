@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using PM.Utils;
+using PM.Configuration;
 using UnityEngine;
 
 /// <summary>

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using P31RestKit;
 using Polenter.Serialization;
 using System;
+using PM.NotificationCenter;
 
 using PM.RateThisApp;
 using PM.Utils;

@@ -362,7 +362,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
         yield return new WaitForEndOfFrame();
         while (!isProvInit)
             yield return new WaitForEndOfFrame();
-        PMActivityTracker.EndPluginActivity(activityId);
+        PMActivityTracker.StopTrackPluginActivity(activityId);
         isProvInit = false;
     }
     IEnumerator WaitBeforeActivityIsEnd(int activityId)
@@ -370,7 +370,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 
         while (!isProvInit)
             yield return new WaitForEndOfFrame();
-        PMActivityTracker.EndPluginActivity(activityId);
+        PMActivityTracker.StopTrackPluginActivity(activityId);
         isProvInit = false;
     }
 
@@ -380,9 +380,9 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
     IEnumerator TryCacheUntilSuccess(string variant)
     {
         StartCoroutine(EndGotVideoRequestAfterDelay());
-        while (freePoints.GetPointsForProvider(PluginManager.LastVideoProvider) < UnityEngine.PlayerPrefs.GetInt("video_points"))
+        while (freePoints.GetPointsForProvider(LastVideo.Name) < UnityEngine.PlayerPrefs.GetInt("video_points"))
         {
-            if (PluginManager.IsVideoAvailable())
+            if (PluginManager.IsAnyVideoAdAvaileable(variant))
             {
                 gotVideoFromRequestNow = true;
                 CacheSuccessEvent();
@@ -413,9 +413,9 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 
     protected void OnRTAWasOpen()
     {
-        if (RTAWasOpenEvent != null)
+        if (RateThisAppWasOpenEvent != null)
         {
-            RTAWasOpenEvent();
+            RateThisAppWasOpenEvent();
         }
     }
 
@@ -472,9 +472,9 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
     #region Check installed implementation
     protected void OnCheckAppsInstalled(string[] appIds)
     {
-        if (AppCheckPluginManagerEvent != null)
+        if (CheckAppsInstalledEvent != null)
         {
-            AppCheckPluginManagerEvent(appIds);
+            CheckAppsInstalledEvent(appIds);
         }
     }
     #endregion
@@ -515,7 +515,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
                 BackFromBackgroundEvent();
             if (PluginManager.GetRemoteParameter("DISABLE_PM_BACKGROUND").ToUpper() != "TRUE" && PlayerPrefs.GetInt("PM_BLOCK_ADS_AFTER_INAPP", 0) != 1)
             {
-                if (gameState == PMAdManager.PMGameState.gameplay && PluginManager.GetRemoteParameter("PM_BCKG_ON_GAMEPLAY") != "TRUE")
+                if (gameState == PMGameState.gameplay && PluginManager.GetRemoteParameter("PM_BCKG_ON_GAMEPLAY") != "TRUE")
                 {
                     return;
                 }
@@ -586,7 +586,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
     IEnumerator DelayInv(String param, float delayTime)
     {
         yield return new WaitForSeconds(delayTime);
-        PluginManager.InvokeSequence(param);
+        PluginManager.ShowAdWithVariant(param);
     }
 
 
@@ -823,9 +823,9 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 
     protected void OnFacebookIsInitialized()
     {
-        if (FacebookIsInitEvent != null)
+        if (FacebookIsInitializedEvent != null)
         {
-            FacebookIsInitEvent();
+            FacebookIsInitializedEvent();
         }
     }
     protected void OnFacebookLoginCompleted(PMFacebookInfo info)
@@ -901,10 +901,10 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
     }
     protected void LaunchAfterFBNotif()
     {
-        if (LaunchAfterFBNotifEvent != null)
+        if (LaunchAfterFBNotificationEvent != null)
         {
 
-            LaunchAfterFBNotifEvent();
+            LaunchAfterFBNotificationEvent();
         }
     }
     #endregion
@@ -963,16 +963,16 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
     #region GetReward
     private void OnFailToGetReward(string failCode)
     {
-        if (FailToGetRewardEvent != null)
+        if (ccp != null)
         {
-            FailToGetRewardEvent(failCode);
+            ccp(failCode);
         }
     }
     private void OnGetRewardSuccess(string rewardType, int count)
     {
-        if (GetRewardSuccessEvent != null)
+        if (ccq != null)
         {
-            GetRewardSuccessEvent(rewardType, count);
+            ccq(rewardType, count);
         }
     }
     #endregion
@@ -1007,9 +1007,9 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
     protected void OnVideoWatchedSuccess(int points)
     {
         bannersMechanism.BannerCanBeShowed();
-        if (VideoWatchedSuccessEvent != null)
+        if (VideoWatchedWithSuccessEvent != null)
         {
-            VideoWatchedSuccessEvent(points);
+            VideoWatchedWithSuccessEvent(points);
         }
     }
 
@@ -1025,9 +1025,9 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
     {
 
         bannersMechanism.BannerCanBeShowed();
-        if (FailWhileWatchingVideoEvent != null)
+        if (FailWhileWathchingVideoEvent != null)
         {
-            FailWhileWatchingVideoEvent();
+            FailWhileWathchingVideoEvent();
         }
     }
     #endregion

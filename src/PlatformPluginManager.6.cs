@@ -21,120 +21,120 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 	//Handlers for CrossPromotion
 	private void OnGetOfferWallPoints(int points, string tag)
 	{
-		if(OnGetOfferWallPointsEvent != null) OnGetOfferWallPointsEvent(points, tag);
+		if(GetOfferWallPointsEvent != null) GetOfferWallPointsEvent(points, tag);
 	}
 	
 	private void OnGetAllOfferWallPoints(int points)
 	{
-		if(OnGetAllOfferWallPointsEvent != null) OnGetAllOfferWallPointsEvent(points);
+		if(GetAllOfferWallPointsEvent != null) GetAllOfferWallPointsEvent(points);
 	}
 	
 	private void OnFailToGetOfferWallPoints()
 	{
-		if(OnFailToGetOfferWallPointsEvent != null) OnFailToGetOfferWallPointsEvent();
+		if(FailToGetOfferWallPointsEvent != null) FailToGetOfferWallPointsEvent();
 	}
 	
 	
 	
 	//handler for all touches
-	protected void OnDisableAllTouches() { if(OnDisableAllTouchesEvent != null)  OnDisableAllTouchesEvent();  }
-	protected void OnEnableAllTouches()  { if(OnEnableAllTouchesEvent != null)   OnEnableAllTouchesEvent();   }
+	protected void OnDisableAllTouches() { if(DisableAllTouchesEvent != null)  DisableAllTouchesEvent();  }
+	protected void OnEnableAllTouches()  { if(EnableAllTouchesEvent != null)   EnableAllTouchesEvent();   }
 	
 	//Game center handlers
-	protected void OnLoginInGCSuccessfull() { if(OnLoginInGCSuccessfullEvent != null) OnLoginInGCSuccessfullEvent();  }
-	protected void OnLoginInGCFail() 		{ if(OnLoginInGCFailEvent != null) OnLoginInGCFailEvent(); 				  }
-	protected void OnLoggedOutGC()			{ if(OnLoggedOutGCEvent != null) OnLoggedOutGCEvent(); 					  }
+	protected void OnLoginInGCSuccessfull() { if(LoginInGCSuccessfullEvent != null) LoginInGCSuccessfullEvent();  }
+	protected void OnLoginInGCFail() 		{ if(LoginInGCFailEvent != null) LoginInGCFailEvent(); 				  }
+	protected void OnLoggedOutGC()			{ if(LoggedOutGCEvent != null) LoggedOutGCEvent(); 					  }
 	
-	protected void OnGetWorldRankSucesfull(string score, string leaderboard) {	if(OnGetWorldRankSucesfullEvent != null) OnGetWorldRankSucesfullEvent(score, leaderboard); }
-	protected void OnGetBestRankSuccess(string score, string leaderboard) 	 {	if(OnGetBestRankSuccessfullEvent != null) OnGetBestRankSuccessfullEvent(score, leaderboard); }
+	protected void OnGetWorldRankSucesfull(string score, string leaderboard) {	if(GetWorldRankWithLeaderboardKeyEvent != null) GetWorldRankWithLeaderboardKeyEvent(score, leaderboard); }
+	protected void OnGetBestRankSuccess(string score, string leaderboard) 	 {	if(GetBestRankWithLeaderboardEvent != null) GetBestRankWithLeaderboardEvent(score, leaderboard); }
 	
-	protected void OnGetWorldRankSucesfull(string score) 					 { if(OnGetWorldRankSucesfullSmallEvent != null) OnGetWorldRankSucesfullSmallEvent(score);  }
-	protected void OnGetWorldRankFail() 									 {  if(OnGetWorldRankFailEvent != null) OnGetWorldRankFailEvent();	  }
-	protected void OnGetBestRankSuccess(string score) 	 					 {  if(OnGetBestRankSuccessfullSmallEvent != null) OnGetBestRankSuccessfullSmallEvent(score); }
-	protected void OnGetBestRankFail() 										 {  if(OnGetBestRankFailEvent != null) OnGetBestRankFailEvent();	  }
+	protected void OnGetWorldRankSucesfull(string score) 					 { if(GetWorldRankSucesfullEvent != null) GetWorldRankSucesfullEvent(score);  }
+	protected void OnGetWorldRankFail() 									 {  if(GetWorldRankFailEvent != null) GetWorldRankFailEvent();	  }
+	protected void OnGetBestRankSuccess(string score) 	 					 {  if(GetBestRankSuccessEvent != null) GetBestRankSuccessEvent(score); }
+	protected void OnGetBestRankFail() 										 {  if(GetBestRankFailEvent != null) GetBestRankFailEvent();	  }
 	
-	protected void OnCheckCloudSuccess(int listCount)			{ if(OnCheckCloudSuccessEvent   != null) OnCheckCloudSuccessEvent(listCount);   }
-	protected void OnCheckCloudFail()							{ if(OnCheckCloudFailEvent      != null) OnCheckCloudFailEvent();				}
-	protected void OnLoadCloudSuccess(byte[] data)				{ if(OnLoadCloudSuccessEvent    != null) OnLoadCloudSuccessEvent(data);			}
-	protected void OnLoadCloudFail()							{ if(OnLoadCloudFailEvent       != null) OnLoadCloudFailEvent();				}
-	protected void OnSaveCloudSuccess()							{ if(OnSaveCloudSuccessEvent    != null) OnSaveCloudSuccessEvent();				}
-	protected void OnSaveCloudFail()							{ if(OnSaveCloudFailEvent	    != null) OnSaveCloudFailEvent();				}
-	protected void OnDeleteCloudSuccess()						{ if(OnDeleteCloudSuccessEvent  != null) OnDeleteCloudSuccessEvent();			}
-	protected void OnDeleteCloudFail()							{ if(OnDeleteCloudFailEvent     != null) OnDeleteCloudFailEvent();				}
-	protected void OnSelectCloudSuccess(string fileName)		{ if(OnSelectCloudSuccessEvent  != null) OnSelectCloudSuccessEvent(fileName);   }
-	protected void OnSelectCloudFail()							{ if(OnSelectCloudFailEvent     != null) OnSelectCloudFailEvent();				}
+	protected void OnCheckCloudSuccess(int listCount)			{ if(CheckCloudSuccessEvent   != null) CheckCloudSuccessEvent(listCount);   }
+	protected void OnCheckCloudFail()							{ if(CheckCloudFailEvent      != null) CheckCloudFailEvent();				}
+	protected void OnLoadCloudSuccess(byte[] data)				{ if(LoadCloudSuccessEvent    != null) LoadCloudSuccessEvent(data);			}
+	protected void OnLoadCloudFail()							{ if(LoadCloudFailEvent       != null) LoadCloudFailEvent();				}
+	protected void OnSaveCloudSuccess()							{ if(SaveCloudSuccessEvent    != null) SaveCloudSuccessEvent();				}
+	protected void OnSaveCloudFail()							{ if(SaveCloudFailEvent	    != null) SaveCloudFailEvent();				}
+	protected void OnDeleteCloudSuccess()						{ if(DeleteCloudSuccessEvent  != null) DeleteCloudSuccessEvent();			}
+	protected void OnDeleteCloudFail()							{ if(DeleteCloudFailEvent     != null) DeleteCloudFailEvent();				}
+	protected void OnSelectCloudSuccess(string fileName)		{ if(SelectCloudSuccessEvent  != null) SelectCloudSuccessEvent(fileName);   }
+	protected void OnSelectCloudFail()							{ if(SelectCloudFailEvent     != null) SelectCloudFailEvent();				}
 	
 	//Purchase Event Handlers
 	protected void OnPurchaseSucesfull(string key)			{  
 															   if(PMLogger.DEBUG) PMLogger.Log("OnPurchaseSuccessful", this);
-															   if(OnPurchaseSuccessfulEvent != null) OnPurchaseSuccessfulEvent(key, false);  
+															   if(PurchaseSucesfullEvent != null) PurchaseSucesfullEvent(key, false);  
 	}
 	protected void OnPurchaseSucesfull(string key, bool isRestored)	{  
 															   if(PMLogger.DEBUG) PMLogger.Log("OnPurchaseSuccessful", this);																							   
-															   if(OnPurchaseSuccessfulEvent != null) OnPurchaseSuccessfulEvent(key, isRestored);  
+															   if(PurchaseSucesfullEvent != null) PurchaseSucesfullEvent(key, isRestored);  
 	}
-	protected void OnPurchaseFail(string key)				{ if(PMLogger.DEBUG) PMLogger.Log("OnPurchaseFail: "+key, this);  if(OnPurchaseFailEvent      != null) OnPurchaseFailEvent(key);      }
+	protected void OnPurchaseFail(string key)				{ if(PMLogger.DEBUG) PMLogger.Log("OnPurchaseFail: "+key, this);  if(PurchaseFailEvent      != null) PurchaseFailEvent(key);      }
 	
 	/// <summary>
 	/// The restore popup is shown only when someone listens for a successful restore and the remote
 	/// switch is exactly "TRUE".
 	/// </summary>
-	protected void OnRestoreInappsSuccesssfull()			{  if(OnRestoreInappsSuccessfulEvent  != null) {  if(PluginManager.GetRemoteParameter("PM_RESTORE_POPUP_ON") == "TRUE") PluginManager.ShowPopup("", "Restore Purchase successful", "OK");OnRestoreInappsSuccessfulEvent();}}
-	protected void OnRestoreInappsFail()					{  if(OnRestoreInappsFailEvent  != null) OnRestoreInappsFailEvent();   }
+	protected void OnRestoreInappsSuccesssfull()			{  if(RestoreInappsSuccessfullEvent  != null) {  if(PluginManager.GetRemoteParameter("PM_RESTORE_POPUP_ON") == "TRUE") PluginManager.ShowPopup("", "Restore Purchase successful", "OK");RestoreInappsSuccessfullEvent();}}
+	protected void OnRestoreInappsFail()					{  if(RestoreInappsFailEvent  != null) RestoreInappsFailEvent();   }
 	
-	protected void OnInitInappsSuccessfull()				{  if(OnInitInappsSuccessfulEvent     != null) OnInitInappsSuccessfulEvent();   }
-	protected void OnInitInappsFail()						{  if(OnInitInappsFailEvent   	    != null) OnInitInappsFailEvent();   }
+	protected void OnInitInappsSuccessfull()				{  if(InitInappsSuccessfullEvent     != null) InitInappsSuccessfullEvent();   }
+	protected void OnInitInappsFail()						{  if(InitInappsFailEvent   	    != null) InitInappsFailEvent();   }
 	
 	//it will ba called on ipad at the end of resume application
-	public void OnStoreIsOpen(string appid) 	{ if(OnStoreIsOpenEvent!=null) OnStoreIsOpenEvent(appid); }
-	public void OnStoreFailToOpen(string appid) 	{ if(OnStoreFailToOpenEvent!=null) OnStoreFailToOpenEvent(appid); }
-	public void OnStoreWasClosed(string appid) { if(OnStoreWasClosedEvent!=null) OnStoreWasClosedEvent(appid); }
+	public void OnStoreIsOpen(string appid) 	{ if(StoreIsOpenEvent!=null) StoreIsOpenEvent(appid); }
+	public void OnStoreFailToOpen(string appid) 	{ if(StoreFailToOpenEvent!=null) StoreFailToOpenEvent(appid); }
+	public void OnStoreWasClosed(string appid) { if(StoreWasClosedEvent!=null) StoreWasClosedEvent(appid); }
 	
 	//Ads Event Handlers
 	
 	private void OnInterstitialWillShow() 
 	{ 
-		if(OnInterstitialWillShowEvent != null) OnInterstitialWillShowEvent(); 
+		if(InterstitialWillShowEvent != null) InterstitialWillShowEvent(); 
 	}
 	
 	private void OnInterstitialDisplayed(string provider) 
 	{ 
-		if(OnInterstitialDisplayedEvent != null) OnInterstitialDisplayedEvent(provider); 
+		if(InterstitialDisplayedEvent != null) InterstitialDisplayedEvent(provider); 
 	}
 	
 	private void OnInterstitialClicked(string provider)
 	{
-		if(OnInterstitialClickedEvent != null) OnInterstitialClickedEvent(provider);
+		if(InterstitialClickedEvent != null) InterstitialClickedEvent(provider);
 	}
 	
 	private void OnVideoDisplayed(string provider)
 	{
-		if(OnVideoDisplayedEvent != null) OnVideoDisplayedEvent(provider);
+		if(VideoDisplayedEvent != null) VideoDisplayedEvent(provider);
 	}
 	
 	private void OnVideoClicked(string provider)
 	{
-		if(OnVideoClickedEvent != null) OnVideoClickedEvent(provider);
+		if(VideoClickedEvent != null) VideoClickedEvent(provider);
 	}
 	
 	private void OnInterstitialRequested(string provider)
 	{
-		if(OnInterstitialRequestedEvent != null) OnInterstitialRequestedEvent(provider);
+		if(InterstitialRequestedEvent != null) InterstitialRequestedEvent(provider);
 	}
 	
 	private void OnVideoRequested(string provider)
 	{
-		if(OnVideoRequestedEvent != null) OnVideoRequestedEvent(provider);
+		if(VideoRequestedEvent != null) VideoRequestedEvent(provider);
 	}
 	
 	private void OnInterstitialAvailable(string provider)
 	{
-		if(OnInterstitialAvailableEvent != null) OnInterstitialAvailableEvent(provider);
+		if(InterstitialAvailableEvent != null) InterstitialAvailableEvent(provider);
 	}
 	
 	private void OnVideoAvailable(string provider)
 	{
-		if(OnVideoAvailableEvent != null) OnVideoAvailableEvent(provider);
+		if(VideoAvailableEvent != null) VideoAvailableEvent(provider);
 	}
 	
 	//Winsdows overwrited
@@ -143,19 +143,19 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 		// Every popup and prompt callback clears etceteraDisplayed before notifying, since that
 		// flag alone blocks banners and ads while a popup is up.
 		etceteraDisplayed = false;
-		if(OnUpdatePopupFinnishedEvent != null) OnUpdatePopupFinnishedEvent();
+		if(UpdatePopupFinnishedEvent != null) UpdatePopupFinnishedEvent();
 	}
 	
 	public void OnPopupClick(string button)	
 	{
 		etceteraDisplayed = false;
-		if(OnPopupClickEvent != null) OnPopupClickEvent(button);
+		if(PopupButtonClickEvent != null) PopupButtonClickEvent(button);
 	}
 	
 	public void OnPopupCancelled()	
 	{
 		etceteraDisplayed = false;
-		if(OnPopupCancelledEvent != null) OnPopupCancelledEvent();
+		if(PopupCancelledEvent != null) PopupCancelledEvent();
 	} 
 	
 	/// <summary>
@@ -165,25 +165,25 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 	{
 		if(PMLogger.DEBUG) PMLogger.Log("OnMessageClickSA");
 		etceteraDisplayed = false;
-		if(OnPopupCancelledEvent != null) OnPopupCancelledEvent();
+		if(PopupCancelledEvent != null) PopupCancelledEvent();
 	}
 	
 	public void OnPomptFinished(string text)
 	{
 		etceteraDisplayed = false;
-		if(OnPomptFinishedEvent != null) OnPomptFinishedEvent(text);
+		if(PromptWithOneFieldFinishedEvent != null) PromptWithOneFieldFinishedEvent(text);
 	}
 	
 	public void OnPomptFinished(string text1, string test2)
 	{
 		etceteraDisplayed = false;
-		if(OnPomptFinishedWithTwoArgsEvent != null) OnPomptFinishedWithTwoArgsEvent(text1, test2);
+		if(PromptWithTwoFieldFinishedEvent != null) PromptWithTwoFieldFinishedEvent(text1, test2);
 	}
 	
 	public void OnPomptCancelled()
 	{
 		etceteraDisplayed = false;
-		if(OnPomptCancelledEvent != null) OnPomptCancelledEvent();		
+		if(PromptCancelledEvent != null) PromptCancelledEvent();		
 	}
 	
 	//private methods
@@ -224,10 +224,10 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 	protected void EndOfAd()
 	{
 		// Ad tracking is stopped first, then the interstitial lock is released before listeners
-		// run, so handlers of OnAdShowedEvent see IsAdVisible false and may request another ad.
+		// run, so handlers of EndOfAdEvent see IsAdVisible false and may request another ad.
 		PMActivityTracker.StopTrackPluginActivity(PMActivityType.show_interstitial, lastAd.Name);	
 		adShowed.Unblock();
-		if(OnAdShowedEvent != null) OnAdShowedEvent();
+		if(EndOfAdEvent != null) EndOfAdEvent();
 		bannersMechanism.BannerCanBeShowed();
 	}
 	
@@ -238,7 +238,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 		{
 			// "AA" names the cached backup provider looked up in providers. When PM_SAVE_CP is
 			// absent or not "FALSE", the cached backup is tried. Every path that shows nothing
-			// raises OnAdShowingFinishEvent so callers are never left waiting.
+			// raises AdFailEvent so callers are never left waiting.
 			Ad ad = new Ad("AA", saveAdsSequence);
 			
 			if(IsAdCached(ad))
@@ -246,7 +246,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 				bool isShowed = TryInvokeCachedAd(ad);
 				if(!isShowed)
 				{ 
-					if(OnAdShowingFinishEvent != null) OnAdShowingFinishEvent();					
+					if(AdFailEvent != null) AdFailEvent();					
 				}
 				else
 				{
@@ -258,12 +258,12 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 			}
 			else
 			{ 
-				if(OnAdShowingFinishEvent != null) OnAdShowingFinishEvent();	
+				if(AdFailEvent != null) AdFailEvent();	
 			}
 		}
 		else
 		{
-			if(OnAdShowingFinishEvent != null) OnAdShowingFinishEvent();			
+			if(AdFailEvent != null) AdFailEvent();			
 		}
 	}
 	
@@ -282,10 +282,10 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 		adShowed.Unblock();
 		// In the menu state a failed ad gets no fallback at all. The banner is re-enabled and
 		// listeners are told that showing has finished.
-		if(PluginManager.GetGameState() == PluginManager.GameState.Menu)
+		if(PluginManager.GetGameState() == PMGameState.main_menu)
 		{
 			bannersMechanism.BannerCanBeShowed();
-			if(OnAdShowingFinishEvent != null) OnAdShowingFinishEvent();	
+			if(AdFailEvent != null) AdFailEvent();	
 			return;
 		}
 		
@@ -317,7 +317,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 				if(!isShowed)
 				{ 
 					bannersMechanism.BannerCanBeShowed();
-					if(OnAdShowingFinishEvent != null) OnAdShowingFinishEvent();
+					if(AdFailEvent != null) AdFailEvent();
 				}
 				else
 				{
@@ -327,7 +327,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 			else
 			{ 
 				bannersMechanism.BannerCanBeShowed();
-				if(OnAdShowingFinishEvent != null) OnAdShowingFinishEvent();	
+				if(AdFailEvent != null) AdFailEvent();	
 			}
 			
 		}
@@ -337,7 +337,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 			if(isCachedAd)
 			{
 				bannersMechanism.BannerCanBeShowed();
-				if(OnAdShowingFinishEvent != null) OnAdShowingFinishEvent();	
+				if(AdFailEvent != null) AdFailEvent();	
 			}
 			else
 			{
@@ -366,7 +366,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 								// Forcing failCounter to Count stops any later AdFail from
 								// retrying the sequence.
 								failCounter = saveAdsSequence.Count;
-								if(OnAdShowingFinishEvent != null) OnAdShowingFinishEvent();	
+								if(AdFailEvent != null) AdFailEvent();	
 								bannersMechanism.BannerCanBeShowed();
 								return;
 							}
@@ -387,7 +387,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 					else
 					{
 						bannersMechanism.BannerCanBeShowed();
-						if(OnAdShowingFinishEvent != null) OnAdShowingFinishEvent();	
+						if(AdFailEvent != null) AdFailEvent();	
 					}
 				}
 				else
@@ -421,7 +421,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 						// With doubleAdsOn set, or after two failures, the swap stops and the ad
 						// flow is closed.
 						bannersMechanism.BannerCanBeShowed();
-						if(OnAdShowingFinishEvent != null) OnAdShowingFinishEvent();	
+						if(AdFailEvent != null) AdFailEvent();	
 					}
 				}
 			}
@@ -846,18 +846,18 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 	
 	public void OnLaunchAfterLocalNotification(Dictionary<string, object> userInfo)
 	{
-		if(this.OnLaunchAfterLocalNotificationEvent != null) OnLaunchAfterLocalNotificationEvent(userInfo);	
+		if(this.LaunchAfterLocalNotificationEvent != null) LaunchAfterLocalNotificationEvent(userInfo);	
 	}
 	
 	
 	public void OnLaunchAfterRemoteNotification()
 	{
-		 if(this.OnLaunchAfterRemoteNotificationEvent != null) OnLaunchAfterRemoteNotificationEvent();	
+		 if(this.LaunchAfterRemoteNotificationEvent != null) LaunchAfterRemoteNotificationEvent();	
 	}
 	
 	public void OnLaunchAfterRemoteNotificationWithParameters(IDictionary parameters)
 	{
-		if(this.OnLaunchAfterRemoteNotificationWithParamsEvent != null) OnLaunchAfterRemoteNotificationWithParamsEvent(parameters);
+		if(this.LaunchAfterRemoteNotificationWithParamsEvent != null) LaunchAfterRemoteNotificationWithParamsEvent(parameters);
 	}
 
 	protected void ClearLocalNotifications()

@@ -114,14 +114,14 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 
 	protected void OnRefreshConfigSuccess()
 	{
-		if (cbq != null)
-			cbq();
+		if (RefreshConfigSuccessEvent != null)
+			RefreshConfigSuccessEvent();
 	}
 
 	protected void OnRefreshConfigFail()
 	{
-		if (cbr != null)
-			cbr();
+		if (RefreshConfigFailEvent != null)
+			RefreshConfigFailEvent();
 	}
 
 	public virtual void OnApplicationPause(bool pause)

@@ -4,6 +4,7 @@ using PM.Utils;
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
+using PM.iOS;
 
 public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPluginManager
 {
@@ -354,25 +355,11 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 	
 	//---------------------------------
 	
-	IEnumerator OnFailWhileWathchingVideo()
-	{
-		yield return new WaitForEndOfFrame();
-		
-		OnFailWhileWathchingVideo();
-	}
-	
 	IEnumerator OnFullyWatchedVideo()
 	{
 		yield return new WaitForEndOfFrame();
 	}
 	
-	IEnumerator OnEnableAllTouches()
-	{
-		yield return new WaitForEndOfFrame();
-		
-		OnEnableAllTouches();
-	}
-
 	IEnumerator DelayedClose(int activityId)
 	{
 		float timer = Time.realtimeSinceStartup;

@@ -5,49 +5,50 @@ using System.Collections.Generic;
 
 using PM.Utils;
 using PM.MoreGames;
+using PM.FreePoints;
 
 public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPluginManager{
 		#region Events
 		
 		public event AdActionString FailToGetRewardEvent{
 			add {
-		        AdActionString handler = failToGetRewardEvent;
+		        AdActionString handler = ccp;
 		        AdActionString handlerOld = null;
 		        do {
 		            handlerOld = handler;
 		            // Retry until no other thread has swapped the delegate between the read and
 		            // the exchange; Combine with a null old value yields just the new handler.
-		            handler = System.Threading.Interlocked.CompareExchange<AdActionString>(ref failToGetRewardEvent, (AdActionString)System.Delegate.Combine(handlerOld, value), handler);
+		            handler = System.Threading.Interlocked.CompareExchange<AdActionString>(ref ccp, (AdActionString)System.Delegate.Combine(handlerOld, value), handler);
 		        } while ((object)handler != (object)handlerOld);
 			}
 			remove {
-			    AdActionString handler = failToGetRewardEvent;
+			    AdActionString handler = ccp;
 			    AdActionString handlerOld = null;
 			    do {
 			        handlerOld = handler;
 			        // Same retry loop as add; Remove returns null once the last handler is gone,
 			        // leaving the event empty.
-			        handler = System.Threading.Interlocked.CompareExchange<AdActionString>(ref failToGetRewardEvent, (AdActionString)System.Delegate.Remove(handlerOld, value), handler);
+			        handler = System.Threading.Interlocked.CompareExchange<AdActionString>(ref ccp, (AdActionString)System.Delegate.Remove(handlerOld, value), handler);
 			    } while ((object)handler != (object)handlerOld);
 			}
 		}
 		
 		public event AdAction<string, int> GetRewardSuccessEvent{
 			add {
-			    AdAction<string, int> handler = getRewardSuccessEvent;
+			    AdAction<string, int> handler = ccq;
 			    AdAction<string, int> handlerOld = null;
 			    do {
 			        handlerOld = handler;
 			        // Same lock-free retry as FailToGetRewardEvent, for the success delegate.
-			        handler = System.Threading.Interlocked.CompareExchange<AdAction<string, int>>(ref getRewardSuccessEvent, (AdAction<string, int>)System.Delegate.Combine(handlerOld, value), handler);
+			        handler = System.Threading.Interlocked.CompareExchange<AdAction<string, int>>(ref ccq, (AdAction<string, int>)System.Delegate.Combine(handlerOld, value), handler);
 			    } while ((object)handler != (object)handlerOld);
 			}
 			remove {
-			    AdAction<string, int> handler = getRewardSuccessEvent;
+			    AdAction<string, int> handler = ccq;
 			    AdAction<string, int> handlerOld = null;
 			    do {
 			        handlerOld = handler;
-			        handler = System.Threading.Interlocked.CompareExchange<AdAction<string, int>>(ref getRewardSuccessEvent, (AdAction<string, int>)System.Delegate.Remove(handlerOld, value), handler);
+			        handler = System.Threading.Interlocked.CompareExchange<AdAction<string, int>>(ref ccq, (AdAction<string, int>)System.Delegate.Remove(handlerOld, value), handler);
 			    } while ((object)handler != (object)handlerOld);
 			}
 		}
@@ -122,16 +123,16 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 			// On first install only APP_VERSION is stored and FIRST_IN_VERSION_KEY is left
 			// unwritten. Later launches set it to 1 on a version change, else 0.
 			if(PlayerPrefs.HasKey("APP_VERSION")){
-				if(PlayerPrefs.GetString("APP_VERSION") != actualVersionString){
+				if(PlayerPrefs.GetString("APP_VERSION") != actualVersion){
 					PlayerPrefs.SetInt(FIRST_IN_VERSION_KEY, 1);
-					PlayerPrefs.SetString("APP_VERSION", actualVersionString);
+					PlayerPrefs.SetString("APP_VERSION", actualVersion);
 				}
 				else{
 					PlayerPrefs.SetInt(FIRST_IN_VERSION_KEY, 0);
 				}
 			}
 			else{
-				PlayerPrefs.SetString("APP_VERSION", actualVersionString);
+				PlayerPrefs.SetString("APP_VERSION", actualVersion);
 			}
 			sessionStartTime = Time.realtimeSinceStartup;
 			// Accumulated session time carries over from earlier launches, while the start mark is
@@ -239,7 +240,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 			if (PMLogger.DEBUG) {
 				PMLogger.Log("WaitForVideoFail()");
 			}
-			IPluginProvider vungleProvider = providers["VUNGLE"];
+			IProvider vungleProvider = providers["VUNGLE"];
 			if (vungleProvider is IPluginInterstitial) {
 				IPluginInterstitial altVungleProvider = vungleProvider as IPluginInterstitial;
 				if(altVungleProvider.IsInitialized() == false){
@@ -266,6 +267,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 					}
 				}
 			}
+			OnFailWhileWathchingVideo();
 		}
 		
 		#region ConfigLoader Events

@@ -3,6 +3,8 @@ using PM.RateThisApp;
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using PM.NotificationCenter;
+using PM.FreePoints;
 
 public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPluginManager
 {

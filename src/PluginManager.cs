@@ -1565,6 +1565,13 @@ public class PluginManager : MonoBehaviour
 		instance.platformPluginManager.InterstitialRequestedEvent += OnInterstitialRequested;
 		instance.platformPluginManager.InterstitialAvailableEvent += OnInterstitialAvailable;
 		instance.platformPluginManager.CheckAppsInstalledEvent += OnCheckAppsInstalled;
+		instance.platformPluginManager.VideoDisplayedEvent += OnVideoDisplayed;
+		instance.platformPluginManager.VideoClickedEvent += OnVideoClicked;
+		instance.platformPluginManager.VideoRequestedEvent += OnVideoRequested;
+		instance.platformPluginManager.VideoAvailableEvent += OnVideoAvailable;
+		instance.platformPluginManager.VideoWatchedWithSuccessEvent += OnVideoWatchedSuccess;
+		instance.platformPluginManager.FailWhileWathchingVideoEvent += OnFailWhileWathchingVideo;
+		instance.platformPluginManager.VideoWatchingCancelledEvent += OnVideoWatchingCancelled;
 
 		instance.platformPluginManager.DisableAllTouchesEvent += OnDisableAllTouches;
 		instance.platformPluginManager.EnableAllTouchesEvent += OnEnableAllTouches;
@@ -1673,7 +1680,7 @@ public class PluginManager : MonoBehaviour
 		Instance.showAdIfPossible(false);
 	}
 
-	public static void ShowAdWithVariant(AdVariant adVariant)
+	public static void ShowAdWithVariant(AdManager.FullScreenVariant adVariant)
 	{
 		if (Instance == null)
 		{

@@ -2,6 +2,7 @@ using UnityEngine;
 using ParkingGame.Gameplay;
 using ParkingGame.Scoring;
 using System;
+using ParkingGame.Garage.Data;
 
 /// <summary>
 /// Keeps the slide list's current element in step with the current garage vehicle, both when the

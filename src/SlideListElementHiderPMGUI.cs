@@ -1,3 +1,4 @@
+using UtilPMGUI = ParkingGame.Util;
 using UnityEngine;
 
 /// <summary>

@@ -47,7 +47,7 @@ public class VPlayerProvider : MonoBehaviour, IProvider, IConsent
           
               valintaPlayer.InitComponents();
 
-              PM.VPlayer.Initialize();
+              BRANODEX.VPlayer.Initialize();
          }
 
          alreadyInitialized = true;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System;
 using System.Xml;
-using BRANODEX.Utils;
+using PM.Utils;
 
 /// <summary>
 /// Fetches a remote XML config, caches it in persistent storage and falls back to the cached copy
@@ -74,7 +74,7 @@ public class XmlLoader : MonoBehaviour
 
     public void LoadXml(string url)
     {
-        if (BRANODEX.Utils.PMLogger.DEBUG)
+        if (PM.Utils.PMLogger.DEBUG)
         {
             PMLogger.Log("Start loading XML from url: " + url, this);
         }
@@ -153,7 +153,7 @@ public class XmlLoader : MonoBehaviour
 
                 // A failed write is only logged; the downloaded text is still parsed below.
                 try
-                {if(BRANODEX.Utils.PMLogger.DEBUG) BRANODEX.Utils.PMLogger.Log("XmlLoader :: WriteAllText in File :: " + xmlPathAtPersistentStorage);
+                {if(PM.Utils.PMLogger.DEBUG) PM.Utils.PMLogger.Log("XmlLoader :: WriteAllText in File :: " + xmlPathAtPersistentStorage);
 		System.IO.File.WriteAllText(xmlPathAtPersistentStorage, XmlServer.text);}
                 catch (Exception e){
                 	Debug.Log("ERROR: XmlLoader: LoadXmlFromServer: File.WriteAllText -> method stopped " + e.Message);
@@ -190,7 +190,7 @@ public class XmlLoader : MonoBehaviour
 
     private IEnumerator LoadXmlFromFile(string filePath)
     {
-        if (BRANODEX.Utils.PMLogger.DEBUG) BRANODEX.Utils.PMLogger.Log("LoadXmlFromFile: " + filePath, this);
+        if (PM.Utils.PMLogger.DEBUG) PM.Utils.PMLogger.Log("LoadXmlFromFile: " + filePath, this);
         WWW fileWWW = new WWW(filePath);
         yield return fileWWW;
         if (fileWWW.isDone == false || fileWWW.error != null)

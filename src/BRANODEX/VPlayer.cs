@@ -164,15 +164,15 @@ namespace BRANODEX
 			crosspromoPlaylist = new VPlaylist(123, "crosspromo");
 			// Song ids are list positions, so the first entry gets "0" and the fifth gets "4".
 			// They are unique only within this playlist.
-			for (int i = 0; i < BRANODEX.PMCrossPromoMusicDataCollection.musicData.Count; i++)
+			for (int i = 0; i < PMCrossPromoMusicDataCollection.musicData.Count; i++)
 			{
 				VSong crosspromoSong = new VSong();
 				crosspromoSong.Id = i.ToString();
-				crosspromoSong.SongUrl = BRANODEX.PMCrossPromoMusicDataCollection.musicData[i].songUrl;
-				crosspromoSong.Title = BRANODEX.PMCrossPromoMusicDataCollection.musicData[i].title;
-				crosspromoSong.Artist = BRANODEX.PMCrossPromoMusicDataCollection.musicData[i].artist;
-				crosspromoSong.additionalLinks = BRANODEX.PMCrossPromoMusicDataCollection.musicData[i].additionalLinks;
-				crosspromoSong.BannerUrl = BRANODEX.PMCrossPromoMusicDataCollection.musicData[i].bannerUrl;
+				crosspromoSong.SongUrl = PMCrossPromoMusicDataCollection.musicData[i].songUrl;
+				crosspromoSong.Title = PMCrossPromoMusicDataCollection.musicData[i].title;
+				crosspromoSong.Artist = PMCrossPromoMusicDataCollection.musicData[i].artist;
+				crosspromoSong.additionalLinks = PMCrossPromoMusicDataCollection.musicData[i].additionalLinks;
+				crosspromoSong.BannerUrl = PMCrossPromoMusicDataCollection.musicData[i].bannerUrl;
 				crosspromoPlaylist.AddSong(crosspromoSong);
 			}
 		}

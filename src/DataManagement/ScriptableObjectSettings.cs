@@ -17,7 +17,7 @@ namespace DataManagement {
 
     protected static T LoadSettingsResource<T>(string fileName, string subdirectory) where T : ScriptableObjectSettings {
       // Null if the asset is missing or is not of type T.
-      return Resources.Load(SettingsDirectory + subdirectory + fileName) as T;
+      return Resources.Load(SettingsDirectory + subdirectory + fileName, typeof(T)) as T;
     }
   }
 }

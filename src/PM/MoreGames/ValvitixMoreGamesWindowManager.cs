@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System;
 using PM.Utils;
+using PM.iOS;
 
 namespace PM.MoreGames {
 	/// <summary>

@@ -1,0 +1,7 @@
+public enum AdIconScreenVariant
+{
+	Universal,
+	Aspect_4x3,
+	Aspect_16x9,
+	Aspect_21x9
+}

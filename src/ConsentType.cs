@@ -1,0 +1,5 @@
+public enum ConsentType
+{
+	advertisements,
+	analytics
+}

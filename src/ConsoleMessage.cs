@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ConsoleMessage
+{
+	public string message;
+	public string stackTrace;
+	public LogType type;
+}

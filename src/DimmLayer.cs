@@ -1,0 +1,7 @@
+/// <summary>
+/// What a DimmManager dimming covers.
+/// </summary>
+public enum DimmLayer
+{
+	Everything
+}

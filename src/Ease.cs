@@ -1,0 +1,10 @@
+/// <summary>
+/// Easing curves of Equations.
+/// </summary>
+public enum Ease
+{
+	EaseInCirc,
+	EaseInExpo,
+	EaseInElastic,
+	EaseOutElastic
+}

@@ -1,0 +1,6 @@
+public enum ExponeaSampling
+{
+	full_tracking,
+	essential_tracking,
+	not_tracking
+}

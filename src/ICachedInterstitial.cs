@@ -1,0 +1,6 @@
+public interface ICachedInterstitial
+{
+	void CacheInterstitial(string variant);
+
+	bool IsInterstitialCached();
+}

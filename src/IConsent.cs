@@ -1,0 +1,6 @@
+public interface IConsent
+{
+	void SetConsent(bool hasConsent);
+
+	void ChangeConsent(bool changeConsent);
+}

@@ -1,0 +1,7 @@
+public interface IInterstitialTracking
+{
+	event AdActionString InterstitialCachedSuccessfulEvent;
+	event AdActionDoubleString GetInterstitialRequestEvent;
+	event AdActionString InterstitialDisplayEvent;
+	event AdActionString InterstitialClickedEvent;
+}

@@ -1,0 +1,4 @@
+public interface IKillShowedAd
+{
+	void KillShowedAd();
+}

@@ -1,0 +1,4 @@
+public interface ILocationBannersProvider
+{
+	bool ShowBannerWithLocation(string location, BannerPosition bannerPosition);
+}

@@ -1,0 +1,4 @@
+public interface IPercentageAds
+{
+	bool ShowPercentageBanner(float percentage, BannerPosition bannerPosition);
+}

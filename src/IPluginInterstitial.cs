@@ -1,0 +1,4 @@
+public interface IPluginInterstitial
+{
+	bool IsInitialized();
+}

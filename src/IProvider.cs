@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public interface IProvider
+{
+	event AdAction FalseBackFromBackgroundEvent;
+
+	void Initialize(Transform parent, string[] ids);
+
+	bool IsProviderEnable { get; set; }
+}

@@ -1,0 +1,5 @@
+public interface ITouchesDisablingPossible
+{
+	event AdAction TouchesEnableEvent;
+	event AdAction TouchesDisableEvent;
+}

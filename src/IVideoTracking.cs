@@ -1,0 +1,7 @@
+public interface IVideoTracking
+{
+	event AdActionString VideoCachedSuccessfulEvent;
+	event AdActionDoubleString GetVideoRequestEvent;
+	event AdActionString VideoDisplayEvent;
+	event AdActionString VideoClickEvent;
+}

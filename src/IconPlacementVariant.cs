@@ -1,0 +1,7 @@
+public enum IconPlacementVariant
+{
+	MenuScenePlayMenu,
+	CommonSceneLevelsMenu,
+	GameSceneEndGameMenu,
+	MenuSceneGarageMenu
+}

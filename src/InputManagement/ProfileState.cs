@@ -1,0 +1,8 @@
+namespace InputManagement
+{
+	public enum ProfileState
+	{
+		Menu,
+		Gameplay
+	}
+}

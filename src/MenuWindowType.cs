@@ -1,0 +1,5 @@
+public enum MenuWindowType
+{
+	Normal,
+	PopupWindow
+}

@@ -1,0 +1,9 @@
+namespace PM.FreePoints
+{
+	public interface IOfferWall
+	{
+		bool ShowOfferWall(string variant);
+
+		int GetOfferWallPoints();
+	}
+}

@@ -1,0 +1,4 @@
+namespace PM.Settings {
+	public enum Platform {
+	}
+}

@@ -1,0 +1,8 @@
+namespace PM.Utils {
+	public enum PMLogLevel {
+		LOW,
+		NORMAL,
+		HIGH,
+		HIGHEST
+	}
+}

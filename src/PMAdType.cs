@@ -1,0 +1,7 @@
+public enum PMAdType
+{
+	interstitial,
+	banner,
+	video,
+	interactive_icon
+}

@@ -1,0 +1,6 @@
+public enum PMCrossPromoCreativeAligment
+{
+	center,
+	left,
+	right
+}

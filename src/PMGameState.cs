@@ -1,0 +1,6 @@
+public enum PMGameState
+{
+	NOT_SPECIFIED,
+	main_menu,
+	gameplay
+}

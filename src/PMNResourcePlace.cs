@@ -1,0 +1,6 @@
+public enum PMNResourcePlace
+{
+	normal_file,
+	unity_resource,
+	url
+}

@@ -1,0 +1,7 @@
+public enum PMProviderPriority
+{
+	on_start,
+	on_idle,
+	on_demand,
+	never
+}

@@ -1,0 +1,6 @@
+public enum PMProviderType
+{
+	ad,
+	mix,
+	analytics
+}

@@ -1,0 +1,7 @@
+public class PMPush
+{
+	public string text;
+	public string additionalData;
+	public string when;
+	public bool isAMPWF;
+}

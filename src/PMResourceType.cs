@@ -1,0 +1,5 @@
+public enum PMResourceType
+{
+	resources,
+	bubbles
+}

@@ -1,0 +1,8 @@
+public enum PMSequenceType
+{
+	interstitial,
+	banner,
+	video,
+	more_games,
+	offer_wall
+}

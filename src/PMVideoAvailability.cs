@@ -1,0 +1,5 @@
+public enum PMVideoAvailability
+{
+	instant,
+	after_cache
+}

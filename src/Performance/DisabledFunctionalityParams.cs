@@ -1,0 +1,11 @@
+namespace Performance
+{
+	/// <summary>
+	/// Per-device parameters of one functionality.
+	/// </summary>
+	public class DisabledFunctionalityParams
+	{
+		public PerformanceFunctionality functionalityType;
+		public DisabledDeviceParam[] deviceParams = new DisabledDeviceParam[0];
+	}
+}

@@ -1,0 +1,7 @@
+public enum ScreenEdgePosition
+{
+	Top,
+	Bottom,
+	Left,
+	Right
+}

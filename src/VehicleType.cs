@@ -1,0 +1,19 @@
+public enum VehicleType
+{
+	Car1,
+	Car2,
+	Car3,
+	Car4,
+	Car5,
+	Car6,
+	Car7,
+	Car8,
+	Car9,
+	ChevroletSilverado,
+	SORcn12Bus,
+	ScaniaTruck,
+	FlatbedTwoTruck,
+	KenworthW900,
+	Car15,
+	Car16
+}
