@@ -40,25 +40,14 @@ internal class Console : MonoBehaviour
 		Recalculate();
 	}
 
-	// Unity's Application.logMessageReceived, looked up by name: a player without it leaves the console empty.
-	private static readonly EventInfo logEvent = typeof(Application).GetEvent("logMessageReceived");
-	private Delegate logHandler;
-
 	private void OnEnable()
 	{
-		if (logEvent != null)
-		{
-			logHandler = Delegate.CreateDelegate(logEvent.EventHandlerType, this, typeof(Console).GetMethod("HandleLog", BindingFlags.Instance | BindingFlags.NonPublic));
-			logEvent.AddEventHandler(null, logHandler);
-		}
+		Application.logMessageReceived += HandleLog;
 	}
 
 	private void OnDisable()
 	{
-		if (logEvent != null && logHandler != null)
-		{
-			logEvent.RemoveEventHandler(null, logHandler);
-		}
+		Application.logMessageReceived -= HandleLog;
 	}
 
 	private void OnDestroy()

@@ -9,16 +9,22 @@ namespace UnityEngine
     {
         public static bool isDebugBuild { get { return true; } }
         static void Write(string line) { Host.Log.Add(line); Host.Output?.Invoke(line); }
-        public static void Log(object message) { Write(message == null ? "Null" : message.ToString()); }
+        static void Write(string prefix, object message, LogType type)
+        {
+            string text = message == null ? "Null" : message.ToString();
+            Write(prefix + text);
+            Application.RaiseLog(text, type);
+        }
+        public static void Log(object message) { Write("", message, LogType.Log); }
         public static void Log(object message, Object context) { Log(message); }
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogWarning(object message) { Write("Warning: " + message); }
+        public static void LogWarning(object message) { Write("Warning: ", message, LogType.Warning); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-        public static void LogError(object message) { Write("Error: " + message); }
+        public static void LogError(object message) { Write("Error: ", message, LogType.Error); }
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-        public static void LogException(Exception exception) { Write("Exception: " + exception); }
+        public static void LogException(Exception exception) { Write("Exception: ", exception, LogType.Exception); }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
         public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) LogError(message); }

@@ -87,8 +87,8 @@ namespace UnityEngine
             foreach (var pair in map.ToList())
                 if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map);
             copy.name = source.name + "(Clone)";
-            copy.isAsset = false;
-            foreach (GameObject go in copy.transform.SelfAndDescendants().Select(t => t.gameObject)) go.isAsset = false;
+            foreach (GameObject go in copy.transform.SelfAndDescendants().Select(t => t.gameObject)) go.isAsset = Host.Building;
+            foreach (object added in map.Values) if (added is MonoBehaviour mb) Host.ComponentAdded(mb);
             copy.sceneIndex = Host.ActiveSceneIndex;
             if (parent != null) copy.transform.SetParent(parent, worldPositionStays && position == null);
             if (position != null) copy.transform.position = position.Value;
