@@ -14,6 +14,10 @@ namespace Player
             PluginManagerPrefabs();
             MenuPrefabs();
             GamePrefabs();
+            StorePrefabs();
+            WorldPrefabs();
+            AdPrefabs();
+            SupportPrefabs();
         }
 
         static void Init()
@@ -29,5 +33,42 @@ namespace Player
         {
             new GameObject("LoadSceneAfterInit").AddComponent<LoadSceneAfterInit>();
         }
+
+        static void Menu()
+        {
+            MenuObjects();
+            StoreMenus();
+            GarageObjects();
+            AdMenuObjects();
+            SupportMenuObjects();
+        }
+
+        static void Game()
+        {
+            GameObjects();
+            StoreGameObjects();
+            WorldGameObjects();
+            AdGameObjects();
+            SupportGameObjects();
+        }
+
+        // Each part of the table is written in its own file (a part not written yet adds nothing).
+        static partial void PluginManagerPrefabs();
+        static partial void MenuObjects();
+        static partial void MenuPrefabs();
+        static partial void GameObjects();
+        static partial void GamePrefabs();
+        static partial void StoreMenus();
+        static partial void StoreGameObjects();
+        static partial void StorePrefabs();
+        static partial void GarageObjects();
+        static partial void WorldGameObjects();
+        static partial void WorldPrefabs();
+        static partial void AdMenuObjects();
+        static partial void AdGameObjects();
+        static partial void AdPrefabs();
+        static partial void SupportMenuObjects();
+        static partial void SupportGameObjects();
+        static partial void SupportPrefabs();
     }
 }
