@@ -168,9 +168,8 @@ public class ConditionalButton : Button {
         Debug.Log("num>>>>>>>>>>>"+num);
         switch(logicMerger) {
         case ConditionLogicMerger.AND:
-            // A fulfilled async entry counts as enough on its own, so the remaining conditions are
-            // not checked.
-            start=num>=buttonConditions.Length-1||(buttonConditions[num] is ButtonConditionAsync)||TryFullfill(num+1);
+            // The conditions after the fulfilled one are checked (and started) in turn.
+            start=num>=buttonConditions.Length-1||TryFullfill(num+1);
             break;
         case ConditionLogicMerger.OR:
             start=true;

@@ -66,7 +66,13 @@ public class EditorPluginManager : PlatformPluginManager
 		HideBannerIfShowed();
 		if(providers[ad.Name] is IAdsProvider) 
 		{ 
-			return false;
+			bool result = (providers[ad.Name] as IAdsProvider).ShowAd(ad.Variant);
+			if(result) 
+			{ 
+				ad.AdShowed();
+				actualAd = ad;
+			}
+			return result;
 		}
 		else return (false);
 	}
@@ -136,7 +142,10 @@ public class EditorPluginManager : PlatformPluginManager
 	public override void OnApplicationPause(bool pause)
 	{
 		PM.Utils.PMLogger.Log("OVERRIDED ON APPLICATION PAUSE");
-		OnBackFromBackground();
+		if(!pause)
+		{
+			OnBackFromBackground();
+		}
 		base.OnApplicationPause(pause);
 	}
 	public override void ReportScore(int score, string leaderboardId) 
@@ -202,10 +211,7 @@ public class EditorPluginManager : PlatformPluginManager
 	
 	public override void DisplayAppInStore(string appId, string campaignId, string affiliateId) 
 	{
-		if(PM.Utils.PMLogger.DEBUG)
-		{
-			PM.Utils.PMLogger.Log("DisplayAppInStore NOT IMPLEMENTED FOR EDITOR");
-		}
+		Application.OpenURL("market://details?id=" + appId);
 	}
 	
 	public override void RestoreInapps() 
@@ -277,6 +283,16 @@ public class EditorPluginManager : PlatformPluginManager
 		providers.Add("AM", admProvidergo.GetComponent<ValvitixAdsProvider>());
 		providers["AM"].Initialize(transform, null);
 		(providers["AM"] as IAdsProvider).EndOfAdEvent += EndOfAd;
+		
+		//----- cross promo: its start runs the cross-promo mechanism, whose config handlers expect it
+		GameObject cpProvidergo = new GameObject("PMCrossPromoProvider", typeof(PMCrossPromoProvider)); 
+		PMCrossPromoProvider crossPromoProvider = cpProvidergo.GetComponent<PMCrossPromoProvider>();
+		crossPromoProvider.InitializeOnStart(transform);
+		providers.Add("AA", crossPromoProvider);
+		crossPromoProvider.EndOfAdEvent += EndOfAd;
+		crossPromoProvider.AdFailEvent += AdFail;
+		crossPromoProvider.TouchesEnableEvent += OnEnableAllTouches;
+		crossPromoProvider.TouchesDisableEvent += OnDisableAllTouches;
 	}
 	
 	protected override void InitAdProviders()
@@ -396,8 +412,12 @@ public class EditorPluginManager : PlatformPluginManager
 			
 				for(int i = 0; i < buttons.Length; i++)
 				{
-					alertActive = false;
-					OnPopupClick(buttons[i]);
+					if(GUI.Button(new Rect(Screen.width * (0.3f + i * width), Screen.height * 0.6f, 
+					                       Screen.width * width, Screen.height * 0.1f), buttons[i]))
+					{
+						alertActive = false;
+						OnPopupClick(buttons[i]);
+					}
 				}
 			}
 			else if(promptActive) 

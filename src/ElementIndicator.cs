@@ -59,6 +59,9 @@ public class ElementIndicator : MonoBehaviour {
 					currentIndicator.SetStateWithoutEvent(false);
 				}
 				currentIndicator = indicators[index];
+				if (currentIndicator != null) {
+					currentIndicator.SetStateWithoutEvent(true);
+				}
                 if (index == 0) {
                 	if (buttonPrevius) {
                     	buttonPrevius.gameObject.SetActive(false);

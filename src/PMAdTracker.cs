@@ -163,8 +163,9 @@ public class PMAdTracker : MonoBehaviour
         }
 
         PlatformPluginManager.ConfigurationWasChangedEvent += SetConfigiration;
-		SetConfigiration ();
+		// The parameters go first: choosing the server already sends the install.
 		SetAllParams();
+		SetConfigiration ();
         if(adTrackerOn)
 			TrackInstall();
     }

@@ -195,6 +195,9 @@ public abstract class PMCounter : MonoBehaviour
 
 	private void SetCounterStyle()
 	{
+		int fontSize = PMUtils.GetPixelHeight(0.025f);
+		counterStyle = PMUtils.CreateStyle(counterColor, counterOpacity, Color.white, fontSize, TextAnchor.UpperLeft);
+		counterPixelHeight = fontSize * 1.25f * displayLinesCount;
 	}
 
 	private void SetAreaToMonitor()

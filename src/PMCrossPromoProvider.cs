@@ -142,6 +142,11 @@ public class PMCrossPromoProvider : MonoBehaviour, IProvider, IAdsProvider, ITou
 		{
 			PMCrossPromoMechanism.StartCrossPromoMechanism(transform);
 		}
+		crossPromoMechanism = PMCrossPromoMechanism.Instance;
+		crossPromoMechanism.CrossPromoInitSuccessEvent += OnCrossPromoInitSuccess;
+		crossPromoMechanism.InterstitialFinnishedEvent += OnInterstitialFinnished;
+		crossPromoMechanism.InterstitialFailEvent += OnInterstitialFail;
+		crossPromoMechanism.TouchesDisableEvent += OnTouchesDisable;
 		if (PMLogger.DEBUG) 
 		{
 			PMLogger.Log ("End BRANODEX Cross Promo Provider Initialization");

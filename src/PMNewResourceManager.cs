@@ -615,10 +615,9 @@ public class PMNewResourceManager : MonoBehaviour
                         // downloads free it straight away.
                         if (loadingByDemand.Contains(res.tag))
                         {
-                            // The reference recorded here is counted once more in
-                            // ResourceDownloadComplete, so one demand leaves a count of 2.
+                            // The demand's reference is counted in ResourceDownloadComplete.
                             loadedResources.Add(res.tag, tex);
-                            loadedResourcesSemafor.Add(res.tag, 1);
+                            loadedResourcesSemafor.Add(res.tag, 0);
                         }
                         else
                         {

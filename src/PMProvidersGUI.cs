@@ -532,8 +532,16 @@ public class PMProvidersGUI : MonoBehaviour
 		{
 			backgroundTexture = PMUtils.CreateColorTexture(backgroundColor, backgroundOpacity);
 		}
-		// guiStyleBox must be assigned before this runs; the field starts null.
+		int fontSize = fieldHeight / 3;
+		guiStyleBox = new GUIStyle(GUI.skin.box);
 		guiStyleBox.normal.background = backgroundTexture;
+		guiStyleButton = PMUtils.CreateStyle(GUI.skin.button, fontSize);
+		guiStyleFieldProvider = PMUtils.CreateStyle(GUI.skin.textField, fontSize);
+		InitializeStyle(guiStyleHeader = new GUIStyle(), Color.gray, fontSize);
+		InitializeStyle(guiStyleFieldInitializedT = new GUIStyle(), Color.green, fontSize);
+		InitializeStyle(guiStyleFieldInitializedF = new GUIStyle(), Color.red, fontSize);
+		InitializeStyle(guiStyleFieldAvailableT = new GUIStyle(), Color.green, fontSize);
+		InitializeStyle(guiStyleFieldAvailableF = new GUIStyle(), Color.red, fontSize);
 
 		stylesInitialized = true;
 	}

@@ -391,6 +391,7 @@ public class PMTesterGUI : MonoBehaviour
 	private void PrepareStyles()
 	{
 		backgroundBoxStyle = PMUtils.CreateBackgroundBoxStyle (backgroundColor, backgroundOpacity);
+		buttonStyle = PMUtils.CreateStyle (GUI.skin.button, PMUtils.GetPixelHeight (buttonHeightRatio) / 3);
 		stylesPrepared = true;
 	}
 	

@@ -173,6 +173,7 @@ public class PMXmlDisplayGUI : MonoBehaviour
     private void PrepareStyles()
     {
         this.backgroundStyle = PMUtils.CreateBackgroundBoxStyle(this.backgroundColor, 0.9f);
+        this.fieldStyle = PMUtils.CreateStyle(GUI.skin.textField, this.fieldHeight / 2);
         this.stylesReady = true;
     }
 

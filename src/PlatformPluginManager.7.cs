@@ -265,22 +265,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 			}
 		}
 
-		if(!consentManager.ConsentsStart)
-		{
-			if(TryGetString(config, "PM_CONSENT_OFF") == "TRUE")
-			{
-				consentManager.TurnConsentOff();
-			}
-			else
-			{
-				consentManager.ConsentsReadyEvent += WaitForFirstConsent;
-
-				consentManager.ConsentStart(TryGetString(config, "PM_CONSENT_ENDPOINT"), 
-				                            TryGetString(config, "PM_CONSENT_TIMOEUT"), 
-				                            TryGetString(config, "PM_CONSENT_COUNTRIES"),
-				                            TryGetString(config, "PM_CONSENT_STYLE"));
-			}
-		}
+		StartConsents(config);
 
 
 		var systemMemo = SystemInfo.systemMemorySize;
@@ -333,6 +318,27 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 		else
 		{
 			AllConfigXmlsInterpretation();
+		}
+	}
+
+	// The first config read, from the server, its cached copy or the local plist, starts the consents.
+	private void StartConsents(Dictionary<string, string> config)
+	{
+		if(!consentManager.ConsentsStart)
+		{
+			if(TryGetString(config, "PM_CONSENT_OFF") == "TRUE")
+			{
+				consentManager.TurnConsentOff();
+			}
+			else
+			{
+				consentManager.ConsentsReadyEvent += WaitForFirstConsent;
+
+				consentManager.ConsentStart(TryGetString(config, "PM_CONSENT_ENDPOINT"), 
+				                            TryGetString(config, "PM_CONSENT_TIMOEUT"), 
+				                            TryGetString(config, "PM_CONSENT_COUNTRIES"),
+				                            TryGetString(config, "PM_CONSENT_STYLE"));
+			}
 		}
 	}
 

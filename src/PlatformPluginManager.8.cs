@@ -318,6 +318,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 				xmlConfigs.Clear();
 			}
 			xmlConfigs.Push(localXML);
+			StartConsents(localXML);
 			AllConfigXmlsInterpretation();
 		}
 		else

@@ -5,5 +5,6 @@ public enum PrefNames
 {
 	Sound,
 	Music,
-	AllLevelUnlockedThisVersion
+	AllLevelUnlockedThisVersion,
+	SteeringSensitivity
 }

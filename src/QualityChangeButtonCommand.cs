@@ -53,6 +53,7 @@ public class QualityChangeButtonCommand : SwitchButtonCommand
         else
         {
             button.defaultState = false;
+            button.SetStateWithoutEvent(false);
         }
     }
 

@@ -70,10 +70,9 @@ public class SteeringOptionsManager : MonoBehaviour
 
 	private void Awake()
 	{
-		if (instance == null)
-		{
-			instance = this;
-		}
+		// The scene's own manager takes over from one made on demand (e.g. while the last scene was
+		// torn down), so the scene's setups are the ones applied.
+		instance = this;
 		if (steeringSetups.Count == 0)
 		{
 			steeringSetups.Add(new SteeringSetup());

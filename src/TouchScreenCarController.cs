@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Drives the car from the player's input (PlayerInput: throttle, brakes, steering). While
-/// canDrive is off the car gets no throttle and is held by the brakes. With SpeedControl on,
+/// canDrive is off the car gets no throttle and is held by the handbrake. With SpeedControl on,
 /// the throttle is cut above speedLimit.
 /// </summary>
 public class TouchScreenCarController : CarController
@@ -17,9 +17,11 @@ public class TouchScreenCarController : CarController
 		handbrakeInput = 0f;
 		if (!canDrive || PlayerInput.Instance == null)
 		{
+			// The handbrake holds the car: a held brake pedal would engage auto reverse.
 			throttleInput = 0f;
-			brakeInput = 1f;
+			brakeInput = 0f;
 			steerInput = 0f;
+			handbrakeInput = 1f;
 			return;
 		}
 

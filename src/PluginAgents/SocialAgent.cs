@@ -213,6 +213,7 @@ namespace PluginAgents
             if (useSafariForFacebook)
             {
                 waitForLike = true;
+                waitForLikeFollowTime = Time.realtimeSinceStartup;
                 Application.OpenURL(string.Format("{0}?ref=0", facebookPageUrl));
                 yield return new WaitForFixedUpdate();
             }

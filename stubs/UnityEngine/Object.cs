@@ -160,6 +160,8 @@ namespace UnityEngine
         {
             if (v == null) return null;
             if (v is Object o) return map.TryGetValue(o, out object m) ? m : o;
+            // A listener wired in the prefab (a persistent call) calls the copy's component, as Unity remaps it.
+            if (v is Delegate d && d.Target is Object dt && map.TryGetValue(dt, out object mt)) return Delegate.CreateDelegate(d.GetType(), mt, d.Method);
             Type t = v.GetType();
             if (t.IsPrimitive || t.IsEnum || v is string || depth > 8) return v;
             if (v is Array arr)

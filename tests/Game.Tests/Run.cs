@@ -19,6 +19,9 @@ namespace Game.Tests
     {
         static readonly string[] Own = { "UnityEngine", "Plugins", "Assembly-CSharp", "Player" };
         readonly Type host;
+        // Held for the run's life: a collectible context no longer referenced starts unloading, and the game's assemblies
+        // still to be loaded would fail.
+        readonly Context context;
         public readonly string DataPath;
 
         sealed class Context : AssemblyLoadContext
@@ -34,7 +37,7 @@ namespace Game.Tests
         Run(string dataPath)
         {
             DataPath = dataPath;
-            var context = new Context();
+            context = new Context();
             Assembly engine = context.LoadFromAssemblyName(new AssemblyName("UnityEngine"));
             Assembly player = context.LoadFromAssemblyName(new AssemblyName("Player"));
             host = engine.GetType("UnityEngine.Host");

@@ -157,6 +157,7 @@ namespace UnityEngine.EventSystems
             if (pointer != null) Finish();
             var data = new PointerEventData(es) { position = pos, pressPosition = pos, eligibleForClick = true };
             pointer = data;
+            released = false;   // a release whose handler turned the event system off (and so ended the touch early) is over
             GameObject selectable = GetEventHandler<ISelectHandler>(go);
             if (selectable != es.currentSelectedGameObject) es.SetSelectedGameObject(null, data);
             Enter(go, data);

@@ -38,7 +38,7 @@ namespace UnityEngine
         static LayerMask()
         {
             names[0] = "Default"; names[1] = "TransparentFX"; names[2] = "Ignore Raycast"; names[4] = "Water"; names[5] = "UI";
-            names[8] = "Vehicle"; names[9] = "TrafficCar"; names[10] = "GUI"; names[11] = "GUIInvisible";
+            names[9] = "TrafficCar"; names[15] = "Vehicle"; names[10] = "GUI"; names[11] = "GUIInvisible";
         }
 
         [SerializeField] int m_Mask;

@@ -10,6 +10,7 @@ namespace UnityEngine
         static partial void InitPhysics()
         {
             PhysicsStep += PhysicsWorld.Step;
+            FrameEnded += PhysicsWorld.FrameEnded;
             Resetting += PhysicsWorld.Reset;
             OnCreatePrimitive += PhysicsWorld.AddPrimitiveCollider;
         }
@@ -25,7 +26,7 @@ namespace UnityEngine
         internal static void Ignore(Collider a, Collider b, bool ignore) { if (ignore) ignored.Add(Key(a, b)); else ignored.Remove(Key(a, b)); }
         internal static bool Ignored(Collider a, Collider b) { return ignored.Contains(Key(a, b)); }
 
-        internal static void Reset() { contacts.Clear(); ignored.Clear(); Physics.gravity = new Vector3(0f, -9.81f, 0f); Physics.queriesHitTriggers = true; }
+        internal static void Reset() { contacts.Clear(); ignored.Clear(); platforms.Clear(); Physics.gravity = new Vector3(0f, -9.81f, 0f); Physics.queriesHitTriggers = true; }
 
         // Enabled colliders on active objects; wheels are rays in Unity and take no part.
         internal static IEnumerable<Collider> Colliders()
@@ -51,9 +52,57 @@ namespace UnityEngine
             float dt = Time.fixedDeltaTime;
             foreach (var group in Host.FindObjects(typeof(WheelCollider), false).Cast<WheelCollider>().Where(w => w.enabledField).GroupBy(w => w.attachedRigidbody))
                 if (group.Key != null) DriveWheels(group.Key, group.ToList(), dt);
-            foreach (Rigidbody rb in Host.FindObjects(typeof(Rigidbody), false).Cast<Rigidbody>().ToList())
-                if (rb) rb.Integrate(dt);
+            List<Rigidbody> bodies = Host.FindObjects(typeof(Rigidbody), false).Cast<Rigidbody>().Where(rb => rb).ToList();
+            foreach (Rigidbody rb in bodies) rb.Integrate(dt);
+            CarryRiders(bodies);
+            stepped = true;
             UpdateContacts();
+        }
+
+        // A kinematic body moved by its transform (a lift's platform) carries the free bodies standing on it: a body whose
+        // colliders' bottom is within 0.3 of the platform's solid top, its centre over the platform, moves as it moved since
+        // the last step. Moves while no step runs (the game paused) carry nothing.
+        static readonly Dictionary<Rigidbody, Vector3> platforms = new Dictionary<Rigidbody, Vector3>();
+        static bool stepped;
+
+        static void CarryRiders(List<Rigidbody> bodies)
+        {
+            foreach (Rigidbody platform in bodies.Where(b => b.isKinematic))
+            {
+                Vector3 now = platform.transform.position;
+                if (platforms.TryGetValue(platform, out Vector3 before) && before != now && SolidBounds(platform, out Bounds top))
+                {
+                    Vector3 delta = now - before;
+                    top.center -= delta;
+                    foreach (Rigidbody rider in bodies)
+                        if (!rider.isKinematic && SolidBounds(rider, out Bounds b) && Math.Abs(b.min.y - top.max.y) <= 0.3f
+                            && b.center.x >= top.min.x && b.center.x <= top.max.x && b.center.z >= top.min.z && b.center.z <= top.max.z)
+                            rider.transform.position += delta;
+                }
+                platforms[platform] = now;
+            }
+        }
+
+        static bool SolidBounds(Rigidbody body, out Bounds bounds)
+        {
+            bounds = default(Bounds);
+            bool any = false;
+            foreach (Collider c in body.GetComponentsInChildren<Collider>())
+            {
+                if (!c.Live || c.isTrigger || c is WheelCollider || c.attachedRigidbody != body) continue;
+                Bounds b = c.Shape().bounds;
+                if (any) bounds.Encapsulate(b); else bounds = b;
+                any = true;
+            }
+            return any;
+        }
+
+        internal static void FrameEnded()
+        {
+            foreach (Rigidbody platform in platforms.Keys.ToList())
+                if (!platform) platforms.Remove(platform);
+                else if (!stepped) platforms[platform] = platform.transform.position;
+            stepped = false;
         }
 
         // A plain car: motor torque pushes and brake torque slows along the body's forward, the wheels' grip drops
