@@ -1,5 +1,4 @@
 using System;
-using Hints;
 using ParkingGame.Cameras;
 using ParkingGame.Gameplay;
 using ParkingGame.Levels;
@@ -114,7 +113,7 @@ namespace Player
             var controls = GNew("Controls", null, new Vector3(0f, 0f, HudZ));
             controls.layer = GuiLayer;
 
-            GameObject throttle = GLever("ThrottleLever", controls, new Vector3(1180f, 200f, 0f), AnalogBarController.AnalogBarControllerType.vertical);
+            GLever("ThrottleLever", controls, new Vector3(1180f, 200f, 0f), AnalogBarController.AnalogBarControllerType.vertical);
 
             var buttons = GNew("SteerButtons", controls, Vector3.zero);
             ButtonSteer buttonSteer = buttons.AddComponent<ButtonSteer>();
@@ -131,7 +130,6 @@ namespace Player
             GameObject lever = GLever("SteerLever", controls, new Vector3(200f, 120f, 0f), AnalogBarController.AnalogBarControllerType.horizontal);
 
             var cyclic = GNew("CyclicStick", controls, new Vector3(200f, 320f, 0f));
-            cyclic.AddComponent<BoxCollider>().size = new Vector3(240f, 240f, 1f);
             DynamicDpad dpad = cyclic.AddComponent<DynamicDpad>();
             dpad.area = new Rect(80f, 200f, 240f, 240f);
             dpad.radius = 80f;
@@ -189,7 +187,8 @@ namespace Player
             MenuButton<Button>("PauseRetryButton", pause.transform, 0f, 0f, "Retry").gameObject.AddComponent<RetryLevelCommand>();
             MenuButton<Button>("PauseMenuButton", pause.transform, 0f, -120f, "Menu").gameObject.AddComponent<LoadLevelCommand>().levelName = UnitySceneManager.MenuSceneName;
 
-            MenuWindowObject("BackgroundMenu", MenuWindowType.PopupWindow);
+            // The end screen's background: a popup, but behind the end screen's window.
+            MenuWindowObject("BackgroundMenu", MenuWindowType.PopupWindow).guiZPosition = WindowZ + 10f;
 
             Transform end = MenuWindowObject("EndGameMenu").transform;
             end.gameObject.AddComponent<ObserverCollider>();
@@ -280,7 +279,6 @@ namespace Player
             Host.AddPrefab(MessageLabelPath, go =>
             {
                 TextMesh text = go.AddComponent<TextMesh>();
-                go.AddComponent<MeshRenderer>();
                 MessageLabel label = go.AddComponent<MessageLabel>();
                 label.label = text;
                 label.icons = new[] { GNew("NoIcon", go, Vector3.zero), GNew("WarningIcon", go, Vector3.zero) };
@@ -317,7 +315,6 @@ namespace Player
                 go.AddComponent<BoxCollider>().size = new Vector3(6f, 2f, 1f);
                 go.AddComponent<LevelElement>();
             });
-            Host.AddPrefab(LevelDataManager.ElementsPath + "Hints/HintsTrigger", go => go.AddComponent<HintsTrigger>());
 
             // The route markers' visuals (Waypoint.waypointVisualPathTab, by WaypointVisualType).
             foreach (string visual in new[] { "waypoint", "WayPointRoundNew", "WayPointLetter", "WayPointColumn" })

@@ -5,12 +5,11 @@ using UnityEngine;
 namespace Player
 {
     /// <summary>
-    /// The store's objects. Menu scene: the in-app shop "Shop" (opened from the main menu), the cars to unlock "Cars", the
-    /// coin shop "Shop_Currency", the buy-with-coins popup of one item "CurrencyIAPMenu", the car-unlock menus
-    /// (CurrencyMenus), the cloud-save popup "CloudInfo" and the deluxe gift pack (uGUI, over the menus). Game scene: the
-    /// end screen's car-unlock menus and its unlock and double-coins buttons. Buttons that need a purchase carry their
-    /// condition (IAPCondition, CurrencyIAPCondition, CurrencyOnlyCondition) on a ConditionalButton, as the code's
-    /// inspector has them.
+    /// The store's objects. Menu scene: the in-app shop "Shop" (opened from the main menu), the coin shop "Shop_Currency",
+    /// the buy-with-coins popup of one item "CurrencyIAPMenu", the car-unlock menus the garage opens (CurrencyMenus), the
+    /// cloud-save popup "CloudInfo" and the deluxe gift pack (uGUI, over the menus). Game scene: the end screen's
+    /// car-unlock menus and its unlock and double-coins buttons. Buttons that need a purchase carry their condition
+    /// (IAPCondition, CurrencyIAPCondition, CurrencyOnlyCondition) on a ConditionalButton, as the code's inspector has them.
     /// </summary>
     public static partial class Scenes
     {
@@ -37,7 +36,6 @@ namespace Player
 
                 GameObject package = GiftPack();
                 ShopWindow(package);
-                CarsWindow();
                 CoinShopWindow();
                 CurrencyIAPWindow();
                 CurrencyMenusObject(CurrencyMenus.CommonEnoughCurrencyMenuName, CurrencyMenus.CommonNotEnoughCurrencyMenuName);
@@ -78,20 +76,7 @@ namespace Player
                 OpenMenuCommand gift = Open("GiftPackButton", shop, -300f, -40f, "Gift pack", "Package");
                 gift.package = package;
                 Open("CoinsButton", shop, 0f, -40f, "Coins", "Shop_Currency");
-                Open("CarsButton", shop, 0f, -140f, "Cars", "Cars");
                 MenuButton<Button>("ShopBack", shop, -500f, -300f, "Back", 150f).gameObject.AddComponent<MenuBackCommand>();
-            }
-
-            // Cars to unlock, as the garage offers them: with coins (the unlock menu, or a hint when they are too few),
-            // or for a video.
-            static void CarsWindow()
-            {
-                Transform cars = MenuWindowObject("Cars").transform;
-                SpriteText("Title", cars, 0f, 300f, "Cars");
-                VehicleType[] offered = { VehicleType.Car2, VehicleType.Car3, VehicleType.Car9, VehicleType.ChevroletSilverado };
-                for (int i = 0; i < offered.Length; i++)
-                    MenuButton<Button>("Unlock" + offered[i], cars, -375f + 250f * i, 100f, "Unlock " + offered[i]).gameObject.AddComponent<OpenCurrencyCommonMenu>().vehicleType = offered[i];
-                MenuButton<Button>("CarsBack", cars, -500f, -300f, "Back", 150f).gameObject.AddComponent<MenuBackCommand>();
             }
 
             // The coin packs at the names the edition's relabelling looks for (it shows only the 25K pack, as a

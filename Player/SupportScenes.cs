@@ -18,6 +18,8 @@ namespace Player
             internal static void Register()
             {
                 Host.AddScene(4, "Demo Menu", DemoMenu);
+                // A story level carries its dialogs in this element.
+                Host.AddPrefab(ParkingGame.Levels.LevelDataManager.ElementsPath + "Story/StoryLevelElement", go => go.AddComponent<ParkingGame.Story.StoryLevelElement>());
                 // The host's gamepad: a connected device whose profile follows the input manager.
                 ApplicationInitialization.InitializedEvent += () => InputManager.ConnectedDevices.Add(new HostPad());
             }
@@ -40,8 +42,26 @@ namespace Player
                 GameObject quality = cam != null ? carCamera : new GameObject("CameraQuality");
                 if (quality.GetComponent<CameraQualitySettings>() == null) quality.AddComponent<CameraQualitySettings>();
                 DebugPanel(cam);
+                StoryTeller();
                 HudElement("StarsBar");
                 HudElement("ComfortBar");
+            }
+
+            // The dialogs of a story level, line by line on the HUD with a button for the next line.
+            static void StoryTeller()
+            {
+                GameObject hud = GameObject.Find("HUD");
+                if (hud == null || Object.FindObjectOfType<ParkingGame.Story.StoryManager>() != null) return;
+                GameObject dialog = SpriteText("StoryDialog", hud.transform, 640f, 240f, "").gameObject;
+                var label = dialog.AddComponent<Label>();
+                Button next = MenuButton<Button>("StoryNextButton", dialog.transform, 0f, -80f, "Next", 150f);
+                dialog.SetActive(false);
+                var go = new GameObject("StoryManager");
+                go.SetActive(false);
+                var story = go.AddComponent<ParkingGame.Story.StoryManager>();
+                story.dialogLabel = label;
+                story.nextButton = next;
+                go.SetActive(true);
             }
 
             // A HUD element slides up off the screen while a dialog or the end of the game is shown.

@@ -45,6 +45,8 @@ public static class ApplicationInitialization
 		AdvertIconManager.Instance.InitIcons();
 		InstalledAppsBase.Instance.InitIDList();
 		UnityCallSDK.Instance.Init();
+		// Keeps each vehicle's damage from run to run.
+		ParkingGame.VehicleDamage.VehicleDamageManager.Instance.Init();
 
 		// The input manager starts on first use: it loads its settings and follows menus and scenes.
 		InControlWrapperInitializer.Init();

@@ -55,7 +55,12 @@ namespace Game.Tests
         }
 
         static float Z(Run run) { return Vector(run.Find("Car1(Clone)"), "position")[2]; }
-        static float Heading(Run run) { return Vector(run.Find("Car1(Clone)"), "rotation")[1]; }
+        // The car's heading in degrees, right of +z positive.
+        static float Heading(Run run)
+        {
+            float y = Vector(run.Find("Car1(Clone)"), "rotation")[1];
+            return y > 180f ? y - 360f : y;
+        }
 
         // The level clock as the HUD shows it (mm:ss.cc), in seconds.
         static float Clock(Run run)
@@ -179,12 +184,117 @@ namespace Game.Tests
             Assert.Equal(3, screen.Count(l => l == "text: *"));
             Assert.Contains("text: Next", screen);
             Assert.Contains(run.Log, l => l.Contains("NOT IMPLEMENTED FOR EDITOR"));
-            Assert.Equal("3:3:2553:7.8333273|1:0:0:0|0:0:0:0", run.Prefs["LevelScores/Missions/Normal/Car1"]);
+            Assert.StartsWith("3:3:2553:7.8333273|1:0:0:0|0:0:0:0", run.Prefs["LevelScores/Missions/Normal/Car1"]);
 
-            Run again = Menu(run.DataPath).Do("tap PlayButton", "frames 15");
-            var levels = again.Screen;
-            Assert.Equal(1, levels.Count(l => l == "text: locked"));
-            Assert.Equal(3, levels.Count(l => l == "text: *"));
+            // The level list of a new start: level 1 with its three stars, level 2 open, level 3 still locked.
+            var levels = Menu(run.DataPath).Do("tap PlayButton", "frames 15").Screen;
+            int first = levels.IndexOf("text: 1");
+            Assert.Equal(new[] { "text: 1", "text: *", "text: *", "text: *", "text: 2", "text: 3", "text: locked" }, levels.Skip(first).Take(7));
+        }
+
+        [Fact]
+        public void RetryAndNext_RetryPutsTheCarBackAtTheStartAndNextLoadsLevelTwo()
+        {
+            Run run = Park(Level(Menu())).Do("frames 150", "tap RetryButton", "frames 10");
+            Assert.DoesNotContain("menu: EndGameMenu", run.Screen);
+            Assert.Equal(0f, Z(run));
+            Assert.Equal(30f, Clock(run));
+            Assert.Single(run.Log, l => l.StartsWith("Load level "));
+
+            Park(WaitFor(run, "text: GO!", 200), true).Do("frames 150", "tap NextButton", "frames 40");
+            Assert.Contains("Load level level02 Mode:Missions DifficultyNormal Vehicle:Car1", run.Log);
+            Assert.Contains("position (-2000.0, 0.0, 0.0)", run.Find("Car1(Clone)"));
+        }
+
+        [Fact]
+        public void Route_ASkippedMarkerKeepsTheParkingSpotFromCounting()
+        {
+            Run run = Park(Level(Menu())).Do("frames 150", "tap NextButton", "frames 40");
+            WaitFor(run, "text: GO!", 200);
+            Drive(run, 60).Do("frames 10");
+            Assert.InRange(Z(run), 29f, 33f);
+            Assert.Contains("text: 完成路程!", run.Screen);
+            run.Do("frames 150");
+            Assert.DoesNotContain("text: 3", run.Screen);
+            Assert.DoesNotContain("menu: EndGameMenu", run.Screen);
+        }
+
+        // The settings' steering type stepper: one tap from buttons chooses the lever, two taps tilt.
+        static Run SteeringType(int taps)
+        {
+            Run run = Menu().Do("tap SettingsButton", "frames 15");
+            for (int i = 0; i < taps; i++) run.Do("tap SteeringTypeControl", "frames 2");
+            return Level(run.Do("tap SettingsBack", "frames 15"));
+        }
+
+        [Fact]
+        public void Steering_TheLeverChosenInTheSettingsSteers()
+        {
+            Run run = SteeringType(1);
+            Assert.Contains("active False", run.Find("SteerButtons"));
+            Assert.Contains("active True", run.Find("SteerLever"));
+            WaitFor(run.Do("press ThrottleLever/Top"), "text: GO!", 150).Do("frames 20", "release", "press SteerLever/Right", "frames 20");
+            Assert.True(Heading(run) > 10f);
+        }
+
+        [Fact]
+        public void Steering_TiltChosenInTheSettingsSteers()
+        {
+            Run run = SteeringType(2);
+            Assert.Contains("active False", run.Find("SteerButtons"));
+            Assert.Contains("active True", run.Find("TiltSteering"));
+            WaitFor(run.Do("press ThrottleLever/Top"), "text: GO!", 150).Do("frames 20", "tilt -0.5 0 0", "frames 20");
+            Assert.True(Heading(run) < -10f);
+        }
+
+        [Fact]
+        public void NewCar_TheFirstLevelOfTheCarsFiveIsLoaded()
+        {
+            Run run = Park(Level(Menu())).Do("frames 150", "tap NewCarLevelButton", "frames 40");
+            Assert.Contains(run.Log, l => l.Contains("trying to load level16"));
+            Assert.Contains("Load level level16 Mode:Missions DifficultyNormal Vehicle:Car1", run.Log);
+            Assert.Contains("position (-2000.0, 0.0, 0.0)", run.Find("Car1(Clone)"));
+        }
+
+        [Fact]
+        public void UnlockLevel_AFailedRunOffersTheNextLevelsUnlockMenu()
+        {
+            Run run = WaitFor(Level(Menu()), "menu: EndGameMenu", 1200).Do("frames 60", "tap UnlockLevelButton", "frames 10");
+            Assert.Contains("menu: UnlockLevel", run.Screen);
+            Assert.Contains("Unlock level 2 and play it", run.Log);
+        }
+
+        [Fact]
+        public void Score_TheBestIsKeptWhenAWorseRunFollows()
+        {
+            Run run = Park(Level(Menu())).Do("frames 150", "tap RetryButton", "frames 10");
+            WaitFor(run, "text: GO!", 200).Do("frames 300");
+            Park(run, true).Do("frames 150");
+            Assert.StartsWith("3:3:2553:7.8333273|", run.Prefs["LevelScores/Missions/Normal/Car1"]);
+            Assert.Contains("text: 00:07.83", run.Screen);
+        }
+
+        [Fact]
+        public void Pause_EscapeOpensThePauseMenuOverTheLevelAndResumeClosesIt()
+        {
+            Run run = WaitFor(Level(Menu()), "text: GO!", 150).Do("key Escape", "frames 15");
+            Assert.Contains("menu: PauseMenu", run.Screen);
+            Assert.Contains("text: Resume", run.Screen);
+            run.Do("tap ResumeButton", "frames 15");
+            Assert.DoesNotContain("menu: PauseMenu", run.Screen);
+            run.Do("tap PauseButton", "frames 15");
+            Assert.Contains("menu: PauseMenu", run.Screen);
+        }
+
+        [Fact]
+        public void Hints_TheLoadingScreenShowsTheModesHintAndNextStepsToAnother()
+        {
+            Run run = Menu().Do("tap PlayButton", "frames 15", "tap level01", "frames 1");
+            Assert.Contains("menu: Loading", run.Screen);
+            string first = "text: Missions: finish a level to unlock the next one.";
+            Assert.Contains(first, run.Screen);
+            for (int i = 0; i < 3 && run.Screen.Contains(first); i++) run.Do("click NEXT");
+            Assert.Contains("text: Stop inside the parking spot and wait for the countdown.", run.Screen);
         }
     }
 }

@@ -115,10 +115,17 @@ namespace Game.Tests
         public void Messages_ShowAndGoAwayOnTime()
         {
             // The hint, when the coins do not buy a car: two seconds.
-            Run menu = Menu().Do("tap ShopButton", "frames 15", "tap CarsButton", "frames 15", "tap UnlockCar2", "frames 2");
+            Run menu = Menu().Do("tap GarageButton", "frames 30", "tap GarageNext", "frames 30", "tap UnlockCar2InGarage", "frames 3");
             Assert.Contains("text: 金币不足", menu.Screen);
             menu.Do("frames 60");
             Assert.DoesNotContain("text: 金币不足", menu.Screen);
+
+            // The driving warning on entering the parking spot: four seconds.
+            Run drive = Menu().Do("tap PlayButton", "frames 15", "tap level01", "frames 40", "press ThrottleLever/Top", "frames 150", "release",
+                "press ThrottleLever/Bottom", "frames 72", "release", "frames 10");
+            Assert.Contains("text: 完成路程!", drive.Screen);
+            drive.Do("frames 120");
+            Assert.DoesNotContain("text: 完成路程!", drive.Screen);
 
             // The floating message when the level's time runs out.
             Run run = Menu().Do("tap PlayButton", "frames 15", "tap level01", "frames 90", "press ThrottleLever");

@@ -60,21 +60,40 @@ namespace Game.Tests
         [Fact]
         public void GarageUnlock_HintWhenTooFewVideoForCar9CoinsThroughTheUnlockMenu()
         {
-            Run run = Menu().Do("tap ShopButton", "frames 30", "tap CarsButton", "frames 30", "tap UnlockCar2", "frames 3");
+            Run run = Menu().Do("tap GarageButton", "frames 30", "tap GarageNext", "frames 30", "tap UnlockCar2InGarage", "frames 3");
             Assert.Contains("text: 金币不足", run.Screen);
             Assert.DoesNotContain("menu: CommonCurrencyEnoughMenu", run.Screen);
 
-            run.Do("tap UnlockCar9", "frames 5");
+            run.Do("tap GarageNext", "frames 30", "tap GarageNext", "frames 30", "tap UnlockCar9InGarage", "frames 5");
             Assert.All(run.Prefs["LevelScores/Missions/Normal/Car9"].Split('|'), level => Assert.StartsWith("1:", level));
             Assert.Equal(0, Coins(run));
 
-            run.Do("tap CarsBack", "frames 30", "tap CoinsButton", "frames 30", "tap FreeCoinsButton", "frames 5", "tap FreeCoinsButton", "frames 5",
-                "tap ShopCurrencyBack", "frames 30", "tap CarsButton", "frames 30", "tap UnlockCar2", "frames 30");
+            run.Do("tap GarageBack", "frames 30", "tap ShopButton", "frames 30", "tap CoinsButton", "frames 30", "tap FreeCoinsButton", "frames 5",
+                "tap FreeCoinsButton", "frames 5", "tap ShopCurrencyBack", "frames 30", "tap ShopBack", "frames 30",
+                "tap GarageButton", "frames 30", "tap GarageNext", "frames 30", "tap UnlockCar2InGarage", "frames 30");
             Assert.Contains("menu: CommonCurrencyEnoughMenu", run.Screen);
             Assert.Contains("text: 800", run.Screen);
             run.Do("tap UnlockCarButton", "frames 30");
             Assert.Equal(200, Coins(run));
             Assert.DoesNotContain("menu: CommonCurrencyEnoughMenu", run.Screen);
+            Assert.Equal("1", run.Prefs["Garage/CurrentVehicleType"]);
+        }
+
+        [Fact]
+        public void EndScreenUnlock_TooFewOpensTheCoinPackOfferThenTheUnlockBuysTheNextCar()
+        {
+            Run run = Menu().Do("tap PlayButton", "frames 15", "tap level01", "frames 40",
+                "press ThrottleLever/Top", "frames 150", "release", "press ThrottleLever/Bottom", "frames 72", "release", "press ThrottleLever", "release",
+                "frames 210",
+                "tap UnlockNextCarButton", "frames 30");
+            Assert.Contains("menu: EndScreenCurrencyNotEnoughMenu", run.Screen);
+            Assert.Contains("text: 800", run.Screen);
+            run.Do("tap BuyCoinsPackButton", "frames 5", "click OK", "frames 30");
+            Assert.Equal(3000, Coins(run));
+            Assert.Contains("menu: EndScreenCurrencyEnoughMenu", run.Screen);
+            run.Do("tap UnlockCarButton", "frames 30");
+            Assert.Equal(2200, Coins(run));
+            Assert.Equal(1, Count(run, "HandlePluginManagerPurchaseInappSucesfullEvent iap_unlock_car_800"));
             Assert.Equal("1", run.Prefs["Garage/CurrentVehicleType"]);
         }
 

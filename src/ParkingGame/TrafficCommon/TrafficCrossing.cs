@@ -47,9 +47,12 @@ namespace ParkingGame.TrafficCommon
 			car.WaitingOnCrossroad = true;
 		}
 
+		/// <summary>
+		/// A car waiting at a red light already has its way across planned; it stays in the queue
+		/// until its light turns green.
+		/// </summary>
 		public void AddCarToCrossRoad(TrafficCarBehaviour car)
 		{
-			RemoveWaitingCar(car);
 			if (!carsOnCrossroad.Contains(car))
 			{
 				carsOnCrossroad.Add(car);

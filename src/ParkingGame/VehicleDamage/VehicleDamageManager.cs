@@ -82,6 +82,7 @@ namespace ParkingGame.VehicleDamage
 			}
 			// Impact speed truncated into 10..100: 3.2 gives 10, 45.7 gives 45, 250 gives 100.
 			int damage = (int)Mathf.Clamp(velocity, minVelocityDamage, maxVelocityDamage);
+			currentVehicleDamage += damage;
 			Debug.Log("collision penalty " + damage);
 		}
 		

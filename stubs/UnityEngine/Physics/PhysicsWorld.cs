@@ -179,11 +179,14 @@ namespace UnityEngine
             }
             var before = contacts;
             contacts = now;
+            // As in Unity, a collider destroyed or switched off while touching sends no exit.
             foreach (var p in before)
-                if (!now.ContainsKey(p.Key)) Send(p.Value, "Exit");
+                if (!now.ContainsKey(p.Key) && Present(p.Value.a) && Present(p.Value.b)) Send(p.Value, "Exit");
             foreach (var p in now)
                 Send(p.Value, before.ContainsKey(p.Key) ? "Stay" : "Enter");
         }
+
+        static bool Present(Collider c) { return c && c.enabledField && c.gameObject.activeInHierarchy; }
 
         // OnTrigger*/OnCollision* to the scripts of each collider's object and of its body's object (once each).
         static void Send(Contact contact, string phase)
