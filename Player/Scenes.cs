@@ -32,6 +32,8 @@ namespace Player
         static void Loading()
         {
             new GameObject("LoadSceneAfterInit").AddComponent<LoadSceneAfterInit>();
+            // The SDK bridge the start-up finds (kept across scenes); its company picks the About texts under raw/cchl.
+            new GameObject("UnityCallSDK").AddComponent<UnityCallSDK>().companyName = "璀璨互联";
         }
 
         static void Menu()

@@ -158,6 +158,7 @@ namespace Game.Tests
         {
             Run run = Menu().Do("click About", "frames 5");
             var screen = run.Screen;
+            Assert.Contains("text: 璀璨互联", screen);
             Assert.Contains(screen, l => l.StartsWith("text: 用户协议"));
             Assert.Contains(screen, l => l.StartsWith("text: 隐私政策"));
             Assert.DoesNotContain("text: Settings", screen);
