@@ -72,6 +72,7 @@ namespace Player
                 BuyButton("BuyCar1", shop, -300f, 80f, "Unlock car 1", IAPItemID.iap_unlock_car_500);
                 BuyButton("BuyCar2", shop, 0f, 80f, "Unlock car 2", IAPItemID.iap_unlock_car_800);
                 BuyButton("BuyAllCars", shop, 300f, 80f, "Unlock all cars", IAPItemID.iap_unlock_all_cars);
+                BuyButton("BuyUnlimitedRewindAds", shop, 0f, -140f, "Unlimited rewind", IAPItemID.iap_unlimited_ads);
                 MenuButton<Button>("RestorePurchases", shop, 300f, -40f, "Restore").gameObject.AddComponent<RestorePurchaseCommand>();
                 OpenMenuCommand gift = Open("GiftPackButton", shop, -300f, -40f, "Gift pack", "Package");
                 gift.package = package;

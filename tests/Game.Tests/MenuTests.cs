@@ -120,6 +120,12 @@ namespace Game.Tests
             menu.Do("frames 60");
             Assert.DoesNotContain("text: 金币不足", menu.Screen);
 
+            // The toast, when the coins do not pay for unlimited rewinds: two seconds.
+            menu.Do("tap GarageBack", "frames 30", "tap ShopButton", "frames 30", "tap BuyUnlimitedRewindAds", "frames 3");
+            Assert.Contains("text: 金币不足，请选择观看视频永久复活", menu.Screen);
+            menu.Do("frames 70");
+            Assert.DoesNotContain("text: 金币不足，请选择观看视频永久复活", menu.Screen);
+
             // The driving warning on entering the parking spot: four seconds.
             Run drive = Menu().Do("tap PlayButton", "frames 15", "tap level01", "frames 40", "press ThrottleLever/Top", "frames 150", "release",
                 "press ThrottleLever/Bottom", "frames 72", "release", "frames 10");
