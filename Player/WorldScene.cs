@@ -80,8 +80,8 @@ namespace Player
             dot.stateOff = SpriteText("Off", dot.transform, 0f, 0f, "( )").gameObject;
             dot.gameObject.SetActive(false);
             indicator.indicatorModel = dot;
-            indicator.buttonNext = garageManager.switchCarNextButton = MenuButton<Button>("GarageNext", window, 330f, -180f, ">", 60f, 60f);
-            indicator.buttonPrevius = garageManager.switchCarPreviousButton = MenuButton<Button>("GaragePrevious", window, -330f, -180f, "<", 60f, 60f);
+            indicator.buttonNext = garageManager.switchCarNextButton = MenuButton<Button>("GarageNext", indicatorObject.transform, 0f, 0f, ">", 60f, 60f);
+            indicator.buttonPrevius = garageManager.switchCarPreviousButton = MenuButton<Button>("GaragePrevious", indicatorObject.transform, 0f, 0f, "<", 60f, 60f);
             garageManager.cyclicList = false;
 
             // The info panel, the upgrade and paint buttons (clear of the list's touch blockers at its sides).
@@ -100,9 +100,10 @@ namespace Player
             // Dragging over the garage view turns the platform; the garage camera zooms to each car.
             var touchArea = new GameObject("GarageTouchArea") { layer = GuiLayer };
             touchArea.transform.SetParent(window, false);
-            touchArea.transform.localPosition = new Vector3(-60f, 60f, 1f);
+            touchArea.transform.localPosition = new Vector3(-60f, 60f, -0.5f);
             touchArea.AddComponent<BoxCollider>().size = new Vector3(800f, 360f, 1f);
-            touchArea.AddComponent<ObserverCollider>();
+            // A drag goes on turning the platform when it leaves the view.
+            touchArea.AddComponent<ObserverCollider>().registerInAreaOnly = false;
             GarageRotation rotation = touchArea.AddComponent<GarageRotation>();
             rotation.rotableObject = GarageRotation.RotableObjects.Platform;
             rotation.platformParent = platform.transform;
@@ -160,7 +161,7 @@ namespace Player
             var traffic = world.AddComponent<ParkingGame.Traffic_v2.TrafficManager>();
             traffic.minSpawnDistance = 20f;
             traffic.spawnDistance = 80f;
-            traffic.despawnDistance = 120f;
+            traffic.despawnDistance = 150f;
             traffic.vehiclePoolData.Add(new ParkingGame.Traffic_v2.Pool.TrafficVehiclePoolData
             {
                 vehicleType = ParkingGame.TrafficCommon.TrafficVehicleType.Car,
@@ -293,7 +294,7 @@ namespace Player
             barAnimation.animationSpeed = 1f;
             bar.AddComponent<PortScriptAnimationStateRecorder>();
 
-            var liftArea = WChild("Lift", port.transform, new Vector3(0f, 0f, 60f));
+            var liftArea = WChild("Lift", port.transform, new Vector3(0f, 0f, 47f));
             var config = new ParkingGame.Vehicles.LiftLevelConfig
             {
                 liftIdentifier = ParkingGame.Vehicles.LiftIdentifier.Lift1,
@@ -487,7 +488,7 @@ namespace Player
         }
 
         // The base of a vehicle as the game drives it (a Car on the Vehicle layer, moved by the vehicle-physics stand-in
-        // from PlayerInput) with a body of the size given.
+        // from PlayerInput, as the game part's vehicles are) with a body of the size given.
         static Car WCar(GameObject go, Vector3 size)
         {
             go.layer = LayerMask.NameToLayer("Vehicle");
@@ -500,6 +501,9 @@ namespace Player
             go.AddComponent<Drivetrain>();
             go.AddComponent<SoundController>();
             go.AddComponent<CarDynamics>();
+            // The engine's sound, rewound with the run.
+            go.AddComponent<AudioSource>();
+            go.AddComponent<AudioSourceStateRecorder>();
             return go.AddComponent<Car>();
         }
 

@@ -40,7 +40,7 @@ public class GameObjectAnimation : MonoBehaviour
 	}
 
 	private Vector3 startPosition;
-	private Vector3 startScale;
+	protected Vector3 startScale;
 	private Vector3 startRotation;
 
 	public bool IsTypeDefined(AnimationData.AnimationType type)
@@ -269,7 +269,7 @@ public class GameObjectAnimation : MonoBehaviour
 		}
 	}
 
-	private void OnAnimationFinished()
+	protected virtual void OnAnimationFinished()
 	{
 		if (AnimationFinished != null)
 		{
@@ -277,7 +277,7 @@ public class GameObjectAnimation : MonoBehaviour
 		}
 	}
 
-	private void OnAnimationCycleFinished()
+	protected virtual void OnAnimationCycleFinished()
 	{
 		if (AnimationCycleFinished != null)
 		{

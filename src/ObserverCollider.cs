@@ -1,14 +1,10 @@
-using UnityEngine;
-
 /// <summary>
 /// Marks a collider as touchable: DragObserver finds it under a new touch and reports the touch's
 /// life through these events. With registerInAreaOnly a touch that leaves the collider is
 /// cancelled instead of released.
 /// </summary>
-public class ObserverCollider : MonoBehaviour
+public class ObserverCollider : ObserverColliderBase<ObserverTouch>
 {
-	public bool registerInAreaOnly = true;
-
 	public event ObserverColliderTouchEventHandler TouchDown;
 	public event ObserverColliderTouchEventHandler TouchUp;
 	public event ObserverColliderTouchEventHandler TouchCancel;
@@ -16,53 +12,32 @@ public class ObserverCollider : MonoBehaviour
 	public event ObserverColliderTouchEventHandler Moving;
 	public event ObserverColliderTouchEventHandler EndMove;
 
-	private Collider col;
-	public Collider Col
-	{
-		get
-		{
-			if (col == null)
-			{
-				col = GetComponent<Collider>();
-			}
-			return col;
-		}
-	}
-
-	/// <summary>
-	/// Touches only start on colliders that are enabled and on an active object.
-	/// </summary>
-	public bool IsTouchable
-	{
-		get { return enabled && gameObject.activeInHierarchy; }
-	}
-
-	public void OnTouchDown(ObserverTouch touch)
+	public override void OnTouchDown(ObserverTouch touch)
 	{
 		if (TouchDown != null) TouchDown(touch);
 	}
 
-	public void OnTouchUp(ObserverTouch touch)
+	public override void OnTouchUp(ObserverTouch touch)
 	{
 		if (TouchUp != null) TouchUp(touch);
 	}
 
-	public void OnTouchCancel(ObserverTouch touch)
+	public override void OnTouchCancel(ObserverTouch touch)
 	{
 		if (TouchCancel != null) TouchCancel(touch);
 	}
 
-	public void OnBeginMove(ObserverTouch touch)
+	public override void OnBeginMove(ObserverTouch touch)
 	{
 		if (BeginMove != null) BeginMove(touch);
 	}
 
-	public void OnMoving(ObserverTouch touch)
+	public override void OnMoving(ObserverTouch touch)
 	{
 		if (Moving != null) Moving(touch);
 	}
 
-	public void OnEndMove(ObserverTouch touch)
+	public override void OnEndMove(ObserverTouch touch)
 	{
 		if (EndMove != null) EndMove(touch);
 	}

@@ -1,22 +1,17 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace ParkingGame.Levels
 {
 	/// <summary>
-	/// Base of every object a level file places. It registers with LevelElementManager, remembers
-	/// the pose it was placed with so a restart can put it back, and carries the parameters saved
-	/// with the level (elementParameters), which subclasses read in ElementParametersLoaded and
-	/// write in ElementParametersSaving.
+	/// Base of every object a level file places. It registers with LevelElementManager and
+	/// remembers the pose it was placed with so a restart can put it back.
 	/// </summary>
-	public class LevelElement : MonoBehaviour
+	public class LevelElement : LevelElementBase
 	{
 		/// <summary>
 		/// The element's prefab path under LevelElements/ in the resources.
 		/// </summary>
 		public string elementPath;
-
-		public Dictionary<object, object> elementParameters;
 
 		private Vector3 defaultPosition;
 		private Quaternion defaultRotation;
@@ -59,53 +54,6 @@ namespace ParkingGame.Levels
 			foreach (Collider elementCollider in GetComponentsInChildren<Collider>(true))
 			{
 				elementCollider.enabled = enabled;
-			}
-		}
-
-		/// <summary>
-		/// Brings the element back to its state at level start; a moving element stops.
-		/// </summary>
-		public virtual void ResetObjectState()
-		{
-			Rigidbody body = GetComponent<Rigidbody>();
-			if (body != null)
-			{
-				body.velocity = Vector3.zero;
-				body.angularVelocity = Vector3.zero;
-			}
-		}
-
-		/// <summary>
-		/// Hands the element its saved parameters and lets it read them.
-		/// </summary>
-		public void LoadParameters(Dictionary<object, object> parameters)
-		{
-			elementParameters = parameters ?? new Dictionary<object, object>();
-			ElementParametersLoaded();
-		}
-
-		/// <summary>
-		/// Lets the element write its parameters and returns them for saving.
-		/// </summary>
-		public Dictionary<object, object> SaveParameters()
-		{
-			ElementParametersSaving();
-			return elementParameters;
-		}
-
-		protected virtual void ElementParametersLoaded()
-		{
-			if (elementParameters == null)
-			{
-				elementParameters = new Dictionary<object, object>();
-			}
-		}
-
-		protected virtual void ElementParametersSaving()
-		{
-			if (elementParameters == null)
-			{
-				elementParameters = new Dictionary<object, object>();
 			}
 		}
 	}
