@@ -281,6 +281,7 @@ namespace Player
         {
             port.transform.position = PortOrigin;
 
+            // The trigger takes its collider's size as the half-extents of the box it checks: this one checks 8 x 4 x 6 m.
             var gate = WChild("PortGate", port.transform, new Vector3(0f, 0f, 30f));
             BoxCollider gateBox = gate.AddComponent<BoxCollider>();
             gateBox.center = new Vector3(0f, 2f, 0f);
