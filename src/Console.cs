@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 // Internal: a public global Console would hide System.Console from the assemblies that use this one.
