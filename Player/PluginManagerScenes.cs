@@ -48,22 +48,6 @@ namespace Player
                 PmButton(rta.MailPanel, "Send", "Send").onClick.AddListener(rta.SendMailPressed);
                 PmButton(rta.RTAParent, "Exit", "Not now").onClick.AddListener(rta.ExitButtonPressed);
             });
-
-            Host.AddPrefab("PluginManager/ValvitixBannerAll", go =>
-            {
-                ValvitixBanner banner = go.AddComponent<ValvitixBanner>();
-                banner.ValvitixCamera = PmChild(go, "ValvitixCamera").AddComponent<Camera>();
-                banner.ValvitixCamera.orthographic = true;
-                banner.ValvitixScreen = PmChild(go, "ValvitixScreen");
-                banner.ValvitixScreen.AddComponent<MeshRenderer>();
-                banner.ValvitixFullScreenBanner = PmAdSurface(banner.ValvitixScreen, "FullScreenBanner");
-                banner.ValvitixSmallBanner = PmAdSurface(banner.ValvitixScreen, "SmallBanner");
-                banner.ValvitixSmallBannerTopLeftPoint = PmAdSurface(banner.ValvitixScreen, "SmallBannerTopLeftPoint");
-                banner.ValvitixCloseButton = PmAdSurface(banner.ValvitixFullScreenBanner, "CloseButton");
-                banner.TopLeftPoint = PmChild(go, "TopLeftPoint");
-                banner.Lights = PmChild(go, "Lights");
-                banner.Lights.AddComponent<MeshRenderer>();
-            });
         }
 
         static GameObject PmChild(GameObject parent, string name)
@@ -86,16 +70,6 @@ namespace Player
             go.AddComponent<Image>();
             PmText(go, "Label", label);
             return go.AddComponent<UIButton>();
-        }
-
-        // A tappable ad picture on the layer the banner's raycast looks at (31).
-        static GameObject PmAdSurface(GameObject parent, string name)
-        {
-            GameObject go = PmChild(parent, name);
-            go.layer = 31;
-            go.AddComponent<MeshRenderer>();
-            go.AddComponent<BoxCollider>();
-            return go;
         }
     }
 }

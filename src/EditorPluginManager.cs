@@ -203,10 +203,7 @@ public class EditorPluginManager : PlatformPluginManager
 	
 	public override void DisplayAppInStore(string appId) 
 	{
-		if(PM.Utils.PMLogger.DEBUG)
-		{
-			PM.Utils.PMLogger.Log("DisplayAppInStore NOT IMPLEMENTED FOR EDITOR");
-		}
+		DisplayAppInStore(appId, null, null);
 	}
 	
 	public override void DisplayAppInStore(string appId, string campaignId, string affiliateId) 

@@ -1011,7 +1011,7 @@ public class PMCrossPromoMechanism : MonoBehaviour
 	{
 		if (PMCrossPromoMechanism.firstInterstitialOn)
 		{
-			PMNewResourceManager.AddResourceAsObject(PMNResourceType.texture, "PMCPFIRST_" + creative.App.appId, tex);
+			PMNewResourceManager.AddResourceAsObject(PMNResourceType.texture, "PMCPFirst_" + creative.App.appId, tex);
 		}
 		if (onlyCache)
 		{

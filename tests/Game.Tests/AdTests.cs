@@ -152,6 +152,10 @@ namespace Game.Tests
                 Assert.Equal(new[] { "market://details?id=com.example.racing" }, run.Urls);
                 Assert.False(Shows(run, "ad: CrossPromo"));
                 Assert.Contains(tracker.Pings, p => p.StartsWith("/trackcp/clicked?") && p.Contains("&Provider=AA&") && p.Contains("&From=com.example.racing&"));
+
+                // The next start shows the saved picture (replaced on disk by a 64-pixel one).
+                File.WriteAllBytes(Path.Combine(run.DataPath, "PMResources", "PMCPFirst_com.example.racing"), Png(64, 64));
+                Assert.Contains("ad: CrossPromoCreative 64x64", Run.Start(run.DataPath).Do("frames 200").Screen);
             }
         }
 

@@ -176,8 +176,8 @@ namespace Game.Tests
         [Fact]
         public void Links_OpenTheirUrlOrDoWhatTheCodeDoesInstead()
         {
-            Run run = Menu().Do("tap WebsiteButton", "tap StorePageButton", "tap TwitterButton", "frames 2");
-            Assert.Equal(new[] { "https://support.example" }, run.Urls);
+            Run run = Menu().Do("tap WebsiteButton", "tap StorePageButton", "tap RateButton", "tap TwitterButton", "frames 2");
+            Assert.Equal(new[] { "https://support.example", "market://details?id=com.example.parking", "market://details?id=com.example.parking" }, run.Urls);
             Assert.Equal("1", run.Prefs["WasAppRated"]);
             Assert.Contains("box: Login required", run.Screen);
         }

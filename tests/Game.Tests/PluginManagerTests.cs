@@ -108,12 +108,14 @@ namespace Game.Tests
             run.Do("tap RTAStar5", "frames 2");
             Assert.DoesNotContain("text: Rate this app", run.Screen);
             Assert.Equal(50, Coins(run));
+            Assert.Single(run.Urls, "market://details?id=com.example.parking");
             Assert.Equal("1", run.Prefs["RateMeCompleted"]);
 
             run.Do("pause", "resume", "frames 2", "tap RTAStar2", "frames 2");
             Assert.Contains("text: Tell us what to improve", run.Screen);
             run.Do("type More trucks", "click Send", "frames 2");
             Assert.DoesNotContain("text: Rate this app", run.Screen);
+            Assert.Single(run.Urls, "market://details?id=com.example.parking");
 
             run.Do("pause", "resume", "frames 2", "tap RTAStar5", "frames 2", "pause", "resume", "frames 2", "key Escape", "frames 2");
             Assert.DoesNotContain("text: Rate this app", run.Screen);
@@ -218,6 +220,10 @@ namespace Game.Tests
             int downloads = again.Log.Count(l => l == "加载完成");
             again.Do("pause", "resume", "frames 10");
             Assert.True(again.Log.Count(l => l == "加载完成") > downloads);
+            again.Do("drag PMTesterGUI 1280 720", "click Show Config Editor", "frames 2", "click Load Test Config", "frames 30");
+            Assert.Contains("label: Config loaded", again.Screen);
+            again.Do("click Start With Production Config", "frames 2");
+            Assert.Contains("label: Next starts use " + Server + "config.xml", again.Screen);
         }
 
         static string ServerFolder

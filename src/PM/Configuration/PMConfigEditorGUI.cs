@@ -38,11 +38,7 @@ namespace PM.Configuration
 
 		private string ProductionUrl
 		{
-			get
-			{
-				string url = PlatformPluginManager.XmlUrl;
-				return string.IsNullOrEmpty(url) ? PluginManager.GetLocalParameter("xmlUrl") : url;
-			}
+			get { return PluginManager.GetLocalParameter("xmlUrl"); }
 		}
 
 		private string TestUrl
