@@ -9,7 +9,7 @@ using UnityEngine;
 namespace Player
 {
     /// <summary>
-    /// The garage of the menu scene (the "Garage" window with its car list, info panel, upgrade and paint buttons, and the
+    /// The garage of the menu scene (the "Garage" window with its car list, upgrade and paint buttons, and the
     /// 3D garage: cars on a turning platform, the garage camera), and the world of the game scene the world levels are
     /// played in (traffic and pedestrians, the port with its lift, gates and forklift, cameras, the rewind recorder,
     /// vehicle effects), with the prefabs they place.
@@ -84,14 +84,7 @@ namespace Player
             indicator.buttonPrevius = garageManager.switchCarPreviousButton = MenuButton<Button>("GaragePrevious", indicatorObject.transform, 0f, 0f, "<", 60f, 60f);
             garageManager.cyclicList = false;
 
-            // The info panel, the upgrade and paint buttons (clear of the list's touch blockers at its sides).
-            var info = new GameObject("GarageInfo") { layer = GuiLayer };
-            info.transform.SetParent(window, false);
-            info.transform.localPosition = new Vector3(420f, 220f, -1f);
-            GarageVehicleInfo panel = info.AddComponent<GarageVehicleInfo>();
-            panel.nameText = SpriteText("InfoName", info.transform, 0f, 60f, "");
-            panel.upgradeText = SpriteText("InfoUpgrade", info.transform, 0f, 20f, "");
-            panel.paintText = SpriteText("InfoPaint", info.transform, 0f, -20f, "");
+            // The upgrade and paint buttons (clear of the list's touch blockers at its sides).
             MenuButton<Button>("UpgradeButton", window, 420f, 120f, "Upgrade", 180f).gameObject.AddComponent<UpgradeGarageVehicleCommand>();
             MenuButton<Button>("DowngradeButton", window, 420f, 50f, "Downgrade", 180f).gameObject.AddComponent<UpgradeGarageVehicleCommand>().downgrade = true;
             MenuButton<Button>("PaintButton", window, 420f, -20f, "Paint", 180f).gameObject.AddComponent<PaintGarageVehicleCommand>();

@@ -73,14 +73,14 @@ namespace Game.Tests
 
             run.Do("tap GarageNext", "frames 40");
             Assert.Contains("garage car: Car2 paint (0.8, 0.8, 0.8)", run.Screen);
-            // The list's page and the info panel name the car shown.
-            Assert.Equal(2, run.Screen.Count(l => l == "text: Car2"));
+            // The list's page names the car shown.
+            Assert.Contains("text: Car2", run.Screen);
 
             run.Do("drag UnlockCar2InGarage -400 0", "frames 60");
             Assert.Contains("garage car: Car3 paint (0.8, 0.8, 0.8)", run.Screen);
             run.Do("tap GaragePrevious", "frames 40", "tap PaintButton", "frames 5");
             Assert.Contains("garage car: Car2 paint (1, 0, 0)", run.Screen);
-            Assert.Contains("text: Paint: 1", run.Screen);
+            Assert.Equal("1", run.Prefs["Garage/Color/Car2"]);
 
             Level(run.Do("tap GarageBack", "frames 30"), "level01");
             Assert.Contains("Load level level01 Mode:Missions DifficultyNormal Vehicle:Car2", run.Log);
@@ -123,12 +123,11 @@ namespace Game.Tests
         public void Upgrade_IsSavedUpToTheLastSettingsFileAndItsSettingsDriveTheCarInTheLevel()
         {
             Run run = Menu().Do("tap GarageButton", "frames 30", "tap UpgradeButton", "frames 5");
-            Assert.Contains("text: Upgrade 1/2", run.Screen);
             Assert.Equal("1", run.Prefs["Garage/UpgradeLevel/Car1"]);
             run.Do("tap UpgradeButton", "frames 5", "tap UpgradeButton", "frames 5");
-            Assert.Contains("text: Upgrade 2/2", run.Screen);
+            Assert.Equal("2", run.Prefs["Garage/UpgradeLevel/Car1"]);
             run.Do("tap DowngradeButton", "frames 5");
-            Assert.Contains("text: Upgrade 1/2", run.Screen);
+            Assert.Equal("1", run.Prefs["Garage/UpgradeLevel/Car1"]);
 
             Level(run.Do("tap GarageBack", "frames 30"), "level01");
             Assert.Contains("vehicle: Car1(Clone) power 250 torque 410 brake 1100 grip 1.10 gear N", run.Screen);
