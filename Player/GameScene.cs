@@ -110,26 +110,27 @@ namespace Player
         // (0 buttons, 1 tilt, 2 lever), the helicopter's cyclic stick.
         static void GameControls()
         {
-            var controls = GNew("Controls", null, new Vector3(0f, 0f, HudZ));
+            // Placed from the screen's middle for the right hand; the left hand mirrors the one-sided controls.
+            var controls = GNew("Controls", null, new Vector3(640f, 0f, HudZ));
             controls.layer = GuiLayer;
 
-            GLever("ThrottleLever", controls, new Vector3(1180f, 200f, 0f), AnalogBarController.AnalogBarControllerType.vertical);
+            GameObject throttle = GLever("ThrottleLever", controls, new Vector3(540f, 200f, 0f), AnalogBarController.AnalogBarControllerType.vertical);
 
-            var buttons = GNew("SteerButtons", controls, Vector3.zero);
+            var buttons = GNew("SteerButtons", controls, new Vector3(-450f, 120f, 0f));
             ButtonSteer buttonSteer = buttons.AddComponent<ButtonSteer>();
             buttonSteer.name = "Steer";
             buttonSteer.buttons = new ButtonSteer.Buttons
             {
-                buttonLeft = GButton("SteerLeft", buttons, new Vector3(100f, 120f, 0f), new Vector3(140f, 140f, 1f)),
-                buttonRight = GButton("SteerRight", buttons, new Vector3(280f, 120f, 0f), new Vector3(140f, 140f, 1f))
+                buttonLeft = GButton("SteerLeft", buttons, new Vector3(-90f, 0f, 0f), new Vector3(140f, 140f, 1f)),
+                buttonRight = GButton("SteerRight", buttons, new Vector3(90f, 0f, 0f), new Vector3(140f, 140f, 1f))
             };
 
             var tilt = GNew("TiltSteering", controls, Vector3.zero);
             tilt.AddComponent<SteeringAccelerometer>().name = "Steer";
 
-            GameObject lever = GLever("SteerLever", controls, new Vector3(200f, 120f, 0f), AnalogBarController.AnalogBarControllerType.horizontal);
+            GameObject lever = GLever("SteerLever", controls, new Vector3(-440f, 120f, 0f), AnalogBarController.AnalogBarControllerType.horizontal);
 
-            var cyclic = GNew("CyclicStick", controls, new Vector3(200f, 320f, 0f));
+            var cyclic = GNew("CyclicStick", controls, new Vector3(-440f, 320f, 0f));
             DynamicDpad dpad = cyclic.AddComponent<DynamicDpad>();
             dpad.area = new Rect(80f, 200f, 240f, 240f);
             dpad.radius = 80f;
@@ -143,7 +144,7 @@ namespace Player
                 defaultHand = SteeringHand.Right,
                 defaultType = 0,
                 typeObjects = new[] { buttons, tilt, lever },
-                handSideObjects = new Transform[0]
+                handSideObjects = new[] { throttle.transform, buttons.transform, lever.transform }
             });
             steering.AddComponent<SteeringButtonsControll>();
         }

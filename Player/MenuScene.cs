@@ -286,8 +286,6 @@ namespace Player
                     if (difficulty == GameDifficulty.Kids)
                     {
                         conditional.logicMerger = ConditionalButton.ConditionLogicMerger.OR;
-                        var stars = conditional.gameObject.AddComponent<StarOrIAPCondition>();
-                        stars.itemID = IAPItemID.iap_level_Kids;
                         MCondition(conditional, IAPItemID.iap_level_Kids, 1);
                     }
                     else if (difficulty == GameDifficulty.Fun)
@@ -376,8 +374,19 @@ namespace Player
             dot.stateOff = SpriteText("Off", dot.transform, 0f, 0f, "( )").gameObject;
             dot.gameObject.SetActive(false);
             indicator.indicatorModel = dot;
-            indicator.buttonNext = MenuButton<Button>(list.name + "Next", go.transform, 0f, 0f, ">", 50f, 50f);
-            indicator.buttonPrevius = MenuButton<Button>(list.name + "Previous", go.transform, 0f, 0f, "<", 50f, 50f);
+            indicator.buttonNext = MPageButton(list.name + "Next", go.transform, ">", 50f);
+            indicator.buttonPrevius = MPageButton(list.name + "Previous", go.transform, "<", 50f);
+        }
+
+        // A paging button with a picture of its size: ElementIndicator places its buttons beside the dots by their renderers' bounds.
+        static Button MPageButton(string name, Transform parent, string label, float size)
+        {
+            Button button = MenuButton<Button>(name, parent, 0f, 0f, label, size, size);
+            var picture = new GameObject("Picture") { layer = GuiLayer };
+            picture.transform.SetParent(button.transform, false);
+            picture.transform.localScale = new Vector3(size, size, 1f);
+            picture.AddComponent<MeshRenderer>();
+            return button;
         }
 
         static void MLoadingWindow()

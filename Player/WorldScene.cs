@@ -80,9 +80,8 @@ namespace Player
             dot.stateOff = SpriteText("Off", dot.transform, 0f, 0f, "( )").gameObject;
             dot.gameObject.SetActive(false);
             indicator.indicatorModel = dot;
-            indicator.buttonNext = garageManager.switchCarNextButton = MenuButton<Button>("GarageNext", indicatorObject.transform, 0f, 0f, ">", 60f, 60f);
-            indicator.buttonPrevius = garageManager.switchCarPreviousButton = MenuButton<Button>("GaragePrevious", indicatorObject.transform, 0f, 0f, "<", 60f, 60f);
-            garageManager.cyclicList = false;
+            indicator.buttonNext = garageManager.switchCarNextButton = MPageButton("GarageNext", indicatorObject.transform, ">", 60f);
+            indicator.buttonPrevius = garageManager.switchCarPreviousButton = MPageButton("GaragePrevious", indicatorObject.transform, "<", 60f);
 
             // The upgrade and paint buttons (clear of the list's touch blockers at its sides).
             MenuButton<Button>("UpgradeButton", window, 420f, 120f, "Upgrade", 180f).gameObject.AddComponent<UpgradeGarageVehicleCommand>();

@@ -176,9 +176,8 @@ public class BackButtonHandler : MonoBehaviour
                             " GameStateRecorder:" + (GameStateRecorder.Instance == null ? "NULL" : GameStateRecorder.Instance.State.ToString()) +
                             " IsHandlingCrash: " + (CrashHandling.Instance == null ? "NULL" : CrashHandling.Instance.IsHandlingCrash.ToString()+ " CurrentMenu.name:" + (MenuManager.Instance.CurrentMenu == null ? "NULL" : MenuManager.Instance.CurrentMenu.name) 
                             + " CurrentPopupMenu.name:" + (MenuManager.Instance.CurrentPopupMenu == null ? "NULL" : MenuManager.Instance.CurrentPopupMenu.name));                  
-                        // No return after opening pause, so control still reaches the exit call
-                        // below.
                         MenuManager.Instance.OpenMenu(pauseMenuName);
+                        return;
                     }
                 }
             }

@@ -85,6 +85,8 @@ public class QualityChangeButtonCommand : SwitchButtonCommand
                 // Only starts a change when the chosen class differs from the current one.
                 if (this.setPerformanceTo != Performance.DevicePerformance.Instance.PerformanceClass)
                     startPerformanceChange = StartCoroutine("SetPerformanceClassHandler");
+                else
+                    changeQualityState(this.setPerformanceTo);
             }
             else
             {

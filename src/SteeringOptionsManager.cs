@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// Holds the steering setups and applies the current one: the chosen steering type shows only
-/// its control objects, the chosen hand puts the hand-side objects on that side of the screen.
+/// its control objects; the hand-side objects, placed for the setup's default hand, are mirrored
+/// (their x about their parent) while the other hand is chosen.
 /// At start the setup at currentSetupIndex is loaded (SteeringSetupLoaded) and set
 /// (SteeringSetupSet), which lets the steering controls read their saved choices.
 /// </summary>
@@ -36,18 +37,22 @@ public class SteeringOptionsManager : MonoBehaviour
 
 	public SteeringSetup CurrentSteeringSetup { get; private set; }
 
+	// The hand the hand-side objects are placed for now.
+	private SteeringHand shownHand;
+
 	public void SetSteeringHand(SteeringHand hand)
 	{
-		if (CurrentSteeringSetup == null || CurrentSteeringSetup.handSideObjects == null)
+		if (CurrentSteeringSetup == null || CurrentSteeringSetup.handSideObjects == null || hand == shownHand)
 		{
 			return;
 		}
+		shownHand = hand;
 		foreach (Transform sideObject in CurrentSteeringSetup.handSideObjects)
 		{
 			if (sideObject != null)
 			{
 				Vector3 position = sideObject.localPosition;
-				position.x = hand == SteeringHand.Right ? Mathf.Abs(position.x) : -Mathf.Abs(position.x);
+				position.x = -position.x;
 				sideObject.localPosition = position;
 			}
 		}
@@ -83,6 +88,7 @@ public class SteeringOptionsManager : MonoBehaviour
 	{
 		currentSetupIndex = Mathf.Clamp(currentSetupIndex, 0, steeringSetups.Count - 1);
 		CurrentSteeringSetup = steeringSetups[currentSetupIndex];
+		shownHand = CurrentSteeringSetup.defaultHand;
 
 		if (SteeringSetupLoaded != null)
 		{

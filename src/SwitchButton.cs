@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// A button that keeps an on/off state: each release flips it. Start takes defaultState (which
-/// commands may set in their Awake) and raises Init; every later change raises StateChange.
+/// commands may set in their Awake, and a state set before Start sets) and raises Init; every later
+/// change raises StateChange.
 /// </summary>
 public class SwitchButton : Button
 {
@@ -45,7 +46,7 @@ public class SwitchButton : Button
 
 	public void SetStateWithoutEvent(bool value)
 	{
-		state = value;
+		state = defaultState = value;
 		ShowState();
 	}
 

@@ -280,6 +280,7 @@ namespace Game.Tests
             Run run = WaitFor(Level(Menu()), "text: GO!", 150).Do("key Escape", "frames 15");
             Assert.Contains("menu: PauseMenu", run.Screen);
             Assert.Contains("text: Resume", run.Screen);
+            Assert.DoesNotContain(run.Bridge, c => c.Contains("exit("));
             run.Do("tap ResumeButton", "frames 15");
             Assert.DoesNotContain("menu: PauseMenu", run.Screen);
             run.Do("tap PauseButton", "frames 15");

@@ -63,6 +63,7 @@ namespace Game.Tests
         {
             Run run = GameModePage(2).Do("tap KidsButton", "frames 10");
             Assert.Contains("box: Would you like to unlock Easy Mode?", run.Screen);
+            Assert.DoesNotContain("tracer--MenuManager--OpenMenu:", run.Log);
             Assert.DoesNotContain("tracer--MenuManager--OpenMenu:Levels", run.Log);
             run.Do("click Yes", "frames 10", "click OK", "frames 30", "tap level01", "frames 30");
             Assert.Contains(run.Log, l => l.StartsWith("Load level level01 Mode:Missions DifficultyKids"));
@@ -93,7 +94,11 @@ namespace Game.Tests
         public void Settings_AreSavedAndReadBackAfterARestart()
         {
             Run run = Menu().Do("tap SettingsButton", "frames 15", "tap SoundSwitch", "press VolumeUp", "frames 2", "release",
-                "tap SteeringHandSwitch", "drag SteeringTypeControl 40 0", "press SensitivityDown", "frames 2", "release", "tap QualityLow", "frames 20", "quit");
+                "tap SteeringHandSwitch", "drag SteeringTypeControl 40 0", "press SensitivityDown", "frames 2", "release", "tap QualityLow", "frames 20",
+                "tap QualityLow", "frames 20");
+            // The chosen quality stays marked when tapped again.
+            Assert.Contains("text: [Low]", run.Screen);
+            run.Do("quit");
 
             Run again = Menu(run.DataPath).Do("tap SettingsButton", "frames 15");
             Assert.Equal("0", again.Prefs["Sound"]);
@@ -109,6 +114,11 @@ namespace Game.Tests
             Assert.Contains("bar: SensitivityBar ####------", screen);
             Assert.Contains("text: [Low]", screen);
             Assert.DoesNotContain(screen, l => l == "text: [Medium]" || l == "text: [High]");
+
+            // The left hand mirrors the level's one-sided controls (throttle at the right, steering at the left for the right hand).
+            again.Do("tap SettingsBack", "frames 15", "tap PlayButton", "frames 15", "tap level01", "frames 40");
+            Assert.Contains("position (100.0,", again.Find("ThrottleLever"));
+            Assert.Contains("position (1090.0,", again.Find("SteerButtons"));
         }
 
         [Fact]

@@ -70,6 +70,11 @@ namespace Game.Tests
         {
             Run run = Menu().Do("tap GarageButton", "frames 30");
             Assert.Contains("garage car: Car1 paint (0.8, 0.8, 0.8)", run.Screen);
+            // The first page's dot is lit from the start; `<` back to the first car brings the list back to its page.
+            Assert.Equal("text: (*)", run.Screen.First(l => l.StartsWith("text: (")));
+            run.Do("tap GarageNext", "frames 40", "tap GaragePrevious", "frames 40");
+            Assert.Equal(640f, Vector(run, "GarageList/Parent")[0]);
+            Assert.Contains("garage car: Car1 paint (0.8, 0.8, 0.8)", run.Screen);
 
             run.Do("tap GarageNext", "frames 40");
             Assert.Contains("garage car: Car2 paint (0.8, 0.8, 0.8)", run.Screen);
@@ -78,7 +83,10 @@ namespace Game.Tests
 
             run.Do("drag UnlockCar2InGarage -400 0", "frames 60");
             Assert.Contains("garage car: Car3 paint (0.8, 0.8, 0.8)", run.Screen);
-            run.Do("tap GaragePrevious", "frames 40", "tap PaintButton", "frames 5");
+            // A tap on the first dot reaches it (the `<` beside it doesn't cover it).
+            run.Do("tap GarageListIndicator/Dot(Clone)", "frames 60");
+            Assert.Contains("garage car: Car1 paint (0.8, 0.8, 0.8)", run.Screen);
+            run.Do("tap GarageNext", "frames 40", "tap PaintButton", "frames 5");
             Assert.Contains("garage car: Car2 paint (1, 0, 0)", run.Screen);
             Assert.Equal("1", run.Prefs["Garage/Color/Car2"]);
 
