@@ -361,7 +361,7 @@ namespace Player
         }
 
         // One dot a page (lit on the page shown), with previous and next buttons.
-        static void MIndicator(Transform window, SlideList list, float y)
+        static ElementIndicator MIndicator(Transform window, SlideList list, float y)
         {
             var go = new GameObject(list.name + "Indicator") { layer = GuiLayer };
             go.transform.SetParent(window, false);
@@ -376,6 +376,7 @@ namespace Player
             indicator.indicatorModel = dot;
             indicator.buttonNext = MPageButton(list.name + "Next", go.transform, ">", 50f);
             indicator.buttonPrevius = MPageButton(list.name + "Previous", go.transform, "<", 50f);
+            return indicator;
         }
 
         // A paging button with a picture of its size: ElementIndicator places its buttons beside the dots by their renderers' bounds.

@@ -69,19 +69,9 @@ namespace Player
             slideList.gameObject.AddComponent<CurrentGarageVehicleTypeOnSlideListElementChangeCommand>();
             slideList.gameObject.AddComponent<RefreshCurrentGarageVehicleOnSlideListWhenItWasChangedOutside>().slideList = slideList;
 
-            var indicatorObject = new GameObject("GarageListIndicator") { layer = GuiLayer };
-            indicatorObject.transform.SetParent(window, false);
-            indicatorObject.transform.localPosition = new Vector3(0f, -280f, -1f);
-            var indicator = indicatorObject.AddComponent<ElementIndicator>();
-            indicator.slideList = slideList;
-            SwitchButton dot = MenuButton<SwitchButton>("Dot", indicatorObject.transform, 0f, 0f, null, 30f, 30f);
-            dot.buttonAnimationType = Button.ButtonAnimationType.None;
-            dot.stateOn = SpriteText("On", dot.transform, 0f, 0f, "(*)").gameObject;
-            dot.stateOff = SpriteText("Off", dot.transform, 0f, 0f, "( )").gameObject;
-            dot.gameObject.SetActive(false);
-            indicator.indicatorModel = dot;
-            indicator.buttonNext = garageManager.switchCarNextButton = MPageButton("GarageNext", indicatorObject.transform, ">", 60f);
-            indicator.buttonPrevius = garageManager.switchCarPreviousButton = MPageButton("GaragePrevious", indicatorObject.transform, "<", 60f);
+            ElementIndicator indicator = MIndicator(window, slideList, -280f);
+            garageManager.switchCarNextButton = indicator.buttonNext;
+            garageManager.switchCarPreviousButton = indicator.buttonPrevius;
 
             // The upgrade and paint buttons (clear of the list's touch blockers at its sides).
             MenuButton<Button>("UpgradeButton", window, 420f, 120f, "Upgrade", 180f).gameObject.AddComponent<UpgradeGarageVehicleCommand>();

@@ -125,7 +125,7 @@ namespace Game.Tests
         public void Messages_ShowAndGoAwayOnTime()
         {
             // The hint, when the coins do not buy a car: two seconds.
-            Run menu = Menu().Do("tap GarageButton", "frames 30", "tap GarageNext", "frames 30", "tap UnlockCar2InGarage", "frames 3");
+            Run menu = Menu().Do("tap GarageButton", "frames 30", "tap GarageListNext", "frames 30", "tap UnlockCar2InGarage", "frames 3");
             Assert.Contains("text: 金币不足", menu.Screen);
             menu.Do("frames 60");
             Assert.DoesNotContain("text: 金币不足", menu.Screen);

@@ -60,17 +60,17 @@ namespace Game.Tests
         [Fact]
         public void GarageUnlock_HintWhenTooFewVideoForCar9CoinsThroughTheUnlockMenu()
         {
-            Run run = Menu().Do("tap GarageButton", "frames 30", "tap GarageNext", "frames 30", "tap UnlockCar2InGarage", "frames 3");
+            Run run = Menu().Do("tap GarageButton", "frames 30", "tap GarageListNext", "frames 30", "tap UnlockCar2InGarage", "frames 3");
             Assert.Contains("text: 金币不足", run.Screen);
             Assert.DoesNotContain("menu: CommonCurrencyEnoughMenu", run.Screen);
 
-            run.Do("tap GarageNext", "frames 30", "tap GarageNext", "frames 30", "tap UnlockCar9InGarage", "frames 5");
+            run.Do("tap GarageListNext", "frames 30", "tap GarageListNext", "frames 30", "tap UnlockCar9InGarage", "frames 5");
             Assert.All(run.Prefs["LevelScores/Missions/Normal/Car9"].Split('|'), level => Assert.StartsWith("1:", level));
             Assert.Equal(0, Coins(run));
 
             run.Do("tap GarageBack", "frames 30", "tap ShopButton", "frames 30", "tap CoinsButton", "frames 30", "tap FreeCoinsButton", "frames 5",
                 "tap FreeCoinsButton", "frames 5", "tap ShopCurrencyBack", "frames 30", "tap ShopBack", "frames 30",
-                "tap GarageButton", "frames 30", "tap GarageNext", "frames 30", "tap UnlockCar2InGarage", "frames 30");
+                "tap GarageButton", "frames 30", "tap GarageListNext", "frames 30", "tap UnlockCar2InGarage", "frames 30");
             Assert.Contains("menu: CommonCurrencyEnoughMenu", run.Screen);
             Assert.Contains("text: 800", run.Screen);
             run.Do("tap UnlockCarButton", "frames 30");

@@ -26,7 +26,7 @@ namespace Game.Tests
         static Run Unlock(Run run, int steps, string car)
         {
             run.Do("tap GarageButton", "frames 30");
-            for (int i = 0; i < steps; i++) run.Do("tap GarageNext", "frames 20");
+            for (int i = 0; i < steps; i++) run.Do("tap GarageListNext", "frames 20");
             return run.Do("frames 10", "tap Unlock" + car + "InGarage", "frames 10", "tap GarageBack", "frames 30");
         }
 
@@ -72,11 +72,11 @@ namespace Game.Tests
             Assert.Contains("garage car: Car1 paint (0.8, 0.8, 0.8)", run.Screen);
             // The first page's dot is lit from the start; `<` back to the first car brings the list back to its page.
             Assert.Equal("text: (*)", run.Screen.First(l => l.StartsWith("text: (")));
-            run.Do("tap GarageNext", "frames 40", "tap GaragePrevious", "frames 40");
+            run.Do("tap GarageListNext", "frames 40", "tap GarageListPrevious", "frames 40");
             Assert.Equal(640f, Vector(run, "GarageList/Parent")[0]);
             Assert.Contains("garage car: Car1 paint (0.8, 0.8, 0.8)", run.Screen);
 
-            run.Do("tap GarageNext", "frames 40");
+            run.Do("tap GarageListNext", "frames 40");
             Assert.Contains("garage car: Car2 paint (0.8, 0.8, 0.8)", run.Screen);
             // The list's page names the car shown.
             Assert.Contains("text: Car2", run.Screen);
@@ -86,7 +86,7 @@ namespace Game.Tests
             // A tap on the first dot reaches it (the `<` beside it doesn't cover it).
             run.Do("tap GarageListIndicator/Dot(Clone)", "frames 60");
             Assert.Contains("garage car: Car1 paint (0.8, 0.8, 0.8)", run.Screen);
-            run.Do("tap GarageNext", "frames 40", "tap PaintButton", "frames 5");
+            run.Do("tap GarageListNext", "frames 40", "tap PaintButton", "frames 5");
             Assert.Contains("garage car: Car2 paint (1, 0, 0)", run.Screen);
             Assert.Equal("1", run.Prefs["Garage/Color/Car2"]);
 
@@ -123,7 +123,7 @@ namespace Game.Tests
             Assert.InRange(dragged, 10f, 70f);
             Assert.Equal(-1.5f, turn(10), 1);
 
-            run.Do("tap GarageNext", "frames 30");
+            run.Do("tap GarageListNext", "frames 30");
             Assert.Contains("garage camera: zoom -6.5", run.Screen);
         }
 
