@@ -14,7 +14,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// Jobs J2-J10: the plugin manager from the program's start, against the config server's stand-in
-    /// (stubs/server on 127.0.0.1:8765, started by .ci/run).
+    /// (stubs/server on 127.0.0.1:8765, started by Run).
     /// </summary>
     public class PluginManagerTests
     {

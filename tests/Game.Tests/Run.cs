@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.Loader;
 using Xunit;
@@ -31,6 +33,29 @@ namespace Game.Tests
             {
                 if (!Own.Contains(name.Name)) return null;
                 return LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll"));
+            }
+        }
+
+        /// <summary>
+        /// The config server's stand-in (stubs/server) on 127.0.0.1:8765, started once for the whole run with the
+        /// README's command, from the checkout root, and stopped when the run ends.
+        /// </summary>
+        static Run()
+        {
+            var start = new ProcessStartInfo("python3", "-m http.server 8765 --bind 127.0.0.1 --directory stubs/server --cgi")
+            {
+                WorkingDirectory = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../..")),
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            Process server = Process.Start(start);
+            server.BeginOutputReadLine();
+            server.BeginErrorReadLine();
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => server.Kill();
+            for (int i = 0; i < 50; i++)
+            {
+                try { new TcpClient("127.0.0.1", 8765).Dispose(); return; }
+                catch (SocketException) { System.Threading.Thread.Sleep(100); }
             }
         }
 
