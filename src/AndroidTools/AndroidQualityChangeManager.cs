@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Performance;
 
@@ -149,8 +150,9 @@ namespace AndroidTools
         {
             float result = startValue;
             // An empty or unparsable parameter leaves the built-in default in place.
-            if (PluginManager.GetRemoteParameter(parameterName) != string.Empty)
-                float.TryParse(PluginManager.GetRemoteParameter(parameterName), out result);
+            float parsed;
+            if (PluginManager.GetRemoteParameter(parameterName) != string.Empty && float.TryParse(PluginManager.GetRemoteParameter(parameterName), NumberStyles.Float, CultureInfo.InvariantCulture, out parsed))
+                result = parsed;
 
             return result;
         }
