@@ -367,6 +367,8 @@ public class AnimMaster : MonoBehaviour
     {
         if (waitOnStart)
             yield return new WaitForSeconds(wait);
+        if (ObjectIsNull(ID, go))
+            yield break;
 
         float startTime = Time.realtimeSinceStartup;
         Vector3 fromPos = go.transform.position;
@@ -390,7 +392,7 @@ public class AnimMaster : MonoBehaviour
         if (!ObjectIsNull(ID, go) && !Interrupt(ID) && !waitOnStart)
             yield return new WaitForSeconds(wait);
 
-        if (usedID.Contains(ID))
+        if (usedID.Contains(ID) && !ObjectIsNull(ID, go))
         {
             go.transform.position = Vector3.Lerp(fromPos, toPos, 1f);
             usedID.Remove(ID);
