@@ -3,9 +3,10 @@ using UnityEngine;
 
 
 /// <summary>
-/// Preview entry handed to OnPresentationPreviewResults; it has no [Serializable], so JsonUtility
-/// may leave list entries unfilled.
+/// Preview entry handed to OnPresentationPreviewResults; it is [Serializable], so JsonUtility
+/// fills the list entries.
 /// </summary>
+[Serializable]
 public class AppOnboardPresentationPreview
 {
     public uint   presentationId;
@@ -325,6 +326,12 @@ public class AppOnboard: MonoBehaviour
     // Awake() gets invoked whether the script-instance is enabled or not
     void Awake()
     {
+        if (instance != null && instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
+        instance = this;
         // Native callbacks find this object by this exact name, so renaming it stops messages from
         // arriving.
         name = "__AppOnboard_bridge";
