@@ -79,6 +79,8 @@ public class AutoAdvertMenu : MonoBehaviour
         {
             // delayCoroutine is only assigned once an advert has started.
             StopCoroutine(delayCoroutine);
+            adInProgress = false;
+            MenuManager.Instance.CloseMenu(autoAdvertPopupName);
         }
         // StartRunning has already unsubscribed itself, so after this the interval never restarts
         // in this scene.
@@ -179,6 +181,7 @@ public class AutoAdvertMenu : MonoBehaviour
 		VideoAdRequest.VideoAdCycleFailed -= HandleVideoAdCycleFailed;
 		VideoAdRequest.VideoAdCycleCanceled -= HandleVideoAdCycleCanceled;
 		VideoAdRequest.VideoAdCycleCompleted -= HandleVideoAdCycleCompleted;
+		adInProgress = false;
 		MenuManager.Instance.CloseMenu(autoAdvertPopupName);
 	}
 	
@@ -188,6 +191,7 @@ public class AutoAdvertMenu : MonoBehaviour
 		VideoAdRequest.VideoAdCycleFailed -= HandleVideoAdCycleFailed;
 		VideoAdRequest.VideoAdCycleCanceled -= HandleVideoAdCycleCanceled;
 		VideoAdRequest.VideoAdCycleCompleted -= HandleVideoAdCycleCompleted;
+		adInProgress = false;
 		MenuManager.Instance.CloseMenu(autoAdvertPopupName);
 	}
 	
