@@ -120,16 +120,22 @@ public class BarProgress : MonoBehaviour
                         // applies.
                         currentZone = i - 1;
                         currentColor = colorZones[i - 1].color;
-                        zone = i;
-                        OnZoneChanged(zone);
+                        if (zone != i)
+                        {
+                            zone = i;
+                            OnZoneChanged(zone);
+                        }
                         break;
                     }
                     else if (i == colorZones.Length - 1)
                     {
                         currentZone = i;
                         currentColor = colorZones[i].color;
-                        zone = i + 1;
-                        OnZoneChanged(zone);
+                        if (zone != i + 1)
+                        {
+                            zone = i + 1;
+                            OnZoneChanged(zone);
+                        }
                         break;
                     }
                 }
@@ -145,6 +151,13 @@ public class BarProgress : MonoBehaviour
                         zone = i + 1;
                         OnZoneChanged(zone);
                         break;
+                    }
+                    else if (i == 0)
+                    {
+                        currentZone = 0;
+                        currentColor = defaultColor;
+                        zone = 0;
+                        OnZoneChanged(zone);
                     }
                 }
             }
