@@ -150,8 +150,8 @@ public class Button : GUIMember
 
 	private void Update()
 	{
-		// The P key acts as a release on every button, raising ButtonUp without a prior down.
-		if (Input.GetKeyDown(KeyCode.P))
+		// The P key acts as a release on a button that is currently held down.
+		if (buttonState == ButtonState.Down && Input.GetKeyDown(KeyCode.P))
 		{
 			buttonState = ButtonState.Up;
 			AnimateUp();

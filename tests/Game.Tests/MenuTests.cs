@@ -39,7 +39,12 @@ namespace Game.Tests
         [Fact]
         public void Tap_GoesThroughTheTouchLayerToTheButtonsCommand()
         {
-            Run run = Menu().Do("tap SettingsButton", "frames 15");
+            // The P key lets go of a held button only: in the menu it fires none.
+            Run run = Menu().Do("key P", "frames 15");
+            Assert.Empty(run.Urls);
+            Assert.DoesNotContain("killer--ButtonCommand--HandlePressed", run.Log);
+
+            run.Do("tap SettingsButton", "frames 15");
             Assert.Contains("killer--ButtonCommand--HandlePressed", run.Log);
             Assert.Contains("menu: Settings", run.Screen);
             Assert.DoesNotContain("menu: Play", run.Screen);
