@@ -140,9 +140,8 @@ public class Car : Vehicle
 	{
 		get
 		{
-			// The getter returns autoReverse while the setter stores its negation, so reading back
-			// after setting gives the opposite of what was set.
-			return Drivetrain.autoReverse;
+			// The setter stores the negation in autoReverse, so the getter negates it back.
+			return !Drivetrain.autoReverse;
 		}
 		set
 		{
