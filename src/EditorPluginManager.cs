@@ -326,7 +326,7 @@ public class EditorPluginManager : PlatformPluginManager
 		}
 		
 		//--- more games
-		if(!providers.ContainsKey("MG")) 
+		if(providers.ContainsKey("MG")) 
 		{
 			providers["MG"].Initialize(transform, null);
 			(providers["MG"] as IAdsProvider).EndOfAdEvent += EndOfAd;
