@@ -80,7 +80,7 @@ public class ElementsBar : MonoBehaviour {
 		}
 		if(elementCount > currentCount)
 		{
-			for (int i = 0; i < (elementCount - currentCount); i++) {
+			for (int i = 0; i < (elementCount - Mathf.Max(currentCount, 1)); i++) {
 				// Copies the first child renderer, so the bar needs at least one child to act as
 				// the template.
 				GameObject newObj = (GameObject)Object.Instantiate(templateRenderer.gameObject);
