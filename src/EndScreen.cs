@@ -266,13 +266,17 @@ public class EndScreen : MonoBehaviour
 
     IEnumerator AnimateSuccess()
     {
+        Coroutine starsRoutine = null;
         if (starsVisualization == null)
-            StartCoroutine("AnimateStars");
+            starsRoutine = StartCoroutine("AnimateStars");
         else
             StartCoroutine("AnimateMedal");
 
         int score = GameManager.Instance.Score.finalScore;
         yield return StartCoroutine(AnimateText(0f, score, timeScoreFont, TextUtils.IntFormater, textAnimationTime));
+
+        if (starsRoutine != null)
+            yield return starsRoutine;
     }
 
     IEnumerator AnimateFail()

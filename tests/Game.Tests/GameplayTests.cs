@@ -182,6 +182,8 @@ namespace Game.Tests
             Assert.Contains("text: 00:07.83", screen);
             Assert.Contains("text: 2553", screen);
             Assert.Equal(3, screen.Count(l => l == "text: *"));
+            // The sound after the third star's, once the stars are all shown.
+            Assert.Contains("star4", SupportTests.Played(run));
             Assert.Contains("text: Next", screen);
             Assert.Contains(run.Log, l => l.Contains("NOT IMPLEMENTED FOR EDITOR"));
             Assert.StartsWith("3:3:2553:7.8333273|1:0:0:0|0:0:0:0", run.Prefs["LevelScores/Missions/Normal/Car1"]);

@@ -29,7 +29,7 @@ namespace Game.Tests
             return (Type)typeof(Run).GetField("host", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(run);
         }
 
-        static List<string> Played(Run run)
+        internal static List<string> Played(Run run)
         {
             return (List<string>)Host(run).GetField("PlayedSounds").GetValue(null);
         }
