@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 using AudienceNetwork;
 using UnityEngine;
 
@@ -15,11 +16,11 @@ public class FANProvider : MonoBehaviour, IProvider, IAdsProvider, IBannerProvid
 		}
 		// TryParse writes 0 to the field on failure, so the 30-second default has to be reassigned
 		// here rather than relying on the field initializer.
-		if (!float.TryParse(PluginManager.GetRemoteParameter("PM_FAN_INTER_DELAY"), out this.InterstitialDelay))
+		if (!float.TryParse(PluginManager.GetRemoteParameter("PM_FAN_INTER_DELAY"), NumberStyles.Float, CultureInfo.InvariantCulture, out this.InterstitialDelay))
 		{
 			this.InterstitialDelay = 30f;
 		}
-		if (!float.TryParse(PluginManager.GetRemoteParameter("PM_FAN_BANNER_DELAY"), out this.bannerDelay))
+		if (!float.TryParse(PluginManager.GetRemoteParameter("PM_FAN_BANNER_DELAY"), NumberStyles.Float, CultureInfo.InvariantCulture, out this.bannerDelay))
 		{
 			this.bannerDelay = 30f;
 		}
@@ -372,6 +373,7 @@ public class FANProvider : MonoBehaviour, IProvider, IAdsProvider, IBannerProvid
 			{
 				this.bannerAd.Dispose();
 				this.tryShowBanner = false;
+				this.bannerShouldBeDestroyed = false;
 				if (PM.Utils.PMLogger.DEBUG)
 				{
 					Debug.Log("FAN: Ad view failed to load with error: " + error);
