@@ -57,8 +57,8 @@ namespace Garage
 				{
 					serializableParameters.currentColorID = value;
 
-					// Color ID 0 means the default color. Otherwise only the garage material takes
-					// the list color, and the gameplay material keeps defaultColor.
+					// Color ID 0 means the default color. Otherwise both the garage and gameplay
+					// materials take the list color.
 					if( serializableParameters.currentColorID == 0 )
 					{
 						if( bodyworkGarage )
@@ -80,7 +80,7 @@ namespace Garage
 
 						if( bodyworkGameplay )
 						{
-							bodyworkGameplay.color = defaultColor;
+							bodyworkGameplay.color = GarageColorsList.Instance.GetColor( serializableParameters.currentColorID );
 						}
 					}
 				}
