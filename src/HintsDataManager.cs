@@ -48,12 +48,12 @@ public class HintsDataManager : XMLResourcesDataManager
     }
 
     /// <summary>
-    /// A null, empty or too short list gives the error hint. The check does not reject a negative
+    /// A null, empty or too short list gives the error hint. The check also rejects a negative
     /// index.
     /// </summary>
     public Hint GetHint(string[] hints, int hintIndex)
     {
-        if (hints != null && hints.Length > 0 && hints.Length > hintIndex)
+        if (hints != null && hints.Length > 0 && hintIndex >= 0 && hints.Length > hintIndex)
         {
             return new Hint(hintIndex, hints[hintIndex]);
         }
