@@ -170,6 +170,10 @@ public class IAPCondition : ButtonConditionAsync {
     void HandleStoreManagerInstanceInAppPurchuaseFail(string obj)
     {
         ChangeStoreHandlersAttachment(false);
+        if (itemID == IAPItemID.iap_unlimited_ads)
+        {
+            StoreManager.Instance.SetCurrencyCount(StoreManager.Instance.CurrencyCount + 100);
+        }
         OnConditionFailedEvent();
     }
 
