@@ -22,6 +22,7 @@ public class LoadSceneOnStart : MonoBehaviour
         else {
             // Restores normal time in case the last scene left it paused.
             Time.timeScale = 1.0f;
+            UnitySceneManager.LoadUnityScene(sceneName);
         }
         yield return null;
     }
