@@ -299,12 +299,13 @@ public class MenuManagerPMGUI
         // If the current is valid, close it:
         if (CurrentMenu != null) {
             ReverseAnimationEdge(CurrentMenu.gameObjectAnimation);
-            // The window passed is still CurrentMenu at this call, so CloseMenu goes back in
-            // history rather than only closing it.
-            CloseMenu(CurrentMenu, animate);
+            // The current is cleared before the call, so CloseMenu only closes the window and
+            // leaves the history as it is.
+            var current = CurrentMenu;
 
             // Set the current window to null, since there will be no current:
             CurrentMenu = null;
+            CloseMenu(current, animate);
         }
     }
 
@@ -361,10 +362,11 @@ public class MenuManagerPMGUI
             // Else if there exists a current menu, close it and clear the cycle
             menuCycle.Remove(CurrentMenu);
 
-            CloseMenu(CurrentMenu, animate);
+            var current = CurrentMenu;
 
             // Set the current to null, since there isn't anything in the cycle:
             CurrentMenu = null;
+            CloseMenu(current, animate);
         }
     }
 
