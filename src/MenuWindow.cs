@@ -286,11 +286,21 @@ public class MenuWindow : MenuElement
 		obj.AnimationFinished -= HandleChildAnimation;
 		childAnimationCounter++;
 		
-		if( childAnimationCounter == childElements.Count )
+		if( childAnimationCounter == CountPlayableChildren() )
 		{
 			isAnimatingChildren = false;
 			OnChildrenAnimationsFinished();
 		}
+	}
+	
+	private int CountPlayableChildren()
+	{
+		int count = 0;
+		for( int i = 0; i < childElements.Count; i++ )
+		{
+			if( childElements[ i ].IsAnimationPlayable ) count++;
+		}
+		return count;
 	}
 	
 	//##############################################################################
@@ -341,6 +351,15 @@ public class MenuWindow : MenuElement
 				// In sequential mode the children are rewound to their start and wait there until
 				// the main animation finishes.
 				RewindChildrenAnimation( false );
+				
+				// Without a main animation there is nothing to wait for, so the children play now.
+				if( !IsAnimationPlayable )
+				{
+					IsAnimating = true;
+					SetAnimationTouchDetectionState( false );
+					ChildrenAnimationsFinished += HandleChildrenOpenAnimationFinished;
+					PlayChildrenAnimations( false );
+				}
 			}
 		}
 	}
@@ -452,6 +471,10 @@ public class MenuWindow : MenuElement
 				gameObjectAnimation.AnimationFinished += HandleMainAnimationCloseFinished;
 				gameObjectAnimation.PlayReverse();
 			}
+			else if( !isAnimatingChildren )
+			{
+				CloseAnimationFinished();
+			}
 		}
 	}
 	
@@ -524,11 +547,13 @@ public class MenuWindow : MenuElement
 			if( CurrentMenuState == MenuState.Opening )
 			{
 				gameObjectAnimation.AnimationFinished -= HandleMainOpeningAnimationFinished;
+				ChildrenAnimationsFinished -= HandleChildrenOpenAnimationFinished;
 				OnFinishedOpening();
 			}
 			else if( CurrentMenuState == MenuState.Closing )
 			{
 				gameObjectAnimation.AnimationFinished -= HandleMainAnimationCloseFinished;
+				ChildrenAnimationsFinished -= HandleChildrenAnimationsFinished;
 				OnFinishedClosing();
 			}
 		}
