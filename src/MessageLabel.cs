@@ -101,11 +101,12 @@ public class MessageLabel : MonoBehaviour
 	public void StartAnimation(float duration, float animationTime, MessageDisplayManager.Message message)
 	{
 		this.message = message;
-		label.GetComponent<MeshRenderer>().enabled = true;
+		Label.GetComponent<MeshRenderer>().enabled = true;
 		transform.position = message.position;
 		Label.text = message.text;
 		SetIconPlacement();
-		// Started by name so that StopCoroutine("DisplayMessageFor") can stop it.
+		// StopAllCoroutines also halts the nested scale and wait coroutines of a previous message.
+		StopAllCoroutines();
 		StartCoroutine("DisplayMessageFor", new float[]{ animationTime, duration });
 	}
 	
@@ -114,7 +115,7 @@ public class MessageLabel : MonoBehaviour
 		// Fires the finished event even when no animation is running. Before the first
 		// StartAnimation, message is still null.
 		OnAnimationFinished(message);
-		StopCoroutine("DisplayMessageFor");
+		StopAllCoroutines();
 		label.GetComponent<MeshRenderer>().enabled = false;
 		HideAllIcons();
 	}
