@@ -186,11 +186,13 @@ namespace PM.MoreGames
         }
 
         /// <summary>
-        /// Runs one cycle: fetch at most one banner, show or slide it in, then wait for the refresh
-        /// time or a click. It does not loop by itself.
+        /// Repeats cycles: fetch at most one banner, show or slide it in, then wait for the refresh
+        /// time or a click. It loops until stopped.
         /// </summary>
         IEnumerator MainLoop()
         {
+            while (true)
+            {
             if (apps.Count > 0)
             {
                 isWaitingForBannerToLoad = true;		
@@ -215,6 +217,7 @@ namespace PM.MoreGames
 
             waitBeforeLoadNextBanner = WaitBeforeLoadNextBanner();
             yield return StartCoroutine(waitBeforeLoadNextBanner);
+            }
         }
 
         /// <summary>
