@@ -344,7 +344,7 @@ namespace PM.MoreGames {
 		/// Setting the list back to null makes the next ShowMoreGames call LoadApps again.
 		/// </summary>
 		void RemoveAppIcons(){
-			if (appIconsCreated == null || appIconsCreated.Count == 0) {
+			if (appIconsCreated == null) {
 				return;
 			}
 			//jusr destroy app game objects
@@ -591,7 +591,7 @@ namespace PM.MoreGames {
 
 		void OnInstalledAppsUpdated(){
 			if(PMLogger.DEBUG) PMLogger.Log("OnInstalledAppsUpdated", this);
-			if (!AMMoreGamecCanvas.enabled) {
+			if (!AMMoreGamecCanvas.enabled || appIconsCreated == null) {
 				return;
 			}
 			//Check appIconsCreated & update installed apps if needed
