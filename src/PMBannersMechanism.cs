@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using PM.Utils;
 
 /// <summary>
@@ -81,14 +82,14 @@ public class PMBannersMechanism : MonoBehaviour
     private void SetConfiguration() {
         if (PluginManager.GetRemoteParameter("PM_BANNER_TRY_AGAIN_TIME") != string.Empty)
         {
-            if (!float.TryParse(PluginManager.GetRemoteParameter("PM_BANNER_TRY_AGAIN_TIME"), out tryAgainBannerTime))
+            if (!float.TryParse(PluginManager.GetRemoteParameter("PM_BANNER_TRY_AGAIN_TIME"), NumberStyles.Float, CultureInfo.InvariantCulture, out tryAgainBannerTime))
             {
                 tryAgainBannerTime = 0.75f;
             }
         }
         if (PluginManager.GetRemoteParameter("PM_BANNER_SEQUENCE_DELAY") != string.Empty)
         {
-            if (!float.TryParse(PluginManager.GetRemoteParameter("PM_BANNER_SEQUENCE_DELAY"), out sequenceDelay))
+            if (!float.TryParse(PluginManager.GetRemoteParameter("PM_BANNER_SEQUENCE_DELAY"), NumberStyles.Float, CultureInfo.InvariantCulture, out sequenceDelay))
             {
                 sequenceDelay = 0.0f;
             }
@@ -190,6 +191,10 @@ public class PMBannersMechanism : MonoBehaviour
             // Priorities are re-sorted on every request before the next ad is taken.
             bannerSequences[variant].SortByPriorities();
             var banner = bannerSequences[variant].GetNextAd();
+            if (banner != null)
+            {
+                TryShowBanner(banner, position);
+            }
         }
     }
 
@@ -393,7 +398,7 @@ public class PMBannersMechanism : MonoBehaviour
                     PMLogger.Log("BANNER SHOWED " + banner.Name);
                 }
                 banner.AdShowed();
-                isBannerShowed = false;
+                isBannerShowed = true;
                 actualBanner = banner;
                 BannerShow(actualBanner.Name);
                 PMActivityTracker.StartTrackPluginActivityAndGetId(PMActivityType.show_banner, actualBanner.Name);
@@ -416,7 +421,7 @@ public class PMBannersMechanism : MonoBehaviour
                 return false;
             }
             banner.AdShowed();
-            isBannerShowed = false;
+            isBannerShowed = true;
             actualBanner = banner;
             PMActivityTracker.StartTrackPluginActivityAndGetId(PMActivityType.show_banner, actualBanner.Name);
 
@@ -434,7 +439,7 @@ public class PMBannersMechanism : MonoBehaviour
             return false;
         }
         banner.AdShowed();
-        isBannerShowed = false;
+        isBannerShowed = true;
         actualBanner = banner;
         PMActivityTracker.StartTrackPluginActivityAndGetId(PMActivityType.show_banner, actualBanner.Name);
 
