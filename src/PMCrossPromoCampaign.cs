@@ -165,7 +165,7 @@ public class PMCrossPromoCampaign {
 						
 						// link do applications
 						if ( appDictionary.Count > 7 ) {
-							if ( null == trackerDomain + appDictionary[7] ) {
+							if ( null != appDictionary[7] ) {
 								app.link = trackerDomain + appDictionary[7].ToString();
 							} else {
 								app.link = null;
