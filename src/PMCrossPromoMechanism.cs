@@ -1106,6 +1106,15 @@ public class PMCrossPromoMechanism : MonoBehaviour
 					{
 						this.OnDownloadBannerFail(location, onlyCache);
 					}
+					else
+					{
+						this.showingBanner = false;
+						if (this.hideBanner)
+						{
+							this.hideBanner = false;
+							this.crossPromoObj.HideBanner();
+						}
+					}
 				}
 				else if (type == PMCrossPromoCreativeType.screen_ad)
 				{
@@ -1128,6 +1137,15 @@ public class PMCrossPromoMechanism : MonoBehaviour
 				if (!reload)
 				{
 					this.OnDownloadBannerFail(location, onlyCache);
+				}
+				else
+				{
+					this.showingBanner = false;
+					if (this.hideBanner)
+					{
+						this.hideBanner = false;
+						this.crossPromoObj.HideBanner();
+					}
 				}
 			}
 			else if (type == PMCrossPromoCreativeType.screen_ad)
