@@ -500,7 +500,7 @@ public class PMCrossPromoObject : MonoBehaviour
         }
         else
         {
-            setyPref = pmCamera.ScreenToWorldPoint(new Vector3( Screen.height*0.95f, Screen.height - Screen.height*0.05f));
+            setyPref = pmCamera.ScreenToWorldPoint(new Vector3( Screen.width*0.95f, Screen.height - Screen.height*0.05f));
         }
         
         // The z captured in Initialize keeps the close button at its prefab depth relative to the
@@ -616,6 +616,10 @@ public class PMCrossPromoObject : MonoBehaviour
         // still records a new impression.
         if (!isDisplayed || isReload)
         {
+            if (isDisplayed && getItCollider.gameObject.GetComponent<Renderer>().material.mainTexture != tex)
+            {
+                ClearMemory();
+            }
             if (!isReload)
             {
                 PMCameraControler.EnableValvitixCamera();
