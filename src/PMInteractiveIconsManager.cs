@@ -598,7 +598,7 @@ public class PMInteractiveIconsManager : MonoBehaviour
 
 	/// <summary>
 	/// Repositioning can change an icon's Id, so the dictionary is rebuilt and keyed by each icon's
-	/// current Id. Afterwards every registered icon counts as in use. Scene icons keep their place.
+	/// current Id. Afterwards only icons that were in use still count as in use. Scene icons keep their place.
 	/// </summary>
 	public void RepositionScreenIcons ()
 	{
@@ -606,17 +606,21 @@ public class PMInteractiveIconsManager : MonoBehaviour
 			PM.Utils.PMLogger.Log ("RepositionScreenIcons", this);
 		if (usedIconsDict.Count > 0) {
             Dictionary<int, IInteractiveIcon> tmp = new Dictionary<int, IInteractiveIcon>(usedIconsDict.Count);
+            HashSet<int> tmpUsed = new HashSet<int>();
 			foreach (KeyValuePair<int, IInteractiveIcon> pair in usedIconsDict) {
                 if (!pair.Value.IsSceneIcon)
                     pair.Value.RepositionIcon(screenResolution);
                 tmp.Add (pair.Value.Id, pair.Value);
+                if (usedIcons.Contains (pair.Key))
+                    tmpUsed.Add (pair.Value.Id);
 			}
 			usedIconsDict.Clear ();
 			// we have to change a value string because id of icon is now calculated exactly like before resizing screen
 			// so we can't find icon - it needs reseting
             usedIconsDict = tmp;
 
-            RefreshUsedIconsSet();
+            usedIcons.Clear ();
+            usedIcons.UnionWith (tmpUsed);
 		}
 		
 		// The resolution is stored only after repositioning, so RepositionIcon gets the size from
