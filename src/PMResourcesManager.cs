@@ -207,7 +207,11 @@ public class PMResourcesManager : MonoBehaviour {
 
     private void clearStandardResources()
     {
-        // Assumes resources was already created by an earlier lookup or load.
+        // Creates resources if no earlier lookup or load did.
+        if(resources == null)
+        {
+            resources = new Dictionary<string, Texture2D>();
+        }
         foreach(var temp in resources)
         {
 			if (!resourcesFromAssets.Contains(temp.Value))
@@ -224,6 +228,10 @@ public class PMResourcesManager : MonoBehaviour {
 
     private void clearBubbleResources()
     {
+        if(bubbleIcons == null)
+        {
+            bubbleIcons = new Dictionary<string, Texture2D>();
+        }
         foreach(var temp in bubbleIcons)
         {
 			if (!resourcesFromAssets.Contains(temp.Value))
