@@ -236,7 +236,14 @@ public class PMRewardForCode : MonoBehaviour
                     }
                     else
                     {
-                        OnFailToSendProfile("UNDEFINED ERROR");
+                        if (dict.ContainsKey("datapoint"))
+                        {
+                            OnSendProfileSuccess(dict["datapoint"].ToString());
+                        }
+                        else
+                        {
+                            OnFailToSendProfile("UNDEFINED ERROR");
+                        }
                     }
                 }
                 else
