@@ -79,7 +79,7 @@ public class PadController : MonoBehaviour
 		}
 		
 		mPadName = Input.GetJoystickNames ();
-		mActivePadCount = mPadName.Length;
+		mActivePadCount = Mathf.Min (mPadName.Length, mMAXCONTROLLERS);
 		
 		
 		
