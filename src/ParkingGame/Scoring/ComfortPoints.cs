@@ -393,6 +393,9 @@ namespace ParkingGame.Scoring
 			HeadLights = false;
 			HeadLightsBonusGranted = false;
 
+			Wipers = false;
+			WipersBonusGranted = false;
+
 			// Because the cooldown check compares against this value, no crash is counted until
 			// ElapsedTime reaches nextPenalityTimeForCrash. With the default of 2, that means 2
 			// seconds into the drive.
