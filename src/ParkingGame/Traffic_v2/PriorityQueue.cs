@@ -64,7 +64,7 @@ namespace ParkingGame.Traffic_v2
 		{
 			// Sifts down every node from the last to the root; leaves need no sift, but calling
 			// Heapify on them is harmless.
-			for (int i = (heap.Count - 1); i > 0; i--)
+			for (int i = (heap.Count - 1); i >= 0; i--)
 			  Heapify(i + 1);
 		}
 
