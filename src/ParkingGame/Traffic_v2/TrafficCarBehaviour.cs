@@ -380,7 +380,7 @@ namespace ParkingGame.Traffic_v2 {
 									Route[pointNumber].cachedGlobalPosition,
 									Route[pointNumber + 1].cachedGlobalPosition,
 									Route[pointNumber].cachedGlobalPosition + Route[pointNumber + 1].curvePoint2,
-									Route[pointNumber + 1].position + Route[pointNumber + 1].curvePoint1,
+									Route[pointNumber + 1].cachedGlobalPosition + Route[pointNumber + 1].curvePoint1,
 									t - pointNumber);
 								break;
 						}
