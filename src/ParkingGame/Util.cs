@@ -25,7 +25,7 @@ namespace ParkingGame
 		public static int TimeStamp() {
 			DateTime t1 = DateTime.Now;
 			DateTime t2 = new DateTime(1970, 1, 1);
-			return (int)(t1 - t2.ToLocalTime()).TotalMilliseconds;
+			return (int)((long)(t1 - t2.ToLocalTime()).TotalMilliseconds % int.MaxValue);
 		}
 		/// <summary>
 		/// Record-separator control character placed between colour components by ColorToString and
@@ -180,7 +180,7 @@ namespace ParkingGame
 			foreach(Transform ch in t)
 				ret.AddRange(GetComponentsInChildrenRecursively<T>(ch));
 
-			return ret;
+			return ret.Distinct().ToList();
 		}
 
 		public static Mesh PrepareMesh(float meshWidth, float meshHeight) {
@@ -600,9 +600,9 @@ namespace ParkingGame
 				float mode = material.GetFloat("_Mode");
 				// _Mode is stored as a float, hence the 0.1 tolerance. Materials without _Mode
 				// keep their render queue.
-				if (Math.Abs(mode - 1) < 0.1 || Math.Abs(mode - 3) < 0.1 )
+				if (Math.Abs(mode - 2) < 0.1 || Math.Abs(mode - 3) < 0.1 )
 					material.renderQueue = 3000; //transparent queue
-				else if (Math.Abs(mode - 2) < 0.1 )
+				else if (Math.Abs(mode - 1) < 0.1 )
 					material.renderQueue = 2450; //transparent cutout queue
 				else
 					material.renderQueue = 2000; //opaque queue
