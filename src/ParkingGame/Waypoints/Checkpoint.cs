@@ -175,12 +175,15 @@ namespace ParkingGame.Waypoints
                     checkpointTimeLeft = checkpointTime - (GameManager.Instance.ElapsedTime - checkpointTimeStart);
                     //setovanje teksta i boje u zavisnosti od preostalog vremena
 
-                    if (CheckPointCounter.instance != null && timer != null)
+                    if (CheckPointCounter.instance != null)
                     {
                         // tmpCheckpoint holds the checkpoint time taken in Start, so the 3-2-1
                         // thresholds are thirds of that value.
                         string txt = SetTextBasedOnTime(tmpCheckpoint);
-                        timer.text = string.Empty;
+                        if (timer != null)
+                        {
+                            timer.text = string.Empty;
+                        }
                         // The text and color are only pushed to the counter when the displayed
                         // digit changes, not on every frame.
                         if (counter.GetText() != txt)
@@ -350,7 +353,7 @@ namespace ParkingGame.Waypoints
                 {
                     IsInFinishZone = false;
                 }
-                if (timer.text == goText)
+                if (timer != null && timer.text == goText)
                 {
                     timer.text = string.Empty;
                 }
