@@ -82,7 +82,10 @@ namespace ParkingGame.Waypoints
 			// If the vehicle already exists, the load events have passed. Otherwise set up the
 			// text once the level and the vehicle are loaded.
 			if (GameManager.Instance.Vehicle != null)
+			{
 				this.InitTextObject();
+				this.HandleVehicleLoaded();
+			}
 			else
 			{
 				GameManager.Instance.LevelLoaded += this.LevelLoaded;
@@ -443,6 +446,7 @@ namespace ParkingGame.Waypoints
 					}
 					waypointVisualInstance.Visibility = visibility;
 					vehiclePlacement.SetActive(true);
+					truckPlacement.SetActive(true);
 				}
 			}
 		}
