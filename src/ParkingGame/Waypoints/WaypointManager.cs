@@ -187,12 +187,14 @@ namespace ParkingGame.Waypoints
                 if(activePoint != Instance.ActiveWaypoint)
                 {
                     activePoint = Instance.ActiveWaypoint;
+                    nextPoint = null;
                     if(Waypoints.Count > Instance.ActiveWaypointIndex+1)
                     {
                         nextPoint = Waypoints[Instance.ActiveWaypointIndex+1];
                     }
                     prevDist = dist;
-                    prevNextDist = Vector3.Distance(playerObj.transform.position, nextPoint.transform.position);
+                    if(nextPoint != null)
+                        prevNextDist = Vector3.Distance(playerObj.transform.position, nextPoint.transform.position);
                 }
                 
                 if (dist-prevDist > 0.01f)
@@ -384,7 +386,7 @@ namespace ParkingGame.Waypoints
             // Also stops the skip check, which restarts only on the next level load.
             StopAllCoroutines();
             
-            var activeSet = GetNextWaypointsSet(ActiveWaypointIndex);
+            var activeSet = GetNextWaypointsSet(ActiveWaypointIndex) ?? new Waypoint[0];
             
             for(i = 0; i < Waypoints.Count; i++)
             {
