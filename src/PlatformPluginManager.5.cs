@@ -482,7 +482,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
     #region Backup XML
     protected bool CanUseBackupXmlServer()
     {
-        return PluginManager.GetLocalParameter("disable_backup_xml").ToUpper() != "FALSE";
+        return PluginManager.GetLocalParameter("disable_backup_xml").ToUpper() != "TRUE";
     }
     protected string GetBackupXmlServer()
     {
