@@ -377,12 +377,12 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 
 		            if (config.ContainsKey("ADS_CAMPAIGN_" + selectedTier + "_"+tDeviceClass))
 		            {
-		                campaign = "ADS_CAMPAIGN_" + selectedTier + "_" + tDeviceClass;
+		                campaign = config["ADS_CAMPAIGN_" + selectedTier + "_" + tDeviceClass];
 		                return true;
 		            }
 		            else if (config.ContainsKey("ADS_CAMPAIGN_" + selectedTier))
 		            {
-		                campaign = "ADS_CAMPAIGN_" + selectedTier;
+		                campaign = config["ADS_CAMPAIGN_" + selectedTier];
 		                return true;
 		            }
 				}
