@@ -507,6 +507,12 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 			}
 			
 			AdSequenceReader nextAdSequence = GetVariant(adVariant);
+			if(nextAdSequence == null){
+				if(interstitialFailCallback != null){
+					interstitialFailCallback();
+				}
+				return;
+			}
 			Ad nextAd = nextAdSequence.GetNextAd();
 			int counter = 0;
 			failCounter = 0;
@@ -572,6 +578,9 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 		public bool IsAdCached(string adVariant)
 		{
 			AdSequenceReader nextAdSequence = GetVariant(adVariant);
+			if(nextAdSequence == null){
+				return false;
+			}
 			
 			for(int i = 0; i != nextAdSequence.Count; i++){
 				if(providers[nextAdSequence[i].Name] is ICachedInterstitial && (providers[nextAdSequence[i].Name] as ICachedInterstitial).IsInterstitialCached()){
@@ -592,6 +601,10 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 			}
 			
 			AdSequenceReader nextAdSequence = GetVariant(adVariant);
+			if(nextAdSequence == null){
+				TryShowCachedSaveAA();
+				return;
+			}
 			nextAdSequence.SortByPriorities();
 			Ad nextAd = nextAdSequence.GetNextAd();
 			int counter = 0;
