@@ -18,8 +18,8 @@ using Polenter.Serialization;
 public class PluginManager : MonoBehaviour
 {
 	/// <summary>
-	/// Set only in StartPluginManager. A manager adopted from the scene keeps this null, and the
-	/// private helpers use it without checking.
+	/// Set only in StartPluginManager, for a created manager and for one adopted from the scene.
+	/// The private helpers use it without checking.
 	/// </summary>
 	private IPlatformPluginManager platformPluginManager;
 
@@ -70,16 +70,9 @@ public class PluginManager : MonoBehaviour
 			// hierarchy is built only when none exists.
 			if (instance == null)
 			{
-				if (isPluginManagerOnScene())
-				{
-					instance = FindPluginManagerOnScene();
-				}
-				else
-				{
-					// StartPluginManager assigns the static field itself; nothing is returned
-					// here. When it bails out early, instance can still be null.
-					StartPluginManager();
-				}
+				// StartPluginManager assigns the static field itself; nothing is returned here.
+				// When it bails out early, instance can still be null.
+				StartPluginManager();
 			}
 
 			return instance;
@@ -1509,12 +1502,12 @@ public class PluginManager : MonoBehaviour
 			return;
 		}
 		
-		// A PluginManager already present in the scene is adopted as is. Its platformPluginManager
-		// is not created or wired here, and none of the plugin events below get subscribed.
+		// A PluginManager already present in the scene is adopted; its platformPluginManager is
+		// still created and wired below, as for a newly built one.
+		GameObject obj = null;
 		if (instance == null && isPluginManagerOnScene())
 		{
 			instance = FindPluginManagerOnScene();
-			return;
 		}
 		
 		if (PMLogger.DEBUG)
@@ -1522,23 +1515,26 @@ public class PluginManager : MonoBehaviour
 			PMLogger.Log ("Start Plugin Manager Initialization");
 		}
 		
-		// Everything goes under one root object, so the single DontDestroyOnLoad call below keeps
-		// the manager, the XmlLoader and the platform object alive across scene loads.
-		GameObject pluginManagerStuff = new GameObject ("PluginManagerStuff");
-		
-		GameObject obj = new GameObject ("PluginManager", typeof(PluginManager));
-		obj.transform.parent = pluginManagerStuff.transform;
-		// instance is assigned before any later step runs. Code reached from XmlLoader.Init or
-		// from the platform initialization can then use PluginManager.Instance without starting
-		// the manager a second time.
-		instance = obj.GetComponent<PluginManager>();
-		// Called on the root, not the child, because Unity's DontDestroyOnLoad applies to root
-		// objects and their children.
-		DontDestroyOnLoad (pluginManagerStuff.gameObject);
+		if (instance == null)
+		{
+			// Everything goes under one root object, so the single DontDestroyOnLoad call below keeps
+			// the manager, the XmlLoader and the platform object alive across scene loads.
+			GameObject pluginManagerStuff = new GameObject ("PluginManagerStuff");
+			
+			obj = new GameObject ("PluginManager", typeof(PluginManager));
+			obj.transform.parent = pluginManagerStuff.transform;
+			// instance is assigned before any later step runs. Code reached from XmlLoader.Init or
+			// from the platform initialization can then use PluginManager.Instance without starting
+			// the manager a second time.
+			instance = obj.GetComponent<PluginManager>();
+			// Called on the root, not the child, because Unity's DontDestroyOnLoad applies to root
+			// objects and their children.
+			DontDestroyOnLoad (pluginManagerStuff.gameObject);
 
-		obj = new GameObject ("XmlLoader", typeof(XmlLoader));
-		obj.transform.parent = pluginManagerStuff.transform;
-		obj.GetComponent<XmlLoader>().Init();
+			obj = new GameObject ("XmlLoader", typeof(XmlLoader));
+			obj.transform.parent = pluginManagerStuff.transform;
+			obj.GetComponent<XmlLoader>().Init();
+		}
 
         // isAmazonBuild always returns false here, so this branch always runs and the editor
         // platform manager is the one that gets created.
