@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -93,9 +94,9 @@ public static class PluginManagerUtil
 	{
 		var remoteParameter = GetRemoteParameter(remoteParameterName);
 		float number;
-		// float.TryParse uses the current culture, so whether "1.5" or "1,5" parses depends on the
-		// device locale; a failed parse returns the default.
-		if (!String.IsNullOrEmpty(remoteParameter) && float.TryParse(remoteParameter, out number))
+		// float.TryParse uses the invariant culture, so "1.5" parses the same on every device
+		// locale; a failed parse returns the default.
+		if (!String.IsNullOrEmpty(remoteParameter) && float.TryParse(remoteParameter, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
 		{
 			return number;
 		}
