@@ -87,7 +87,7 @@ namespace PortCustoms
             {
                 foreach (MeshRenderer meshRenderer in meshRendererList)
                 {
-                    meshRenderer.enabled = hidden;
+                    meshRenderer.enabled = false;
                 }
                 hidden = true;
             }
