@@ -42,7 +42,7 @@ namespace PortCustoms{
 			// The centre is fixed in world space here, so moving the object later does not move
 			// the checked box.
 			boxCenter = transform.TransformPoint(col.center);
-			boxSize = col.size;
+			boxSize = Vector3.Scale(col.size, transform.lossyScale) * 0.5f;
 
 			layerMask = LayerMask.GetMask("TrafficCar", "Vehicle");
 			// The collider only defines the zone. Cars are found by polling OverlapBox, not by
