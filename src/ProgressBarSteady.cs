@@ -11,6 +11,7 @@ public class ProgressBarSteady : MonoBehaviour
     public Transform bar;
     public exSpriteAnimation star;
     private GameObjectAnimation starAnimation;
+    private float baseAnimationTime;
     
     public exSprite starHighlight;
     
@@ -51,6 +52,7 @@ public class ProgressBarSteady : MonoBehaviour
         starHighlight.color = transparent; 
         
         starAnimation = star.GetComponent<GameObjectAnimation>();
+        baseAnimationTime = starAnimation.animationTime;
     }
     
     void Update()
@@ -197,8 +199,8 @@ public class ProgressBarSteady : MonoBehaviour
             StopAllCoroutines();
             
             starAnimation.Stop();
-            // Halves the animation time again on each level load.
-            starAnimation.SetAnimationTime(starAnimation.animationTime * 0.5f);
+            // Sets the animation time to half of the original animation time on each level load.
+            starAnimation.SetAnimationTime(baseAnimationTime * 0.5f);
             
             star.SetFrame(star.defaultAnimation.name, 1);
             starHighlight.color = transparent;
