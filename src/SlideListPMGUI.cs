@@ -28,9 +28,9 @@ public class SlideListPMGUI: MonoBehaviour {
 				visibleArea = value;
 				if(matchColliderToVisibleArea)
 					SetBoxCollider();
-				// SetBlockers needs the blocker colliders from Start; changing the area before
-				// Start with blockers on throws.
-				if(createBlockingColliders)
+				// SetBlockers needs the blocker colliders from Start; before Start they are placed
+				// when Start creates them.
+				if(createBlockingColliders && blockingColliders != null)
 					SetBlockers();
 				OnListVisibleAreaChanged(visibleArea);
 			}
