@@ -36,7 +36,7 @@ namespace ValintaMusicStreaming{
 			DateTime time = System.DateTime.UtcNow;
 			DateTime epoch = new DateTime(1970,1,1);
 
-			return (time-epoch.ToLocalTime()).TotalSeconds;
+			return (time-epoch).TotalSeconds;
 
 		}
 
