@@ -103,6 +103,12 @@ public class ValvitixAdsProvider : MonoBehaviour, IProvider, IAdsProvider, IBann
 	void EndOfFullscreenAd()
 	{
 		if (PMLogger.DEBUG) PMLogger.Log("Valvitix Banners end of fullscreen");
+		bool wasAd = isAdShow;
+		isAdShow = false;
+		if (wasAd)
+			OnEndOfAd();
+		else
+			OnEndOfMoreGames();
 	}
 	
 	void OnClickOnBanner()
@@ -116,7 +122,7 @@ public class ValvitixAdsProvider : MonoBehaviour, IProvider, IAdsProvider, IBann
 		((ValvitixBanner)ValvitixBanner.Instance).ShowFullScreen ();
 		((ValvitixBanner)ValvitixBanner.Instance).interestitialProvider = ValvitixBanner.InterestitialProvider.whatever;
 
-		// Set here but never cleared in this class, so IsAdShowed stays true after the first ad.
+		// Set here and cleared when the fullscreen ad ends.
 		isAdShow = true;
 		return true;
 	}
@@ -133,11 +139,11 @@ public class ValvitixAdsProvider : MonoBehaviour, IProvider, IAdsProvider, IBann
 		bool isBottom = bannerPosition == BannerPosition.bottom_center || bannerPosition == BannerPosition.bottom_left || bannerPosition == BannerPosition.bottom_right;
 
 		// Offsets are in points of a 1024x768 iPad or 480x320 iPhone screen, e.g. a 728x90 iPad
-		// banner at bottom landscape sits at 768-90=678, while this passes 350.
+		// banner at bottom landscape sits at 768-90=678.
 		if (PluginManager.GetLocalParameter("isLandscape") == "true")
 		{
 			if (((ValvitixBanner)(ValvitixBanner.Instance)).actDeviceType == ValvitixBanner.DeviceType.IPAD2 || ((ValvitixBanner)(ValvitixBanner.Instance)).actDeviceType == ValvitixBanner.DeviceType.IPAD3)
-				((ValvitixBanner)(ValvitixBanner.Instance)).ShowSmallBannerWithSpecificPosition (20f, isBottom ? 350 : 0, 728f, 90f);
+				((ValvitixBanner)(ValvitixBanner.Instance)).ShowSmallBannerWithSpecificPosition (20f, isBottom ? 678 : 0, 728f, 90f);
 			else
 				((ValvitixBanner)(ValvitixBanner.Instance)).ShowSmallBannerWithSpecificPosition (80f, isBottom ? 270 : 0, 320f, 50f);
 		}
