@@ -88,6 +88,7 @@ public class ValvitixBanner : MonoBehaviour {
 	private void Awake()
 	{
 		DiscoverDeviceType();
+		SetScreenSize();
 		
 		DontDestroyOnLoad(gameObject);
 		// Starts with every ad object hidden, so nothing shows until a Show call.
@@ -207,8 +208,8 @@ public class ValvitixBanner : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Not called in the code shown, so actWidth and actHeight stay at the iPhone landscape values
-	/// 480x320 unless set elsewhere.
+	/// Called from Awake after DiscoverDeviceType; sets actWidth and actHeight for the device and
+	/// orientation.
 	/// </summary>
 	void SetScreenSize()
 	{
