@@ -87,7 +87,7 @@ public class VariantsManager : MonoBehaviour
                 {
                     for (int i = 0; i < ExperimentsTable.Length; i++)
                     {
-                        if (ExperimentsTable != null)  
+                        if (ExperimentsTable != null && ExperimentsTable[i] != null)  
                         {
                             if (variants != null)
                             {
@@ -196,7 +196,7 @@ public class VariantsManager : MonoBehaviour
                             // Entry i of the array applies to ExperimentsTable[i], so the table
                             // order must match the remote array. With no array, every button gets
                             // variant 0.
-                            if (variants != null)
+                            if (variants != null && i < variants.Length)
                             {
                                 ExperimentsTable[i].SetVariantEnable(variants[i], type);
                                 ExperimentsTable[i].SaveVariant(type);
