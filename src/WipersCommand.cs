@@ -16,7 +16,9 @@ public class WipersCommand : ButtonCommand {
 
 	protected override void HandlePressed(Button button) 
 	{
-		// _car stays null until VehicleLoaded has fired once.
+		// _car stays null until a vehicle has been loaded.
+		if (_car == null)
+			Init();
 		_car.Wipers = !_car.Wipers;
 		transform.Rotate(0f, 0f, 180f);
 	}
