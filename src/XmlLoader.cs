@@ -117,7 +117,7 @@ public class XmlLoader : MonoBehaviour
                 Debug.LogWarning("!!! XmlLoader: ERROR XML -> " + XmlServer.error + ". " + XmlServer.url);
 
                 string xmlPathAtPersistentStorage = XmlLoader.GetXmlDirectoryPath();
-                xmlPathAtPersistentStorage = XmlLoader.DeleteUrlParameters(url).Replace("http:/", xmlPathAtPersistentStorage);
+                xmlPathAtPersistentStorage = XmlLoader.DeleteUrlParameters(url).Replace("https:/", xmlPathAtPersistentStorage).Replace("http:/", xmlPathAtPersistentStorage);
 
                 FileInfo fileInfo = new FileInfo(xmlPathAtPersistentStorage);
 
@@ -135,7 +135,7 @@ public class XmlLoader : MonoBehaviour
             else
             {
                 string xmlPathAtPersistentStorage = XmlLoader.GetXmlDirectoryPath();
-                xmlPathAtPersistentStorage = XmlLoader.DeleteUrlParameters(url).Replace("http:/", xmlPathAtPersistentStorage);
+                xmlPathAtPersistentStorage = XmlLoader.DeleteUrlParameters(url).Replace("https:/", xmlPathAtPersistentStorage).Replace("http:/", xmlPathAtPersistentStorage);
 
                 FileInfo fileInfo = new FileInfo(xmlPathAtPersistentStorage);
                 if (fileInfo.Directory.Exists == false)
