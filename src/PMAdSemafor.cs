@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using PM.Utils;
 
@@ -37,7 +38,7 @@ public class PMAdSemafor
 		     adBanMaxTry = 2;
 
 		if  (PluginManager.GetRemoteParameter("PM_"+adType+"_BAN_TIME") != string.Empty
-		     && !float.TryParse			(PluginManager.GetRemoteParameter("PM_"+adType+"_BAN_TIME"), out adBanMaxTime))
+		     && !float.TryParse			(PluginManager.GetRemoteParameter("PM_"+adType+"_BAN_TIME"), NumberStyles.Float, CultureInfo.InvariantCulture, out adBanMaxTime))
 		     adBanMaxTime = 15f;	
 	}
 
