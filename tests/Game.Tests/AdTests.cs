@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Ads, cross-promotion, interactive icons, tracking and the resource cache (J44-J52), against the config server's
+    /// Ads, cross-promotion, interactive icons, tracking and the resource cache, against the config server's
     /// stand-in (stubs/server: its campaign names the ad sequences, stubs/server/crosspromo the cross-promo config, the
     /// icons list and the creatives) and a tracking server's stand-in at the config's PM_AD_TRACKER_URL.
     /// </summary>

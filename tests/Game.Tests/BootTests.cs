@@ -5,7 +5,7 @@ namespace Game.Tests
 {
     public class BootTests
     {
-        // J1: scene 0 hides the notice and loads scene 1; scene 1's LoadSceneAfterInit runs the application's start-up
+        // Scene 0 hides the notice and loads scene 1; scene 1's LoadSceneAfterInit runs the application's start-up
         // (plugin manager, store, SDK bridge...) and opens the menu scene; the banner is asked for at once and every 20 s.
         [Fact]
         public void Boot_HidesNoticeLoadsSceneOneAndRequestsBannerEvery20Seconds()

@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs J26-J35: a level tapped in the menu's level list is played in the game scene: loaded, driven through its
+    /// A level tapped in the menu's level list is played in the game scene: loaded, driven through its
     /// route into the parking spot, timed and scored, ended on the end screen, restarted, paused, with the loading hints.
     /// Level 1 of Missions: the car starts at z 0 facing +z, markers at z 10 and 20, the parking spot at z 31 (precision
     /// 0.9, a 3 s countdown), a barrier behind the start at z -10; target time 20 s, so a 30 s limit. The red-light

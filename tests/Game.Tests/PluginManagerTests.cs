@@ -13,14 +13,14 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs J2-J10: the plugin manager from the program's start, against the config server's stand-in
+    /// The plugin manager from the program's start, against the config server's stand-in
     /// (stubs/server on 127.0.0.1:8765, started by Run).
     /// </summary>
     public class PluginManagerTests
     {
         const string Server = "http://127.0.0.1:8765/";
 
-        // J2: the config is downloaded and cached, its campaign read, providers made by class name, the ready event heard.
+        // The config is downloaded and cached, its campaign read, providers made by class name, the ready event heard.
         [Fact]
         public void StartUp_DownloadsAndCachesConfig_CreatesProvidersByClassName_AndIsReady()
         {
@@ -40,7 +40,7 @@ namespace Game.Tests
             Assert.Contains("button: Open HELP", run.Screen);
         }
 
-        // J2: with the server stopped the cached copy is read; with no cache, the defaults and the local plist.
+        // With the server stopped the cached copy is read; with no cache, the defaults and the local plist.
         [Fact]
         public void StartUp_ServerStopped_ReadsCachedCopy_WithoutCache_DefaultsAndLocalPlist()
         {
@@ -68,7 +68,7 @@ namespace Game.Tests
             Assert.NotNull(local.Find("ExponeaProvider"));       // the local plist's config started the providers
         }
 
-        // J3: a served key is read as its caller reads it (GameManager's crash-continue bonus); a missing key gives the
+        // A served key is read as its caller reads it (GameManager's crash-continue bonus); a missing key gives the
         // caller's default; a local key comes from the plist.
         [Fact]
         public void Parameters_ServedKeyIsRead_MissingKeyGivesCallersDefault()
@@ -79,7 +79,7 @@ namespace Game.Tests
             Assert.Equal("com.example.parking", Call(run, "PluginManager", "GetLocalParameter", "appId"));
         }
 
-        // J4: a popup stays until its button is clicked; a prompt's typed text or its cancel reaches PluginManager's events.
+        // A popup stays until its button is clicked; a prompt's typed text or its cancel reaches PluginManager's events.
         [Fact]
         public void PopupAndPrompt_WaitForTheClick_AnswerAndCancelReachPluginManagerEvents()
         {
@@ -99,7 +99,7 @@ namespace Game.Tests
             Assert.DoesNotContain("box: REDEEM ERROR", run.Screen);
         }
 
-        // J5: the rate prompt on return from the background; 5 stars pays the rate reward once, 2 stars opens the mail panel, Escape fails.
+        // The rate prompt on return from the background; 5 stars pays the rate reward once, 2 stars opens the mail panel, Escape fails.
         [Fact]
         public void RateThisApp_FiveStarsPaysOnce_TwoStarsOpenMailPanel_EscapeCloses()
         {
@@ -122,7 +122,7 @@ namespace Game.Tests
             Assert.Equal(50, Coins(run));
         }
 
-        // J6: pause saves the session time; resume raises BackFromBackgroundEvent (the from-background ad) and, within the
+        // Pause saves the session time; resume raises BackFromBackgroundEvent (the from-background ad) and, within the
         // config's refresh interval, downloads nothing; the served notifications are stored.
         [Fact]
         public void BackFromBackground_SavesSessionTime_RaisesEvent_KeepsConfigWithinInterval()
@@ -138,7 +138,7 @@ namespace Game.Tests
             Assert.Equal("24", run.Prefs["PM_LOCAL_NOTIFICATION_FIREDATE_1"]);
         }
 
-        // J7: like and follow open their pages; a return more than 5 s later pays the served reward once.
+        // Like and follow open their pages; a return more than 5 s later pays the served reward once.
         [Fact]
         public void Social_LikeAndFollowOpenPages_ReturnAfterFiveSecondsPaysOnce()
         {
@@ -161,7 +161,7 @@ namespace Game.Tests
             Assert.Equal(60, Coins(run));
         }
 
-        // J8: the consent form is shown, the answer is kept and HasConsent answers it; ChangeConsents shows the form again.
+        // The consent form is shown, the answer is kept and HasConsent answers it; ChangeConsents shows the form again.
         [Fact]
         public void Consent_FormAnswered_HasConsentFollowsIt_ChangeConsentsShowsForm()
         {
@@ -181,7 +181,7 @@ namespace Game.Tests
             Assert.True(HasConsent(run, "advertisements"));
         }
 
-        // J9: the code goes to the reward server's stand-in in a signed request; it answers a known code's rewards and refuses the rest.
+        // The code goes to the reward server's stand-in in a signed request; it answers a known code's rewards and refuses the rest.
         [Fact]
         public void RewardForCode_KnownCodeAnswersItsRewards_UnknownAndEmptyCodesRefused()
         {
@@ -196,7 +196,7 @@ namespace Game.Tests
             Assert.Contains("label: WRONG CODE, PLEASE TRY AGAIN", run.Screen);
         }
 
-        // J10: the overlay opens by its corner drag; FPS, providers, plist, clear prefs and the test-config switch do what they say.
+        // The overlay opens by its corner drag; FPS, providers, plist, clear prefs and the test-config switch do what they say.
         [Fact]
         public void TesterTools_CornerDragOpensOverlay_ButtonsDoWhatTheySay()
         {

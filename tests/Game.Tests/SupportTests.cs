@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Jobs J53-J60: audio, tweens, A/B variants, data managers, input profiles, graphics helpers, state controls, debug helpers.
+    // Audio, tweens, A/B variants, data managers, input profiles, graphics helpers, state controls, debug helpers.
     public class SupportTests
     {
         // The menu after the start, the first cross-promo ad closed.
@@ -84,7 +84,7 @@ namespace Game.Tests
             return System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(run.Prefs["Store/StoreData"]));
         }
 
-        // J53: the menu's music loops on the first source; a button's sound is loaded once and played from the cache; the sound
+        // The menu's music loops on the first source; a button's sound is loaded once and played from the cache; the sound
         // switch turned off silences the effects, also after a new start.
         [Fact]
         public void Audio_MenuMusic_EffectsFromCache_SoundSwitchSilences()
@@ -106,7 +106,7 @@ namespace Game.Tests
             Assert.Equal("menu", Get(Source(again, 0), "clip.name"));
         }
 
-        // J53: the level plays the game music; when the level ends the end screen pauses the level: the listener's volume fades
+        // The level plays the game music; when the level ends the end screen pauses the level: the listener's volume fades
         // out over half a second of real time and then the listener pauses (its volume set back for the resume); the fail
         // sound still plays (it ignores the pause); a retry resumes the audio.
         [Fact]
@@ -125,7 +125,7 @@ namespace Game.Tests
             Assert.False((bool)Engine(run, "AudioListener", "pause"));
         }
 
-        // J54: a button's press plays its animation (the look moves down and back on release); an interactive icon's press
+        // A button's press plays its animation (the look moves down and back on release); an interactive icon's press
         // runs an AnimMaster scale to its end value, and the end is reported with the animation's id.
         [Fact]
         public void Tweens_ButtonPressAnimation_AnimMasterScaleEndsAndReportsItsId()
@@ -147,7 +147,7 @@ namespace Game.Tests
             Assert.NotNull(run.Find("animMaster"));
         }
 
-        // J54: when the level ends (its time runs out) the HUD's timer bar slides up off the screen and comes back with the end
+        // When the level ends (its time runs out) the HUD's timer bar slides up off the screen and comes back with the end
         // screen; the end screen's fail sign shrinks from three times its size and fades in (the Animator's real-time tweens).
         [Fact]
         public void Tweens_HudHidesAtTheEndOfTheGame_FailSignScalesAndFadesIn()
@@ -163,7 +163,7 @@ namespace Game.Tests
             Assert.Equal(1f, Get(Component(run, "FailSign", "exSprite"), "color.a"));
         }
 
-        // J55: the coin shop button's look is picked from the config (no variant set there: the first), saved under the
+        // The coin shop button's look is picked from the config (no variant set there: the first), saved under the
         // button's and scene's name and picked the same on the next start; a press is logged ("Sended") and sent to the plugin
         // manager with the variant.
         [Fact]
@@ -183,7 +183,7 @@ namespace Game.Tests
             Assert.Equal("0", again.Prefs["CoinsButtonVariantsmenu"]);
         }
 
-        // J56: the store's document (its serialized data, base64, under "Store/StoreData" in the remote prefs) is saved when
+        // The store's document (its serialized data, base64, under "Store/StoreData" in the remote prefs) is saved when
         // coins come in and loaded again on the next start, where more coins add to it; in the level, the loading hint comes
         // from the hints XML and the route from the level's data file (resources).
         [Fact]
@@ -200,7 +200,7 @@ namespace Game.Tests
             Assert.Contains("position (-2000.0, 0.0, 31.0)", again.Find("Checkpoint(Clone)"));
         }
 
-        // J57: the host's gamepad gets the gameplay profile once the level is played and the menu profile when the pause
+        // The host's gamepad gets the gameplay profile once the level is played and the menu profile when the pause
         // menu opens over it.
         [Fact]
         public void InputProfiles_GameplayInTheLevel_MenuWhenAMenuOpens()
@@ -211,7 +211,7 @@ namespace Game.Tests
             Assert.Equal("host gamepad: Menu profile", run.Log.Last(l => l.StartsWith("host gamepad")));
         }
 
-        // J58: the first start picks the quality for this (fast) device and saves it; the clipping atlas gets its alpha
+        // The first start picks the quality for this (fast) device and saves it; the clipping atlas gets its alpha
         // texture; the pre-render camera renders once and goes; the HD-only object hides on this screen; in the level the
         // frame rate is capped at 30 and the lightmaps stay (not an OpenGL ES 2.0 device).
         [Fact]
@@ -233,7 +233,7 @@ namespace Game.Tests
             Assert.Equal(0, Get(Component(level, "BackgroundGameAtlas", "MeshRenderer"), "lightmapIndex"));
         }
 
-        // J59: the steering type stepper in the settings: a swipe right steps up, a tap left of its centre steps down, past
+        // The steering type stepper in the settings: a swipe right steps up, a tap left of its centre steps down, past
         // the first state it wraps to the last; the state's object is the one shown.
         [Fact]
         public void StateControl_SwipeAndTapStepTheStateAndShowItsObject()
@@ -248,7 +248,7 @@ namespace Game.Tests
             Assert.DoesNotContain("text: Steering: tilt", run.Screen);
         }
 
-        // J60: the demo button opens the demo menu: the engine toggle flips, the pad overlay lists the attached pad, a scene
+        // The demo button opens the demo menu: the engine toggle flips, the pad overlay lists the attached pad, a scene
         // button loads its scene; in the level the graphics panel (shown once the tester overlay is opened) switches the
         // quality level, the shadow distance, vsync and the car camera's far clip plane.
         [Fact]

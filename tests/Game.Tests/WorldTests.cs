@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs J36-J43: the garage (browse, paint, turn, zoom, upgrade) and the world levels, played with a car unlocked in
+    /// The garage (browse, paint, turn, zoom, upgrade) and the world levels, played with a car unlocked in
     /// the garage for a video (which opens all its levels): level 3 in the city (traffic from the south to a crossroad, on
     /// north to road works or east; pavements near the start and 110-140 m north), level 4 in the port (a low-camera zone at
     /// z 12-18, a gate whose box is around z 30, a lift at z 47 up to the deck 8 m up), level 5 at the port's forklift
