@@ -418,12 +418,11 @@ public class AdManager
         if (GameManager.Instance.GameResult == GameResult.Failed &&
                     Settings.GameSettings.Instance.levelSettings.GameplayType == GameplayType.Single)
         {
-            string interval = PluginManagerUtil.GetRemoteParameter(RemoteParamName.END_GAME_AD_INTERVAL);
             int count;
 
             // An unparsable END_GAME_AD_INTERVAL falls back to 3. The parsed count is not used
             // afterwards.
-            if (!int.TryParse(interval, out count))
+            if (!int.TryParse(PluginManagerUtil.GetRemoteParameter(RemoteParamName.END_GAME_AD_INTERVAL), out count))
             {
                 count = 3;
             }

@@ -187,21 +187,21 @@ public class AdvertIconManager
 
     private void TryShowIconsOnClosePopup()
     {
-        bool bls_iconRemvains = false;
+        bool hasOpenVariantWithIcons = false;
         foreach (IconPlacementVariant variant in System.Enum.GetValues(typeof(IconPlacementVariant))) {
             bool isOpen;
             if (variantState.TryGetValue(variant, out isOpen)) {
                 // Only variants that are open and have placements count toward the pop-up depth.
                 // This matches the increment in TryHideIconsOnOpenPopup.
                 if (isOpen && iconPlacements.ContainsKey(variant)) {
-                    bls_iconRemvains = true;
+                    hasOpenVariantWithIcons = true;
                     if (hidePopupCounter == 1) {
                         ShowIcons(variant);
                     }
                 }
             }
         }
-        if (bls_iconRemvains || hidePopupCounter > 0) {
+        if (hasOpenVariantWithIcons || hidePopupCounter > 0) {
             hidePopupCounter--;
         }
     }
@@ -219,19 +219,19 @@ public class AdvertIconManager
 
     private void TryHideIconsOnOpenPopup()
     {
-        bool bls_iconsRemains = false;
+        bool hasOpenVariantWithIcons = false;
         foreach (IconPlacementVariant variant in System.Enum.GetValues(typeof(IconPlacementVariant))) {
             bool isOpen;
             if (variantState.TryGetValue(variant, out isOpen)) {
                 if (isOpen && iconPlacements.ContainsKey(variant)) {
-                    bls_iconsRemains = true;
+                    hasOpenVariantWithIcons = true;
                     if (hidePopupCounter == 0) {
                         HideIcons(variant, 0);
                     }
                 }
             }
         }
-        if (bls_iconsRemains) {
+        if (hasOpenVariantWithIcons) {
             hidePopupCounter++;
         }
     }
@@ -341,9 +341,9 @@ public class AdvertIconManager
         // orthographicSize is half the view height, and extents.y is half the bounds height, so
         // the ratio is the fraction of screen height. Example: extents 1, size 5, height 1080
         // gives 216 px.
-        float size = PlacementManager.Instance.Cam.orthographicSize;
-        float boundSize = iconPlacement.Bounds.extents.y / size;
-        return (int)(Screen.height * boundSize);
+        float halfViewHeight = PlacementManager.Instance.Cam.orthographicSize;
+        float screenHeightFraction = iconPlacement.Bounds.extents.y / halfViewHeight;
+        return (int)(Screen.height * screenHeightFraction);
     }
 
     public int GetVariantIconCount(IconPlacementVariant variant)

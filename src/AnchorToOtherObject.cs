@@ -18,9 +18,9 @@ public class AnchorToOtherObject : MonoBehaviour
             // until a tagged object exists.
             if (anchorTransform == null)
             {
-                GameObject tmp = GameObject.FindWithTag(anchorTag);
-                if (tmp != null)
-                    anchorTransform = tmp.transform;
+                GameObject anchorObject = GameObject.FindWithTag(anchorTag);
+                if (anchorObject != null)
+                    anchorTransform = anchorObject.transform;
             }
             return anchorTransform;
         }

@@ -150,7 +150,7 @@ public class AnimMaster : MonoBehaviour
         return ID;
     }
 
-    int changeCameraOrtographicSize(Camera cam, float fromSize, float toSize, float time)
+    int changeCameraOrthographicSize(Camera cam, float fromSize, float toSize, float time)
     {
         // Only orthographic cameras are animated. Otherwise -1 is returned and nothing is started.
         if (cam.orthographic)
@@ -163,7 +163,7 @@ public class AnimMaster : MonoBehaviour
         else
             return -1;
     }
-    int changeCameraOrtographicSize(Camera cam, float toSize, float time)
+    int changeCameraOrthographicSize(Camera cam, float toSize, float time)
     {
         if (cam.orthographic)
         {
@@ -529,12 +529,12 @@ public class AnimMaster : MonoBehaviour
     // Changes orthographicSize of cam from fromSize to toSize
     public static int ChangeCameraOrtographicSize(Camera cam, float fromSize, float toSize, float time)
     {
-        return Instance.changeCameraOrtographicSize(cam, fromSize, toSize, time);
+        return Instance.changeCameraOrthographicSize(cam, fromSize, toSize, time);
     }
     // Changes orthographicSize of cam to toSize
     public static int ChangeCameraOrtographicSize(Camera cam, float toSize, float time)
     {
-        return Instance.changeCameraOrtographicSize(cam, toSize, time);
+        return Instance.changeCameraOrthographicSize(cam, toSize, time);
     }
 
     // Scales go from fromScale to toScale

@@ -122,7 +122,7 @@ public class AudioManager : MonoBehaviour
 
 	private AudioSource[] sources;
 
-	private int last; 
+	private int nextSourceIndex; 
 
 	private static AudioManager instance;
 	/// <summary>
@@ -166,7 +166,7 @@ public class AudioManager : MonoBehaviour
         music = new string[2]; 
         music[0] = "Audio/Music/menu"; 
         music[1] = "Audio/Music/game"; 
-		last = 1;         
+		nextSourceIndex = 1;         
 	}
 
 	private void Awake() {
@@ -225,9 +225,9 @@ public class AudioManager : MonoBehaviour
             return;
         }
         LoadAudioResource(resourcePaths[sound]);
-        sources[last].volume = SoundVolume;
-        sources[last].clip = resources[resourcePaths[sound]];
-        Play(sources[last]);
+        sources[nextSourceIndex].volume = SoundVolume;
+        sources[nextSourceIndex].clip = resources[resourcePaths[sound]];
+        Play(sources[nextSourceIndex]);
         ChangeSourceIndex();     
     }
 
@@ -239,8 +239,8 @@ public class AudioManager : MonoBehaviour
 	/// Sounds without a path are silently ignored.
 	/// </summary>
 	public void Play(Sound sound, bool ignorePause) {
-		string p;
-		if (resourcePaths.TryGetValue(sound, out p)) {
+		string resourcePath;
+		if (resourcePaths.TryGetValue(sound, out resourcePath)) {
 			Play(resourcePaths[sound], ignorePause);
 		}
 	}
@@ -265,9 +265,9 @@ public class AudioManager : MonoBehaviour
 		if (SoundVolume == 0) {  // if sound off
 			return;
 		}
-		sources[last].volume = SoundVolume;
-		sources[last].clip = clip;
-		Play (sources [last], ignorePause);
+		sources[nextSourceIndex].volume = SoundVolume;
+		sources[nextSourceIndex].clip = clip;
+		Play (sources [nextSourceIndex], ignorePause);
 		ChangeSourceIndex (); 
 	}
 
@@ -285,7 +285,7 @@ public class AudioManager : MonoBehaviour
 
 	private void ChangeSourceIndex() {
 		// Cycles through indices 1..Length-1 and never 0. With 4 sources: 1 → 3 → 2 → 1.
-		last = (last + 1) % (sources.Length - 1) + 1;
+		nextSourceIndex = (nextSourceIndex + 1) % (sources.Length - 1) + 1;
 	}
 
 

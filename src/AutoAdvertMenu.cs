@@ -128,11 +128,11 @@ public class AutoAdvertMenu : MonoBehaviour
     IEnumerator AdDelayCounter()
     {
 		// Unscaled real time, so the countdown does not depend on Time.timeScale.
-		float timeElapsed = Time.realtimeSinceStartup;
+		float countdownStartTime = Time.realtimeSinceStartup;
 		float timeAtPause = -1;
 		while (true)
         {
-			if (Time.realtimeSinceStartup - timeElapsed >= autoAdvertPopupDelay)
+			if (Time.realtimeSinceStartup - countdownStartTime >= autoAdvertPopupDelay)
             {			
 				ShowVideoAd();
 				break;
@@ -147,10 +147,10 @@ public class AutoAdvertMenu : MonoBehaviour
 				// Moves the start forward by the time spent purchasing, keeping elapsed time
 				// unchanged. With a 5 s delay paused 2 s in, 3 s still remain after the purchase
 				// ends.
-				timeElapsed = Time.realtimeSinceStartup - (timeAtPause - timeElapsed);
+				countdownStartTime = Time.realtimeSinceStartup - (timeAtPause - countdownStartTime);
 			}
 			else if (timeUntilAdLabel != null)
-				timeUntilAdLabel.Text = string.Format(delayCountdownFormat, Mathf.Ceil(autoAdvertPopupDelay - (Time.realtimeSinceStartup - timeElapsed)).ToString("F0"));
+				timeUntilAdLabel.Text = string.Format(delayCountdownFormat, Mathf.Ceil(autoAdvertPopupDelay - (Time.realtimeSinceStartup - countdownStartTime)).ToString("F0"));
             yield return null;
 		}
     }

@@ -106,8 +106,7 @@ public abstract class BaseLevelListManager<T> : GridListManager where T : Button
         {
 
             Debug.Log("OpenLoading>>>>>>>>>>>>>13");
-            T button = listElements[0];
-            button.LoadLevel();
+            listElements[0].LoadLevel();
         }
     }
 
@@ -120,8 +119,7 @@ public abstract class BaseLevelListManager<T> : GridListManager where T : Button
         if (data.Count == 1)
         {
             Debug.Log("OpenLoading>>>>>>>>>>>>>12");
-            T button = listElements[0];
-            button.LoadLevel();
+            listElements[0].LoadLevel();
         }
     }
 

@@ -32,14 +32,14 @@ public class CabinWheel : MonoBehaviour
 		{
 			// Maps steering -1..1 to -maxAngle..maxAngle; with maxAngle 180 and steering 0.5 (not
 			// inverse) the target is -90.
-			float num = Mathf.Lerp((0f - maxAngle) * 1f, maxAngle, (_carController.steering * (inverse ? 1 : (-1)) + 1f) / 2f);
-			float num2 = smooth;
+			float targetAngle = Mathf.Lerp((0f - maxAngle) * 1f, maxAngle, (_carController.steering * (inverse ? 1 : (-1)) + 1f) / 2f);
+			float smoothTime = smooth;
 			// Returning toward centre uses backSmooth instead of smooth.
-			if ((rotation.z > 0f && rotation.z > num) || (rotation.z < 0f && rotation.z < num))
+			if ((rotation.z > 0f && rotation.z > targetAngle) || (rotation.z < 0f && rotation.z < targetAngle))
 			{
-				num2 = backSmooth;
+				smoothTime = backSmooth;
 			}
-			rotation.z = Mathf.SmoothDamp(rotation.z, num, ref _zVelo, num2);
+			rotation.z = Mathf.SmoothDamp(rotation.z, targetAngle, ref _zVelo, smoothTime);
 			// A NaN angle is never applied to the transform.
 			if (!float.IsNaN(rotation.z))
 			{

@@ -39,17 +39,16 @@ public class CabinWheelAnimation : MonoBehaviour
 	{
 		if (ParkingGame.Cameras.CameraSettingsManager.Instance.CurrentCamType == ParkingGame.Cameras.CameraType.Cabin)
 		{
-			float num = _carController.steering * (float)(inverse ? 1 : (-1));
+			float steerInput = _carController.steering * (float)(inverse ? 1 : (-1));
 			AnimatorStateInfo currentAnimatorStateInfo = _controller.GetCurrentAnimatorStateInfo(0);
 			// Left is set when steering left from Idle, Left or an unstarted Right, and held while
 			// Left is still unwinding with steering no longer left.
-			_controller.SetBool("Left", (num < 0f && (currentAnimatorStateInfo.fullPathHash == IdleState || currentAnimatorStateInfo.fullPathHash == LeftState || (currentAnimatorStateInfo.fullPathHash == RightState && currentAnimatorStateInfo.normalizedTime <= 0f))) || (num >= 0f && currentAnimatorStateInfo.fullPathHash == LeftState && (currentAnimatorStateInfo.normalizedTime > 0f)));
+			_controller.SetBool("Left", (steerInput < 0f && (currentAnimatorStateInfo.fullPathHash == IdleState || currentAnimatorStateInfo.fullPathHash == LeftState || (currentAnimatorStateInfo.fullPathHash == RightState && currentAnimatorStateInfo.normalizedTime <= 0f))) || (steerInput >= 0f && currentAnimatorStateInfo.fullPathHash == LeftState && (currentAnimatorStateInfo.normalizedTime > 0f)));
 			// Mirror of the Left rule for Right.
-			_controller.SetBool("Right", (num > 0f && (currentAnimatorStateInfo.fullPathHash == IdleState || currentAnimatorStateInfo.fullPathHash == RightState || (currentAnimatorStateInfo.fullPathHash == LeftState && currentAnimatorStateInfo.normalizedTime <= 0f))) || (num <= 0f && currentAnimatorStateInfo.fullPathHash == RightState && (currentAnimatorStateInfo.normalizedTime > 0f)));
+			_controller.SetBool("Right", (steerInput > 0f && (currentAnimatorStateInfo.fullPathHash == IdleState || currentAnimatorStateInfo.fullPathHash == RightState || (currentAnimatorStateInfo.fullPathHash == LeftState && currentAnimatorStateInfo.normalizedTime <= 0f))) || (steerInput <= 0f && currentAnimatorStateInfo.fullPathHash == RightState && (currentAnimatorStateInfo.normalizedTime > 0f)));
 			// Steering into the current side plays forward; speed ramps toward forwardSpeed.
-			if ((num < 0f && currentAnimatorStateInfo.fullPathHash == LeftState) || (num > 0f && currentAnimatorStateInfo.fullPathHash == RightState))
+			if ((steerInput < 0f && currentAnimatorStateInfo.fullPathHash == LeftState) || (steerInput > 0f && currentAnimatorStateInfo.fullPathHash == RightState))
 			{
-				float num2 = forwardSpeed;
 				if (_speed < 0f)
 				{
 					// Coming out of reverse playback restarts at a fifth of forwardSpeed, e.g.
@@ -57,9 +56,9 @@ public class CabinWheelAnimation : MonoBehaviour
 					_speed = forwardSpeed / 5f;
 					_speedVelo = 0f;
 				}
-				_speed = Mathf.SmoothDamp(_speed, num2, ref _speedVelo, smooth);
+				_speed = Mathf.SmoothDamp(_speed, forwardSpeed, ref _speedVelo, smooth);
 			}
-			else if ((num >= 0f && currentAnimatorStateInfo.fullPathHash == LeftState) || (num <= 0f && currentAnimatorStateInfo.fullPathHash == RightState))
+			else if ((steerInput >= 0f && currentAnimatorStateInfo.fullPathHash == LeftState) || (steerInput <= 0f && currentAnimatorStateInfo.fullPathHash == RightState))
 			{
 				// Past the clip end the state is pinned at 1 so reverse playback starts from the
 				// last frame at once.
@@ -68,13 +67,12 @@ public class CabinWheelAnimation : MonoBehaviour
 					_controller.Play(currentAnimatorStateInfo.fullPathHash, 0, 1f);
 				}
 				// Negative speed plays the clip backward to return the wheel to centre.
-				float num3 = backSpeed;
 				if (_speed > 0f)
 				{
 					_speed = 0f;
 					_speedVelo = 0f;
 				}
-				_speed = Mathf.SmoothDamp(_speed, num3, ref _speedVelo, backSmooth);
+				_speed = Mathf.SmoothDamp(_speed, backSpeed, ref _speedVelo, backSmooth);
 			}
 			else
 			{

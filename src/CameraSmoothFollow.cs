@@ -21,18 +21,18 @@ public class CameraSmoothFollow : MonoBehaviour
 	/// </summary>
 	private void FixedUpdate()
 	{
-		Vector3 vector;
+		Vector3 targetPosition;
 		if (followBehind)
 		{
 			// Offset is in target local space; behind uses negative z.
-			vector = target.TransformPoint(0f, height, 0f - distance);
+			targetPosition = target.TransformPoint(0f, height, 0f - distance);
 		}
 		else
 		{
-			vector = target.TransformPoint(0f, height, distance);
+			targetPosition = target.TransformPoint(0f, height, distance);
 		}
 		// Moves a damping*deltaTime fraction of the gap per step, e.g. 5 × 0.02 = 10%.
-		base.transform.position = Vector3.Lerp(base.transform.position, vector, Time.deltaTime * damping);
+		base.transform.position = Vector3.Lerp(base.transform.position, targetPosition, Time.deltaTime * damping);
 		// Up is the target's up, so the camera rolls with the car.
 		base.transform.LookAt(new Vector3(target.position.x, target.position.y, target.position.z), target.up);
 	}

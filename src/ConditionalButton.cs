@@ -164,12 +164,12 @@ public class ConditionalButton : Button {
     void HandleConditionFullfilledEvent(ButtonConditionAsync buttonCondition) {
         bool start=false;
         // Returns -1 if the condition isn't in the array; a -1 is not handled below.
-        int num= Array.IndexOf(buttonConditions,(ButtonCondition)buttonCondition);
-        Debug.Log("num>>>>>>>>>>>"+num);
+        int conditionIndex= Array.IndexOf(buttonConditions,(ButtonCondition)buttonCondition);
+        Debug.Log("num>>>>>>>>>>>"+conditionIndex);
         switch(logicMerger) {
         case ConditionLogicMerger.AND:
             // The conditions after the fulfilled one are checked (and started) in turn.
-            start=num>=buttonConditions.Length-1||TryFullfill(num+1);
+            start=conditionIndex>=buttonConditions.Length-1||TryFullfill(conditionIndex+1);
             break;
         case ConditionLogicMerger.OR:
             start=true;
@@ -182,7 +182,7 @@ public class ConditionalButton : Button {
     }
 
     void HandleConditionFailedEvent(ButtonConditionAsync buttonCondition) {
-        int num= Array.IndexOf(buttonConditions,(ButtonCondition)buttonCondition);
+        int conditionIndex= Array.IndexOf(buttonConditions,(ButtonCondition)buttonCondition);
 
         switch(logicMerger) {
             case ConditionLogicMerger.AND:
@@ -190,8 +190,8 @@ public class ConditionalButton : Button {
             case ConditionLogicMerger.OR:
                 // Under OR, a failed async condition passes on to the next one; under AND, a
                 // failure ends the chain.
-                if(num<buttonConditions.Length-1)
-                    TryFullfill(num+1);
+                if(conditionIndex<buttonConditions.Length-1)
+                    TryFullfill(conditionIndex+1);
                 break;
         }
     }

@@ -258,8 +258,7 @@ public class CrashHandling : MonoBehaviour
 
     void TryHandlingCrash()
     {
-        bool canStartCrashHandlingMethod = TryStartCrashHandlingMethod();
-        if (canStartCrashHandlingMethod == true)
+        if (TryStartCrashHandlingMethod() == true)
         {
             // The count goes up only when a free method (rewind or invulnerability) was granted.
             // The one-time checks use it: a count of 0 means the first crash, and 1 means the

@@ -17,10 +17,10 @@ public class CurrentGarageVehicleTypeOnSlideListElementChangeCommand : MonoBehav
         }
     }
     
-    void HandleFocusChange (ListElement obj)
+    void HandleFocusChange (ListElement element)
     {
         // Elements with no GarageVehicleTypeID leave the current vehicle unchanged.
-        GarageVehicleTypeID id = obj.GetComponent<GarageVehicleTypeID>();
+        GarageVehicleTypeID id = element.GetComponent<GarageVehicleTypeID>();
         if(id != null)
         {
             GarageConfigDataManager.Instance.Config.CurrentVehicleType = id.vehicleType;

@@ -355,8 +355,7 @@ public class EditorPluginManager : PlatformPluginManager
 		{
 			GameObject go = new GameObject(tag + "Provider", typeof(ValvitixAdsProvider)); 
 			providers.Add(tag, go.GetComponent<ValvitixAdsProvider>());
-			ValvitixAdsProvider valvitixProvider = go.GetComponent<ValvitixAdsProvider>();
-			valvitixProvider.ProviderName = providerName;
+			go.GetComponent<ValvitixAdsProvider>().ProviderName = providerName;
 			providers[tag].Initialize(transform, null);
 			(providers[tag] as IAdsProvider).EndOfAdEvent += EndOfAd;
 		}	

@@ -112,11 +112,11 @@ public class EditorPopupWithIcon : MonoBehaviour, IPopupWithIcon
 	/// </summary>
 	private string GetUrlFromAppInfo(string appInfo) //"artworkUrl60":"http://a210.phobos.apple.com/us/r30/Purple/26/bc/14/dj.epjmukfi.61.png"
 	{
-		string findIn = "artworkUrl60\":\"";
-		int startIndex = appInfo.IndexOf(findIn);
+		string artworkUrlKey = "artworkUrl60\":\"";
+		int startIndex = appInfo.IndexOf(artworkUrlKey);
 		string result = null;
 		if(startIndex == -1) { return result; }
-		startIndex = startIndex + findIn.Length;
+		startIndex = startIndex + artworkUrlKey.Length;
 		int endIndex = appInfo.IndexOf('"', startIndex);
 		result = appInfo.Substring(startIndex, endIndex-startIndex);
 		return result;

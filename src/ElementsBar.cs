@@ -16,13 +16,13 @@ public class ElementsBar : MonoBehaviour {
 	public exSprite[] elements;
 	public float val;
 	public bool updateDuringEdit;
-	System.Action<float> api;
+	System.Action<float> valueChangeHandlers;
 	public event System.Action<float> ValueChange{
 		add{
-			api = (System.Action<float>)System.Delegate.Combine(api, value);
+			valueChangeHandlers = (System.Action<float>)System.Delegate.Combine(valueChangeHandlers, value);
 		}
 		remove{
-			api = (System.Action<float>)System.Delegate.Remove(api, value);
+			valueChangeHandlers = (System.Action<float>)System.Delegate.Remove(valueChangeHandlers, value);
 		}
 	}
 	public float Value{
@@ -83,7 +83,7 @@ public class ElementsBar : MonoBehaviour {
 			for (int i = 0; i < (elementCount - Mathf.Max(currentCount, 1)); i++) {
 				// Copies the first child renderer, so the bar needs at least one child to act as
 				// the template.
-				GameObject newObj = (GameObject)Object.Instantiate(templateRenderer.gameObject);
+				GameObject newObj = Object.Instantiate(templateRenderer.gameObject);
 				newObj.transform.parent = transform;
 			}
 		} else {
@@ -126,8 +126,8 @@ public class ElementsBar : MonoBehaviour {
 	}
 
 	void OnValueChange(){
-		if (api != null) {
-			api.Invoke(Value);
+		if (valueChangeHandlers != null) {
+			valueChangeHandlers.Invoke(Value);
 		}
 	}
 }

@@ -45,13 +45,13 @@ public class EnableInCabView : MonoBehaviour {
 		}
 	}
 
-	void HandleCameraSettingsManagerInstanceCameraPositionChanged (ParkingGame.Cameras.RelativeCameraPosition arg1, ParkingGame.Cameras.CameraType arg2) {
+	void HandleCameraSettingsManagerInstanceCameraPositionChanged (ParkingGame.Cameras.RelativeCameraPosition cameraPosition, ParkingGame.Cameras.CameraType cameraType) {
 		// When mirrors are unused, camera changes leave the state as the last vehicle load set it.
 		if (!mirrorOff && ParkingGame.VehicleSettings.VehicleSettingsManager.Instance.CurrentVehicleSettings.CameraSettings.UseMirrors) {
-			SetState(arg2 == ParkingGame.Cameras.CameraType.Cabin);
+			SetState(cameraType == ParkingGame.Cameras.CameraType.Cabin);
 		}
 	}
-	void SetState(bool type){
-		gameObject.SetActive(type);
+	void SetState(bool active){
+		gameObject.SetActive(active);
 	}
 }

@@ -5,8 +5,7 @@ public class EnableObjectForVehicle : MonoBehaviour {
 	public bool disableForSelected;
 
 	void Awake () {
-		bool check = CheckVehicle();
-		gameObject.SetActive(check);
+		gameObject.SetActive(CheckVehicle());
 	}
 
 	/// <summary>

@@ -272,8 +272,7 @@ public class EndScreen : MonoBehaviour
         else
             StartCoroutine("AnimateMedal");
 
-        int score = GameManager.Instance.Score.finalScore;
-        yield return StartCoroutine(AnimateText(0f, score, timeScoreFont, TextUtils.IntFormater, textAnimationTime));
+        yield return StartCoroutine(AnimateText(0f, GameManager.Instance.Score.finalScore, timeScoreFont, TextUtils.IntFormater, textAnimationTime));
 
         if (starsRoutine != null)
             yield return starsRoutine;

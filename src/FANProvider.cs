@@ -31,7 +31,7 @@ public class FANProvider : MonoBehaviour, IProvider, IAdsProvider, IBannerProvid
 		{
 			return;
 		}
-		string[] array = new string[]
+		string[] placementIds = new string[]
 		{
 			PluginManager.GetLocalParameter("fan_banner_id"),
 			PluginManager.GetLocalParameter("fan_interstital_id")
@@ -40,8 +40,8 @@ public class FANProvider : MonoBehaviour, IProvider, IAdsProvider, IBannerProvid
 		// a local id are never mixed.
 		if (PluginManager.GetRemoteParameter("fan_banner_id") != string.Empty && PluginManager.GetRemoteParameter("fan_interstital_id") != string.Empty)
 		{
-			array[0] = PluginManager.GetRemoteParameter("fan_banner_id");
-			array[1] = PluginManager.GetRemoteParameter("fan_interstital_id");
+			placementIds[0] = PluginManager.GetRemoteParameter("fan_banner_id");
+			placementIds[1] = PluginManager.GetRemoteParameter("fan_interstital_id");
 		}
 		if (PM.Utils.PMLogger.DEBUG)
 		{
@@ -51,8 +51,8 @@ public class FANProvider : MonoBehaviour, IProvider, IAdsProvider, IBannerProvid
 		{
 			base.transform.parent = parent;
 		}
-		this.bannerPlacementID = array[0];
-		this.interstitialPlacementID = array[1];
+		this.bannerPlacementID = placementIds[0];
+		this.interstitialPlacementID = placementIds[1];
 		if (PM.Utils.PMLogger.DEBUG)
 		{
 			PM.Utils.PMLogger.Log("END FAN INITIALIZE");
@@ -82,10 +82,10 @@ public class FANProvider : MonoBehaviour, IProvider, IAdsProvider, IBannerProvid
 
 	private IEnumerator RefreshBanner()
 	{
-		float started_looking_for_location = Time.realtimeSinceStartup;
+		float refreshStartTime = Time.realtimeSinceStartup;
 		// Waits 30 seconds of real time, unaffected by Time.timeScale. A shown banner is then
 		// disposed and reported as not shown, so the host can request a new one.
-		while (Time.realtimeSinceStartup - started_looking_for_location < 30f)
+		while (Time.realtimeSinceStartup - refreshStartTime < 30f)
 		{
 			yield return new WaitForEndOfFrame();
 		}
@@ -281,11 +281,11 @@ public class FANProvider : MonoBehaviour, IProvider, IAdsProvider, IBannerProvid
 		}
 	}
 
-	private void OnClickOnBanner(string arg0)
+	private void OnClickOnBanner(string providerTag)
 	{
 		if (this.ClickOnBannerEvent != null)
 		{
-			this.ClickOnBannerEvent(arg0);
+			this.ClickOnBannerEvent(providerTag);
 		}
 	}
 
@@ -329,8 +329,8 @@ public class FANProvider : MonoBehaviour, IProvider, IAdsProvider, IBannerProvid
 		// gives sqrt(1166400 + 3686400) / 420 ≈ 2203 / 420 ≈ 5.2, so the 50-high banner is used.
 		// If Screen.dpi reports 0, the float division yields infinity and the 90-high banner is
 		// chosen.
-		float t = Mathf.Sqrt((float)(Screen.height * Screen.height + Screen.width * Screen.width)) / Screen.dpi;
-		AdSize adSize = (t > 6.5f) ? AdSize.BANNER_HEIGHT_90 : AdSize.BANNER_HEIGHT_50;
+		float screenDiagonalInches = Mathf.Sqrt((float)(Screen.height * Screen.height + Screen.width * Screen.width)) / Screen.dpi;
+		AdSize adSize = (screenDiagonalInches > 6.5f) ? AdSize.BANNER_HEIGHT_90 : AdSize.BANNER_HEIGHT_50;
 		this.bannerAd = new AdView(this.bannerPlacementID, adSize);
 		this.bannerAd.Register(base.gameObject);
 		// Called when the banner load succeeds. It marks the banner as shown and starts the

@@ -15,16 +15,16 @@ namespace AnimationContainers
     {
         public static IEnumerator MoveTo(Transform transform, Vector3 position, float waitTime)
         {
-            // num starts at 0, so the first frame writes the start value before any time passes.
-            float time = Time.time;
-            float num = Time.time - time;
+            // elapsed starts at 0, so the first frame writes the start value before any time passes.
+            float startTime = Time.time;
+            float elapsed = Time.time - startTime;
             Vector3 localPosition = transform.localPosition;
             // Elapsed time is updated after the write and before the yield, so each frame shows
             // the value for the time measured on the previous frame.
-            while (num < waitTime)
+            while (elapsed < waitTime)
             {
-                transform.localPosition = Vector3.Lerp(localPosition, position, num / waitTime);
-                num = Time.time - time;
+                transform.localPosition = Vector3.Lerp(localPosition, position, elapsed / waitTime);
+                elapsed = Time.time - startTime;
                 yield return null;
             }
             // This guarantees the exact destination even when a large frame step jumps past
@@ -38,12 +38,12 @@ namespace AnimationContainers
         /// </summary>
         public static IEnumerator MoveTo(Transform transform, Vector3 startPosition, Vector3 position, float waitTime)
         {
-            float time = Time.time;
-            float num = Time.time - time;
-            while (num < waitTime)
+            float startTime = Time.time;
+            float elapsed = Time.time - startTime;
+            while (elapsed < waitTime)
             {
-                transform.localPosition = Vector3.Lerp(startPosition, position, num / waitTime);
-                num = Time.time - time;
+                transform.localPosition = Vector3.Lerp(startPosition, position, elapsed / waitTime);
+                elapsed = Time.time - startTime;
                 yield return null;
             }
             transform.localPosition = position;
@@ -51,16 +51,16 @@ namespace AnimationContainers
 
         public static IEnumerator MoveTo(Transform transform, Vector3 position, float waitTime, Ease ease)
         {
-            float time = Time.time;
-            float num = Time.time - time;
+            float startTime = Time.time;
+            float elapsed = Time.time - startTime;
             Vector3 localPosition = transform.localPosition;
             // ChangeVector takes the change, not the end point. For example, from (1,0,0) to
             // (5,2,0), v is (4,2,0).
             Vector3 v = position - localPosition;
-            while (num < waitTime)
+            while (elapsed < waitTime)
             {
-                transform.localPosition = Equations.ChangeVector(num, localPosition, v, waitTime, ease);
-                num = Time.time - time;
+                transform.localPosition = Equations.ChangeVector(elapsed, localPosition, v, waitTime, ease);
+                elapsed = Time.time - startTime;
                 yield return null;
             }
             transform.localPosition = position;
@@ -68,15 +68,15 @@ namespace AnimationContainers
 
         public static IEnumerator MoveTo(Transform transform, Vector3 startPosition, Vector3 position, float waitTime, Ease ease)
         {
-            float time = Time.time;
-            float num = Time.time - time;
+            float startTime = Time.time;
+            float elapsed = Time.time - startTime;
             // The change is fixed from startPosition, so the current position of the transform is
             // ignored.
             Vector3 v = position - startPosition;
-            while (num < waitTime)
+            while (elapsed < waitTime)
             {
-                transform.localPosition = Equations.ChangeVector(num, startPosition, v, waitTime, ease);
-                num = Time.time - time;
+                transform.localPosition = Equations.ChangeVector(elapsed, startPosition, v, waitTime, ease);
+                elapsed = Time.time - startTime;
                 yield return null;
             }
             transform.localPosition = position;
@@ -132,13 +132,13 @@ namespace AnimationContainers
 
         public static IEnumerator ScaleTo(Transform transform, Vector3 scale, float animationTime)
         {
-            float time = Time.time;
-            float num = Time.time - time;
+            float startTime = Time.time;
+            float elapsed = Time.time - startTime;
             Vector3 localScale = transform.localScale;
-            while (num < animationTime)
+            while (elapsed < animationTime)
             {
-                transform.localScale = Vector3.Lerp(localScale, scale, num / animationTime);
-                num = Time.time - time;
+                transform.localScale = Vector3.Lerp(localScale, scale, elapsed / animationTime);
+                elapsed = Time.time - startTime;
                 yield return null;
             }
             transform.localScale = scale;
@@ -146,12 +146,12 @@ namespace AnimationContainers
 
         public static IEnumerator ScaleTo(Transform transform, Vector3 startScale, Vector3 scale, float animationTime)
         {
-            float time = Time.time;
-            float num = Time.time - time;
-            while (num < animationTime)
+            float startTime = Time.time;
+            float elapsed = Time.time - startTime;
+            while (elapsed < animationTime)
             {
-                transform.localScale = Vector3.Lerp(startScale, scale, num / animationTime);
-                num = Time.time - time;
+                transform.localScale = Vector3.Lerp(startScale, scale, elapsed / animationTime);
+                elapsed = Time.time - startTime;
                 yield return null;
             }
             transform.localScale = scale;
@@ -159,16 +159,16 @@ namespace AnimationContainers
 
         public static IEnumerator ScaleTo(Transform transform, Vector3 scale, float animationTime, Ease ease)
         {
-            float time = Time.time;
-            float num = Time.time - time;
+            float startTime = Time.time;
+            float elapsed = Time.time - startTime;
             Vector3 localScale = transform.localScale;
             // The scale change is taken per axis. For example, from (1,1,1) to (2,3,1), v is
             // (1,2,0).
             Vector3 v = scale - localScale;
-            while (num < animationTime)
+            while (elapsed < animationTime)
             {
-                transform.localScale = Equations.ChangeVector(num, localScale, v, animationTime, ease);
-                num = Time.time - time;
+                transform.localScale = Equations.ChangeVector(elapsed, localScale, v, animationTime, ease);
+                elapsed = Time.time - startTime;
                 yield return null;
             }
             transform.localScale = scale;
@@ -222,19 +222,19 @@ namespace AnimationContainers
 
         public static IEnumerator RotateTo(Transform transform, Vector3 rotation, float animationTime)
         {
-            float time = Time.time;
-            float num = Time.time - time;
+            float startTime = Time.time;
+            float elapsed = Time.time - startTime;
             // Quaternion.Lerp takes the shortest path between the two orientations, so a requested
             // 270-degree turn is drawn as -90 degrees.
-            Quaternion quaternion = Quaternion.Euler(rotation);
+            Quaternion targetRotation = Quaternion.Euler(rotation);
             Quaternion localRotation = transform.localRotation;
-            while (num < animationTime)
+            while (elapsed < animationTime)
             {
-                transform.localRotation = Quaternion.Lerp(localRotation, quaternion, num / animationTime);
-                num = Time.time - time;
+                transform.localRotation = Quaternion.Lerp(localRotation, targetRotation, elapsed / animationTime);
+                elapsed = Time.time - startTime;
                 yield return null;
             }
-            transform.localRotation = quaternion;
+            transform.localRotation = targetRotation;
         }
 
         /// <summary>
@@ -243,18 +243,18 @@ namespace AnimationContainers
         /// </summary>
         public static IEnumerator RotateTo(Transform transform, Vector3 startRotation, Vector3 rotation, float animationTime)
         {
-            float time = Time.time;
-            float num = Time.time - time;
-            Quaternion quaternion = Quaternion.Euler(rotation);
-            Quaternion quaternion2 = Quaternion.Euler(startRotation);
-            transform.localRotation = quaternion2;
-            while (num < animationTime)
+            float startTime = Time.time;
+            float elapsed = Time.time - startTime;
+            Quaternion targetRotation = Quaternion.Euler(rotation);
+            Quaternion startQuaternion = Quaternion.Euler(startRotation);
+            transform.localRotation = startQuaternion;
+            while (elapsed < animationTime)
             {
-                transform.localRotation = Quaternion.Lerp(quaternion2, quaternion, num / animationTime);
-                num = Time.time - time;
+                transform.localRotation = Quaternion.Lerp(startQuaternion, targetRotation, elapsed / animationTime);
+                elapsed = Time.time - startTime;
                 yield return null;
             }
-            transform.localRotation = quaternion;
+            transform.localRotation = targetRotation;
         }
 
         /// <summary>
@@ -265,16 +265,16 @@ namespace AnimationContainers
         /// </summary>
         public static IEnumerator RotateTo(Transform transform, Vector3 rotation, float animationTime, Ease ease)
         {
-            float time = Time.time;
-            float num = Time.time - time;
+            float startTime = Time.time;
+            float elapsed = Time.time - startTime;
             // eulerAngles is read back normalised, and this can differ from the angles used to set
             // the rotation.
             Vector3 eulerAngles = transform.localRotation.eulerAngles;
             Vector3 v = rotation - eulerAngles;
-            while (num < animationTime)
+            while (elapsed < animationTime)
             {
-                transform.localRotation = Quaternion.Euler(Equations.ChangeVector(num, eulerAngles, v, animationTime, ease));
-                num = Time.time - time;
+                transform.localRotation = Quaternion.Euler(Equations.ChangeVector(elapsed, eulerAngles, v, animationTime, ease));
+                elapsed = Time.time - startTime;
                 yield return null;
             }
             transform.localRotation = Quaternion.Euler(rotation);
@@ -286,14 +286,14 @@ namespace AnimationContainers
         /// </summary>
         public static IEnumerator RotateTo(Transform transform, Vector3 startRotation, Vector3 rotation, float animationTime, Ease ease)
         {
-            float time = Time.time;
-            float num = Time.time - time;
+            float startTime = Time.time;
+            float elapsed = Time.time - startTime;
             Vector3 v = rotation - startRotation;
             transform.localRotation = Quaternion.Euler(startRotation);
-            while (num < animationTime)
+            while (elapsed < animationTime)
             {
-                transform.localRotation = Quaternion.Euler(Equations.ChangeVector(num, startRotation, v, animationTime, ease));
-                num = Time.time - time;
+                transform.localRotation = Quaternion.Euler(Equations.ChangeVector(elapsed, startRotation, v, animationTime, ease));
+                elapsed = Time.time - startTime;
                 yield return null;
             }
             transform.localRotation = Quaternion.Euler(rotation);
