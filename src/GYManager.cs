@@ -68,7 +68,6 @@ public static class GYManager
     public static string LoadInfo(string companyName ,string fileName)
     {
         var path ="raw/" +  companyName + "/" + fileName;
-        var info = Resources.Load<TextAsset>(path).text;
-        return info;
+        return Resources.Load<TextAsset>(path).text;
     }
 }

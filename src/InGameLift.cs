@@ -213,9 +213,8 @@ public class InGameLift : MonoBehaviour
 			Vehicle car = GameManager.Instance.Vehicle;
 			Transform visual = myAnimationTrigger.myVisualizer.transform;
 			Vector3 carPosition = car.transform.position;
-			Vector3 myPosition = visual.position;
 			// Only X and Z are aligned to the visualizer, and the car keeps its height.
-			carPosition.x = myPosition.x;
+			carPosition.x = visual.position.x;
 			carPosition.z = visual.position.z;
 			car.transform.position = carPosition;
 		}

@@ -55,22 +55,22 @@ public class LoadNewCarLevelCommand : LoadLevelCommand
     protected override void HandlePressed(Button button)
     {
         Debug.LogError("CurrencyMenus.vehicleType " + CurrencyMenus.vehicleType);
-        int nextVehicleIndexOfSameType = 0;
+        int levelNumber = 0;
         // An unmapped type falls back to level 1.
-        if (!enumToActualOrder.TryGetValue((int)CurrencyMenus.vehicleType, out nextVehicleIndexOfSameType)) {
-            nextVehicleIndexOfSameType = 1;
+        if (!enumToActualOrder.TryGetValue((int)CurrencyMenus.vehicleType, out levelNumber)) {
+            levelNumber = 1;
         }
         else {
-            nextVehicleIndexOfSameType = nextVehicleIndexOfSameType * 5 + 1;
+            levelNumber = levelNumber * 5 + 1;
         }
 
         string nextLevelName = "level";
         // Pads to two digits: 1 gives "level01" and 16 gives "level16".
-        if (nextVehicleIndexOfSameType < 10) {
-            nextLevelName += "0" + nextVehicleIndexOfSameType.ToString();
+        if (levelNumber < 10) {
+            nextLevelName += "0" + levelNumber.ToString();
         }
         else {
-            nextLevelName += nextVehicleIndexOfSameType;
+            nextLevelName += levelNumber;
         }
         Debug.LogError("trying to load " + nextLevelName);
         GameSettings.Instance.levelSettings.LevelName = nextLevelName;

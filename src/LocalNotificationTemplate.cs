@@ -84,9 +84,8 @@ public class LocalNotificationTemplate
     {
         get
         {
-            DateTime now = DateTime.Now;
             // Compares against local time ticks, so the fire date must also be in local time.
-            return now.Ticks > fireDate.Ticks;
+            return DateTime.Now.Ticks > fireDate.Ticks;
         }
     }
 

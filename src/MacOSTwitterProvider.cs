@@ -89,12 +89,12 @@ public class MacOSTwitterProvider : MonoBehaviour, IProvider
 	private string GetResourcesDirectoryPath ()
 	{
 		DirectoryInfo parent = Directory.GetParent (Application.dataPath);
-		string fbDir = parent.FullName + "/Twitter";
+		string twitterDir = parent.FullName + "/Twitter";
 
-		if (!System.IO.Directory.Exists (fbDir)) {
-			System.IO.Directory.CreateDirectory (fbDir);
+		if (!System.IO.Directory.Exists (twitterDir)) {
+			System.IO.Directory.CreateDirectory (twitterDir);
 		}
 
-		return fbDir;
+		return twitterDir;
 	}
 }

@@ -721,10 +721,10 @@ public class MenuWindow : MenuElement
 	private void OnShowText(Transform parent)
 	{    
 		
-		foreach(Text temp in parent.transform.GetComponentsInChildren<Text>())
+		foreach(Text text in parent.transform.GetComponentsInChildren<Text>())
 		{
 			
-			Debug.Log("字体父对象的名字是："+temp.transform.parent.name+"字体的名字是："+temp.transform.name+"字体是"+temp.text);
+			Debug.Log("字体父对象的名字是："+text.transform.parent.name+"字体的名字是："+text.transform.name+"字体是"+text.text);
 		}
 	}
 	//打印物体所有的组件

@@ -16,10 +16,10 @@ public class MessageManager : MonoBehaviour
 	public bool CountDownRunning { get; private set; }
 
 	/// <summary>
-	/// Only the timer sets turnAroundActive, and both warnings check it. So any warning blocks the
+	/// Only the timer sets warningActive, and both warnings check it. So any warning blocks the
 	/// other for warningMessageDuration.
 	/// </summary>
-	private bool turnAroundActive;
+	private bool warningActive;
 	private bool waypointActive;
 		
 	private int lastMessageId;
@@ -123,7 +123,7 @@ public class MessageManager : MonoBehaviour
 
     void CheckForWaypointMessage()
 	{
-		if (!turnAroundActive && !waypointActive)
+		if (!warningActive && !waypointActive)
 		{
 			// The block lasts as long as the warning stays on screen, 4 s.
 			StartCoroutine(WarningMessageTimer());
@@ -133,7 +133,7 @@ public class MessageManager : MonoBehaviour
 	
 	void CheckForBackwardsMessage()
 	{
-		if (!turnAroundActive && !waypointActive)
+		if (!warningActive && !waypointActive)
 		{
 			StartCoroutine(WarningMessageTimer());
 			MessageDisplayManager.Instance.DisplayMessage("掉头!", MessageStyle.Warning, 0.5f, warningMessageDuration);
@@ -142,9 +142,9 @@ public class MessageManager : MonoBehaviour
 
 	IEnumerator WarningMessageTimer()
 	{
-		turnAroundActive = true;
+		warningActive = true;
 		yield return new WaitForSeconds(warningMessageDuration);
-		turnAroundActive = false;
+		warningActive = false;
 	}
 
 	public void PlayCountDown()

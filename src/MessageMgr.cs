@@ -10,7 +10,7 @@ public class MessageMgr : MonoBehaviour {
     bool isShow;
     public GameObject dialog;
     public Text text;
-    private float waiteTime;
+    private float shownAtTime;
 
 	// Use this for initialization
 	void Start () {
@@ -26,11 +26,11 @@ public class MessageMgr : MonoBehaviour {
 	void Update () {
 		if(isShow)
         {
-            if(Time.realtimeSinceStartup-waiteTime>=2)
+            if(Time.realtimeSinceStartup-shownAtTime>=2)
             {
                 isShow = false;
                 HideDialog();
-                waiteTime = 0;
+                shownAtTime = 0;
             }
             
         }
@@ -41,7 +41,7 @@ public class MessageMgr : MonoBehaviour {
         dialog.SetActive(true);
         text.text = info;
         // Calling this again while a message is shown restarts the two-second timer.
-        waiteTime = Time.realtimeSinceStartup;
+        shownAtTime = Time.realtimeSinceStartup;
         isShow = true;
     }
 

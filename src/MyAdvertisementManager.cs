@@ -8,8 +8,8 @@ public class MyAdvertisementManager
     public static void OnShowInnerAds(int indexborder)
     {
         Debug.Log("ads--弹出插屏广告：" + indexborder);
-        int playerscore = UnityEngine.Random.Range(0, 10);
-        if (playerscore < indexborder)
+        int randomRoll = UnityEngine.Random.Range(0, 10);
+        if (randomRoll < indexborder)
         {
             // The bridge class name must match the Java side; a new handle is made per call.
             AndroidJavaClass jc = new AndroidJavaClass("org.roid.sharp.ILBridge");
@@ -29,8 +29,8 @@ public class MyAdvertisementManager
     public static void OnShowNativeAds(int indexborder)
     {
         Debug.Log("ads--弹出原生插屏广告：" + indexborder);
-        int playerscore = UnityEngine.Random.Range(0, 10);
-        if (playerscore < indexborder)
+        int randomRoll = UnityEngine.Random.Range(0, 10);
+        if (randomRoll < indexborder)
         {
             AndroidJavaClass jc = new AndroidJavaClass("org.roid.sharp.ILBridge");
             jc.CallStatic("mediaLoadNative");
@@ -65,8 +65,8 @@ public class MyAdvertisementManager
     {
         // Same tenths chance as OnShowInnerAds.
         Debug.Log("ads--弹出全屏视频广告：" + indexborder);
-        int playerscore = UnityEngine.Random.Range(0, 10);
-        if (playerscore < indexborder)
+        int randomRoll = UnityEngine.Random.Range(0, 10);
+        if (randomRoll < indexborder)
         {
             AndroidJavaClass jc = new AndroidJavaClass("org.roid.sharp.ILBridge");
             jc.CallStatic("mediaLoadInterVideo");

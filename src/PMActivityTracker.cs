@@ -164,8 +164,7 @@ public class PMActivityTracker : MonoBehaviour
         // Unknown apps start at zero and are added on first sight.
         if (!appsImpression.ContainsKey(appId))
         {
-            PMAppImpression appImpress = new PMAppImpression(appId);
-            appsImpression.Add(appId, appImpress);
+            appsImpression.Add(appId, new PMAppImpression(appId));
         }
 
         IncreaseAppImpression(appsImpression[appId], impressionType);
@@ -242,8 +241,7 @@ public class PMActivityTracker : MonoBehaviour
     {
         if (!appsRequest.ContainsKey(appId))
         {
-            PMAppImpression appImpress = new PMAppImpression(appId);
-            appsRequest.Add(appId, appImpress);
+            appsRequest.Add(appId, new PMAppImpression(appId));
         }
 
         IncreaseAppImpression(appsRequest[appId], requestType);

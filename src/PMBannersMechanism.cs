@@ -269,10 +269,10 @@ public class PMBannersMechanism : MonoBehaviour
 
     IEnumerator WaitAndReloadNewBanner()
     {
-        var t = Time.realtimeSinceStartup;
+        var waitStartTime = Time.realtimeSinceStartup;
         // Waits for the sequence delay and also until the game state is known, checking once per
         // frame on real time, so timeScale has no effect.
-        while (Time.realtimeSinceStartup - t < sequenceDelay || PluginManager.GetGameState() == PMGameState.NOT_SPECIFIED)
+        while (Time.realtimeSinceStartup - waitStartTime < sequenceDelay || PluginManager.GetGameState() == PMGameState.NOT_SPECIFIED)
         {
             yield return new WaitForEndOfFrame();
         }

@@ -241,8 +241,7 @@ namespace Garage
             if ( animation )
                 animation.Stop();
 
-			float zPos = garageVehicle.cameraZPos;
-			Vector3 targetPosition = zPos * Vector3.forward;
+			Vector3 targetPosition = garageVehicle.cameraZPos * Vector3.forward;
 			
 			if( animation != null )
             {
@@ -267,11 +266,11 @@ namespace Garage
 				animation.Stop();
 			}
 
-            Vector3 p0 = garageVehicle.transform.position + outsideCamera.transform.right * garageVehicle.MaxWidth;
-            Vector3 p1 = garageVehicle.transform.position - outsideCamera.transform.right * garageVehicle.MaxWidth;
-            Vector3 v0 = outsideCamera.WorldToViewportPoint( p1 );
-            Vector3 v1 = outsideCamera.WorldToViewportPoint( p0 );
-            float currentCarViewportWidth = Mathf.Abs( v1.x - v0.x );
+            Vector3 rightEdge = garageVehicle.transform.position + outsideCamera.transform.right * garageVehicle.MaxWidth;
+            Vector3 leftEdge = garageVehicle.transform.position - outsideCamera.transform.right * garageVehicle.MaxWidth;
+            Vector3 leftEdgeViewport = outsideCamera.WorldToViewportPoint( leftEdge );
+            Vector3 rightEdgeViewport = outsideCamera.WorldToViewportPoint( rightEdge );
+            float currentCarViewportWidth = Mathf.Abs( rightEdgeViewport.x - leftEdgeViewport.x );
             float distToObject = Vector3.Distance( outsideCamera.transform.position, garageVehicle.transform.position );
             // Scales the target width by aspect ratio relative to 4:3. For example, on 16:9 the
             // 0.8 target becomes 0.8 * 1.778 / 1.333 ≈ 1.07.

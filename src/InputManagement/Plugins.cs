@@ -569,10 +569,10 @@ public class InteractiveIconsProvider : MonoBehaviour, IProvider, IAdsProvider, 
     {
         isBannerShowed = true;
 
-        int srcSize = Screen.width;
+        int shorterScreenSide = Screen.width;
         if(Screen.width > Screen.height)
         {
-            srcSize = Screen.height;
+            shorterScreenSide = Screen.height;
         }
         int bannerSize = 90;
         int bannerSpace = 4;
@@ -585,7 +585,7 @@ public class InteractiveIconsProvider : MonoBehaviour, IProvider, IAdsProvider, 
         // Icons fill one row across the shorter screen side. Example: on a 1080x1920 screen the
         // larger-size branch applies (188 per slot), giving 1080/188 = 5 icons. The row is still
         // laid out along Screen.width.
-        int bannerCount = srcSize / (bannerSize + bannerSpace);
+        int bannerCount = shorterScreenSide / (bannerSize + bannerSpace);
         int x = 0;
         if(bannerPosition == BannerPosition.bottom_right)
         {

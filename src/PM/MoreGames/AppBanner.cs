@@ -245,17 +245,17 @@ namespace PM.MoreGames
                 // Create the two images we will shuffle between
                 for (int i=0; i<2; i++)
                 {
-                    GameObject      tmp             = new GameObject("banner");
-                    RectTransform   rectTransform   = tmp.AddComponent<RectTransform>();
+                    GameObject      bannerObject    = new GameObject("banner");
+                    RectTransform   rectTransform   = bannerObject.AddComponent<RectTransform>();
                     rectTransform.SetParent(bannerImgRoot, false);
                     rectTransform.anchoredPosition  = Vector2.zero;
                     rectTransform.localScale        = Vector3.one;
 
-                    LayoutElement   layout          = tmp.AddComponent<LayoutElement>();
+                    LayoutElement   layout          = bannerObject.AddComponent<LayoutElement>();
                     layout.minWidth                 = thisRectTransform.rect.width;
                     layout.minHeight                = parentLayoutElement.minHeight;
 
-                    RawImage        img             = tmp.AddComponent<RawImage>();
+                    RawImage        img             = bannerObject.AddComponent<RawImage>();
                     bannerChildObjectsImages.Add(img);
                 }
             }
@@ -326,7 +326,7 @@ namespace PM.MoreGames
             // We could think about ways of presenting other apps if this happens.
         }
 
-        void OnBannerLoaded(UnityEngine.Object t, string resourceId)
+        void OnBannerLoaded(UnityEngine.Object data, string resourceId)
         {
             if (resourceId != currentRequestedResource)
             {
@@ -335,7 +335,7 @@ namespace PM.MoreGames
             PMNewResourceManager.ResourceLoadedEvent     -= OnBannerLoaded;
             PMNewResourceManager.FailToLoadResourceEvent -= OnBannerFailToLoad;
 
-            Texture2D newTexture            = (Texture2D)t;
+            Texture2D newTexture            = (Texture2D)data;
 
             if (PMLogger.DEBUG)
                 PMLogger.Log("OnBannerLoaded: " + resourceId + ", size: " + newTexture.width + ", " + newTexture.height, this);

@@ -39,9 +39,9 @@ namespace PM.MoreGames {
 		bool showBannersForInstalledApps{
 			get{
 				var show = false;
-				var p = PluginManager.GetRemoteParameter ("PM_SHOW_BANNERS_INSTALLED_APPS");
-				if (!string.IsNullOrEmpty (p)) {
-					bool.TryParse (p, out show);
+				var paramValue = PluginManager.GetRemoteParameter ("PM_SHOW_BANNERS_INSTALLED_APPS");
+				if (!string.IsNullOrEmpty (paramValue)) {
+					bool.TryParse (paramValue, out show);
 				}
 				return show;
 			}
@@ -54,9 +54,9 @@ namespace PM.MoreGames {
 		int maximumBannersToShow{
 			get{
 				var max = -1;
-				var p = PluginManager.GetRemoteParameter ("PM_MG_MAX_BANNERS");
-				if (!string.IsNullOrEmpty (p)) {
-					int.TryParse (p, out max);
+				var paramValue = PluginManager.GetRemoteParameter ("PM_MG_MAX_BANNERS");
+				if (!string.IsNullOrEmpty (paramValue)) {
+					int.TryParse (paramValue, out max);
 				}
 				if (max < 0) {
 					max = PMMGAppList.mgBannerList.Count;
@@ -68,9 +68,9 @@ namespace PM.MoreGames {
 		bool showInstalledApps{
 			get{
 				var show = true;
-				var p = PluginManager.GetRemoteParameter ("PM_MG_SHOW_INSTALLED_APPS");
-				if (!string.IsNullOrEmpty (p)) {
-					bool.TryParse (p, out show);
+				var paramValue = PluginManager.GetRemoteParameter ("PM_MG_SHOW_INSTALLED_APPS");
+				if (!string.IsNullOrEmpty (paramValue)) {
+					bool.TryParse (paramValue, out show);
 				}
 				return show;
 			}
@@ -79,9 +79,9 @@ namespace PM.MoreGames {
 		bool showNotInstalledAppsFirst{
 			get{
 				var show = true;
-				var p = PluginManager.GetRemoteParameter ("PM_MG_SHOW_NOT_INSTALLED_APPS_FIRST");
-				if (!string.IsNullOrEmpty (p)) {
-					bool.TryParse (p, out show);
+				var paramValue = PluginManager.GetRemoteParameter ("PM_MG_SHOW_NOT_INSTALLED_APPS_FIRST");
+				if (!string.IsNullOrEmpty (paramValue)) {
+					bool.TryParse (paramValue, out show);
 				}
 				return show;
 			}
@@ -94,9 +94,9 @@ namespace PM.MoreGames {
 		int maximumAppsToShow{
 			get{
 				var max = -1;
-				var p = PluginManager.GetRemoteParameter ("PM_MG_MAX_APPS");
-				if (!string.IsNullOrEmpty (p)) {
-					int.TryParse (p, out max);
+				var paramValue = PluginManager.GetRemoteParameter ("PM_MG_MAX_APPS");
+				if (!string.IsNullOrEmpty (paramValue)) {
+					int.TryParse (paramValue, out max);
 				}
 				return max;
 			}
@@ -115,7 +115,7 @@ namespace PM.MoreGames {
 		int loadedIcons = 0; //Only loads icons of currently installed apps and existing banners
 		/// <summary>
 		/// Cached by CountMoreGamesAppsToShow while positive, set in LoadApps and decremented when
-		/// installed icons are removed. It drives the column count in UpdateAppWindowHeight.
+		/// installed icons are removed. It drives the row count in UpdateAppWindowHeight.
 		/// </summary>
 		int appsToLoad = 0; //Apps to load according to filters, this overrides loadedIcons when opening More Games window
 		int iconsFailedToLoad = 0;
@@ -259,13 +259,13 @@ namespace PM.MoreGames {
             var bannerHeight = banner.CalculateBannerTargetHeight();
 			// Icons are laid out three per row, so 7 apps give CeilToInt(7/3) = 3 rows at 270
 			// units each, which is 810.
-			int nrColumns = Mathf.CeilToInt (appsToLoad / 3f);
+			int rowCount = Mathf.CeilToInt (appsToLoad / 3f);
 
 			// Wide landscape, with an aspect ratio of at least 1.8 (for example 2340x1080 gives
 			// about 2.17), sizes the list to fit under the banner and title, with at least
 			// minScrollViewHeight.
 			if (isLandscape && Screen.width / (float)Screen.height >= 1.8f) {
-				ScrollViewLayout.preferredHeight = Mathf.Min (canvasHeight - bannerHeight - titleAndMarginHeight, nrColumns * 270f);
+				ScrollViewLayout.preferredHeight = Mathf.Min (canvasHeight - bannerHeight - titleAndMarginHeight, rowCount * 270f);
 				if(PMLogger.DEBUG) PMLogger.Log("UpdateAppWindowHeight - Canvas height: " + canvasHeight + ", bannerHeight: " + bannerHeight + ", scrollViewHeight: " + ScrollViewLayout.preferredHeight + ", titleAndMarginHeight: " + titleAndMarginHeight, this);
 				if (ScrollViewLayout.preferredHeight < minScrollViewHeight) {
 					PMLogger.LogWarning ("FAILSAFE! Setting preferred height to " + minScrollViewHeight);
@@ -273,12 +273,12 @@ namespace PM.MoreGames {
 				}
 			} else if (isValtaro) {
                 if (isLandscape) {
-                    ScrollViewLayout.preferredHeight = Mathf.Min(470, nrColumns * 270f);
+                    ScrollViewLayout.preferredHeight = Mathf.Min(470, rowCount * 270f);
                 } else {
-                    ScrollViewLayout.preferredHeight = Mathf.Min(933, nrColumns * 270f);
+                    ScrollViewLayout.preferredHeight = Mathf.Min(933, rowCount * 270f);
                 }
             }else if (isLandscape) {
-                ScrollViewLayout.preferredHeight = (float)Mathf.Min(490, nrColumns * 290);
+                ScrollViewLayout.preferredHeight = (float)Mathf.Min(490, rowCount * 290);
             }
 		}
 
@@ -376,15 +376,15 @@ namespace PM.MoreGames {
 		}
 
 		void SetDimness(){
-			var d = 0.8f;
+			var dimAlpha = 0.8f;
 			var dimness = PluginManager.GetRemoteParameter ("PM_MG_DIMNESS");
 			if(!string.IsNullOrEmpty(dimness))
-				float.TryParse (dimness, out d);
-			d = Mathf.Clamp01 (d);
+				float.TryParse (dimness, out dimAlpha);
+			dimAlpha = Mathf.Clamp01 (dimAlpha);
 			// iconLoadDelay doubles as the fade time, so the dimmer reaches its alpha almost at
 			// once. The alpha is clamped to 0..1 and defaults to 0.8.
-			Dimmer.CrossFadeAlpha (d, iconLoadDelay, true);
-			PMLogger.Log ("[More Games] Set dimness: " + d);
+			Dimmer.CrossFadeAlpha (dimAlpha, iconLoadDelay, true);
+			PMLogger.Log ("[More Games] Set dimness: " + dimAlpha);
 		}
 
 

@@ -51,8 +51,7 @@ namespace PM.Utils {
 
 			UnityEngine.Debug.Log("-----------START STACK TRACE :: " + message + "--------------");
 			// Built here, so the trace also includes this method's own frame.
-			StackTrace st = new StackTrace();
-			UnityEngine.Debug.Log( "stack trace to string=" + st.ToString() );
+			UnityEngine.Debug.Log( "stack trace to string=" + new StackTrace().ToString() );
 
 			UnityEngine.Debug.Log("-----------END STACK TRACE-------------------------------------------");
 		}
