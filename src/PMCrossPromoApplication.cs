@@ -273,9 +273,7 @@ public class PMCrossPromoApplication
 			return false;
 		}
 
-		int cont = screenAds.Count;
-		
-		if (cont <= 0)
+		if (screenAds.Count <= 0)
 		{
 			return false;
 		}
@@ -300,9 +298,7 @@ public class PMCrossPromoApplication
 			return false;
 		}
 
-		int cont = videoAds.Count;
-
-		if (cont == 0)
+		if (videoAds.Count == 0)
 		{
 			return false;
 		}
@@ -327,9 +323,7 @@ public class PMCrossPromoApplication
 			return false;
 		}
 		
-		int cont = interstitialVideoAds.Count;
-		
-		if (cont == 0)
+		if (interstitialVideoAds.Count == 0)
 		{
 			return false;
 		}

@@ -191,8 +191,8 @@ public class PMCrossPromoCampaign {
 						{
 							// This cast throws if index 9 holds anything other than a string-keyed
 							// dictionary, which aborts parsing of this and all later entries.
-							Dictionary<string, object> challenge_values = (Dictionary<string, object>) appDictionary[9];
-							foreach (KeyValuePair<string, object> item in challenge_values)
+							Dictionary<string, object> adSegments = (Dictionary<string, object>) appDictionary[9];
+							foreach (KeyValuePair<string, object> item in adSegments)
 							{
 								
 								if(item.Key == "videoAds")
@@ -231,7 +231,7 @@ public class PMCrossPromoCampaign {
 		}
 	}
 
-	private List<PMCrossPromoVideoData> ParseInterstitialVideoSegment(PMCrossPromoApplication PMCrossPromoApplication, Dictionary<string, object> interstitialVideoAds){
+	private List<PMCrossPromoVideoData> ParseInterstitialVideoSegment(PMCrossPromoApplication app, Dictionary<string, object> interstitialVideoAds){
 		List<PMCrossPromoVideoData> data = new List<PMCrossPromoVideoData>();
 		List<object> interstitialVideoAdsList = null;
 		if(interstitialVideoAds != null){
@@ -248,48 +248,48 @@ public class PMCrossPromoCampaign {
 		{
 			for (int i = 0; i < interstitialVideoAdsList.Count; i++)
 			{
-				var PMCrossPromoVideoData = new PMCrossPromoVideoData();
+				var videoData = new PMCrossPromoVideoData();
 
-				Dictionary<string, object> challenge_values = (Dictionary<string, object>) interstitialVideoAdsList[i];
-				foreach (KeyValuePair<string, object> item in challenge_values)
+				Dictionary<string, object> videoEntry = (Dictionary<string, object>) interstitialVideoAdsList[i];
+				foreach (KeyValuePair<string, object> item in videoEntry)
 				{
 					if(item.Key == "chance")
 					{	
 						// The server sends chance as a percentage, so 25 becomes 0.25.
-						PMCrossPromoVideoData.chance = float.Parse(item.Value.ToString()) / 100;
+						videoData.chance = float.Parse(item.Value.ToString()) / 100;
 					}
 					
 					if(item.Key == "videoURL")
 					{
-						PMCrossPromoVideoData.videoURL = item.Value.ToString();
+						videoData.videoURL = item.Value.ToString();
 					}
 					
 					if(item.Key == "videoDuration")
 					{
 						// Parsing uses the current culture and throws on a non-integer value,
 						// which aborts the whole campaign parse.
-						PMCrossPromoVideoData.videoDuration = int.Parse( item.Value.ToString() );
+						videoData.videoDuration = int.Parse( item.Value.ToString() );
 					}
 					
 					if(item.Key == "videoExitTime")
 					{
-						PMCrossPromoVideoData.videoExitTime = int.Parse(item.Value.ToString());
+						videoData.videoExitTime = int.Parse(item.Value.ToString());
 					}
 					
 					if(item.Key == "loop")
 					{
-						PMCrossPromoVideoData.loop = item.Value.ToString();
+						videoData.loop = item.Value.ToString();
 					}
 				}
 				
-				data.Add(PMCrossPromoVideoData);
+				data.Add(videoData);
 			}
 		}
 		
 		return data;
 	}
 
-	private List<PMCrossPromoVideoData> ParseVideoSegment(PMCrossPromoApplication PMCrossPromoApplication, Dictionary<string, object> videoAds){
+	private List<PMCrossPromoVideoData> ParseVideoSegment(PMCrossPromoApplication app, Dictionary<string, object> videoAds){
 		List<PMCrossPromoVideoData> data = new List<PMCrossPromoVideoData>();
 		List<object> videoAdsList = null;
 		if(videoAds != null){
@@ -305,39 +305,39 @@ public class PMCrossPromoCampaign {
 		{
 			for (int i = 0; i < videoAdsList.Count; i++)
 			{
-				var PMCrossPromoVideoData = new PMCrossPromoVideoData();
+				var videoData = new PMCrossPromoVideoData();
 
-				Dictionary<string, object> challenge_values = (Dictionary<string, object>) videoAdsList[i];
-				foreach (KeyValuePair<string, object> item in challenge_values)
+				Dictionary<string, object> videoEntry = (Dictionary<string, object>) videoAdsList[i];
+				foreach (KeyValuePair<string, object> item in videoEntry)
 				{
 					if(item.Key == "chance")
 					{	
 						// Converted from a percentage, so 40 becomes 0.4.
-						PMCrossPromoVideoData.chance = float.Parse(item.Value.ToString()) / 100;
+						videoData.chance = float.Parse(item.Value.ToString()) / 100;
 					}
 					
 					if(item.Key == "videoURL")
 					{
-						PMCrossPromoVideoData.videoURL = item.Value.ToString();
+						videoData.videoURL = item.Value.ToString();
 					}
 					
 					if(item.Key == "videoDuration")
 					{
-						PMCrossPromoVideoData.videoDuration = int.Parse( item.Value.ToString() );
+						videoData.videoDuration = int.Parse( item.Value.ToString() );
 					}
 					
 					if(item.Key == "videoExitTime")
 					{
-						PMCrossPromoVideoData.videoExitTime = int.Parse(item.Value.ToString());
+						videoData.videoExitTime = int.Parse(item.Value.ToString());
 					}
 					
 					if(item.Key == "loop")
 					{
-						PMCrossPromoVideoData.loop = item.Value.ToString();
+						videoData.loop = item.Value.ToString();
 					}
 				}
 				
-				data.Add(PMCrossPromoVideoData);
+				data.Add(videoData);
 			}
 		}
 		
@@ -359,24 +359,24 @@ public class PMCrossPromoCampaign {
 		{
 			for (int i = 0; i < playableIdsList.Count; i++)
 			{
-				var PMCrossPromoPlayableData = new PMCrossPromoPlayableData();
+				var playableData = new PMCrossPromoPlayableData();
 				
-				Dictionary<string, object> challenge_values = (Dictionary<string, object>) playableIdsList[i];
-				foreach (KeyValuePair<string, object> item in challenge_values)
+				Dictionary<string, object> playableEntry = (Dictionary<string, object>) playableIdsList[i];
+				foreach (KeyValuePair<string, object> item in playableEntry)
 				{
 					if(item.Key == "chance")
 					{	
 						// Unlike video chance, playable chance is stored as sent, with no division
 						// by 100.
-						PMCrossPromoPlayableData.chance = float.Parse(item.Value.ToString());
+						playableData.chance = float.Parse(item.Value.ToString());
 					}
 					
 					if(item.Key == "playableURL")
 					{
-						PMCrossPromoPlayableData.playableURL = item.Value.ToString();
+						playableData.playableURL = item.Value.ToString();
 					}					
 				}
-				data.Add(PMCrossPromoPlayableData);
+				data.Add(playableData);
 			}
 		}
 		

@@ -114,8 +114,8 @@ public class PMCrossPromoIVProvider : MonoBehaviour, IProvider, IAdsProvider, IC
 		{
 			PMLogger.Log ("PM CRROSSPROMO IV PROVIDER INIT");
 		}
-		GameObject work = new GameObject("CrossPromoInterstitialVideoAdsManager");
-		CrossPromoInterstitialVideoAdsManager crossPromoInterstitialVideoAdsManager = work.AddComponent<CrossPromoInterstitialVideoAdsManager>();
+		GameObject managerObject = new GameObject("CrossPromoInterstitialVideoAdsManager");
+		CrossPromoInterstitialVideoAdsManager crossPromoInterstitialVideoAdsManager = managerObject.AddComponent<CrossPromoInterstitialVideoAdsManager>();
 		
 		// The mechanism is a shared instance, so its cache events reach every subscriber, not only
 		// this provider.

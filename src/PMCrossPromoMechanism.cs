@@ -348,18 +348,18 @@ public class PMCrossPromoMechanism : MonoBehaviour
 		{
 			PMLogger.Log("Start PM Cross Promo Mechanism Initialization without Config");
 		}
-		GameObject gameObject = new GameObject("CrossPromoAdsManager");
-		string text = PlayerPrefs.GetString("PM_CP_CONF", null);
-		gameObject.transform.parent = parent;
-		if (string.IsNullOrEmpty(text))
+		GameObject adsManagerObject = new GameObject("CrossPromoAdsManager");
+		string configUrl = PlayerPrefs.GetString("PM_CP_CONF", null);
+		adsManagerObject.transform.parent = parent;
+		if (string.IsNullOrEmpty(configUrl))
 		{
-			text = "http://cdn.promoconfig.example/CrossPromo/Deploy/android_all.json";
-			if (text != string.Empty)
+			configUrl = "http://cdn.promoconfig.example/CrossPromo/Deploy/android_all.json";
+			if (configUrl != string.Empty)
 			{
-				PlayerPrefs.SetString("PM_CP_CONF", text);
+				PlayerPrefs.SetString("PM_CP_CONF", configUrl);
 			}
 		}
-		this.Initialize(parent, text);
+		this.Initialize(parent, configUrl);
 	}
 
 	public void RefreshConfig(string crossPromoConfig)
@@ -436,10 +436,10 @@ public class PMCrossPromoMechanism : MonoBehaviour
 
 	private void RefreshConfigWhenReady()
 	{
-		string @string = PlayerPrefs.GetString("PM_CP_CONF");
+		string configUrl = PlayerPrefs.GetString("PM_CP_CONF");
 		PMCrossPromoMechanism.instance.CrossPromoAfterInitEvent -= this.RefreshConfigWhenReady;
 		this.afterInitialization = false;
-		base.StartCoroutine(this.GetConfig(@string, false));
+		base.StartCoroutine(this.GetConfig(configUrl, false));
 	}
 
 	public void Initialize(Transform parent, string crossPromoConfig)
@@ -456,25 +456,24 @@ public class PMCrossPromoMechanism : MonoBehaviour
 		{
 			if (camera.name == "ValvitixCamera")
 			{
-				Camera cam = camera;
 				if (UnityEngine.Object.FindObjectOfType(typeof(DragObserverPMGUI)) == null)
 				{
-					GameObject gameObject = new GameObject("DragObserverPMGUI", new Type[]
+					GameObject dragObserverObject = new GameObject("DragObserverPMGUI", new Type[]
 					{
 						typeof(DragObserverPMGUI)
 					});
-					gameObject.transform.parent = base.transform.parent;
-					DragObserverPMGUI dragObserverPMGUI = (DragObserverPMGUI)gameObject.GetComponent(typeof(DragObserverPMGUI));
-					dragObserverPMGUI.Cam = cam;
+					dragObserverObject.transform.parent = base.transform.parent;
+					DragObserverPMGUI dragObserverPMGUI = (DragObserverPMGUI)dragObserverObject.GetComponent(typeof(DragObserverPMGUI));
+					dragObserverPMGUI.Cam = camera;
 					dragObserverPMGUI.LayerMask = int.MinValue;
 				}
 			}
 		}
 		this.campaigns = new Dictionary<string, PMCrossPromoCampaign>();
 		this.cachedTexture = new Dictionary<string, PMPair<PMCrossPromoCreative, Texture2D>>();
-		GameObject gameObject2 = UnityEngine.Object.Instantiate(Resources.Load("PluginManager/CrossPromo/CrossPromo")) as GameObject;
-		gameObject2.transform.parent = base.transform;
-		this.crossPromoObj = (PMCrossPromoObject)gameObject2.GetComponent(typeof(PMCrossPromoObject));
+		GameObject crossPromoInstance = UnityEngine.Object.Instantiate(Resources.Load("PluginManager/CrossPromo/CrossPromo")) as GameObject;
+		crossPromoInstance.transform.parent = base.transform;
+		this.crossPromoObj = (PMCrossPromoObject)crossPromoInstance.GetComponent(typeof(PMCrossPromoObject));
 		this.crossPromoObj.gameObject.SetActive(false);
 		this.crossPromoObj.Initialize();
 		this.SetCrossPromoObjEvents();
@@ -1232,52 +1231,52 @@ public class PMCrossPromoMechanism : MonoBehaviour
 		this.campaigns.Clear();
 		try
 		{
-			string text = string.Empty;
-			Dictionary<string, object> dictionary = MiniJSON.Json.Deserialize(config) as Dictionary<string, object>;
-			if (dictionary.ContainsKey("domain"))
+			string domainName = string.Empty;
+			Dictionary<string, object> root = MiniJSON.Json.Deserialize(config) as Dictionary<string, object>;
+			if (root.ContainsKey("domain"))
 			{
-				text = dictionary["domain"].ToString();
+				domainName = root["domain"].ToString();
 			}
-			string text2 = string.Empty;
-			if (dictionary.ContainsKey("tracker"))
+			string trackerDomain = string.Empty;
+			if (root.ContainsKey("tracker"))
 			{
-				text2 = dictionary["tracker"].ToString();
+				trackerDomain = root["tracker"].ToString();
 			}
-			if (dictionary.ContainsKey("cross"))
+			if (root.ContainsKey("cross"))
 			{
-				base.StartCoroutine(this.DownloadRedCross(dictionary["cross"].ToString()));
+				base.StartCoroutine(this.DownloadRedCross(root["cross"].ToString()));
 			}
-			if (dictionary.ContainsKey("interstitialKeywordsSequence"))
+			if (root.ContainsKey("interstitialKeywordsSequence"))
 			{
 				PMCrossPromoMechanism.interstitialKeywordsSequence = new AdSequenceReader();
-				PMCrossPromoMechanism.interstitialKeywordsSequence.LoadAdSequence(dictionary["interstitialKeywordsSequence"].ToString(), "CROSS_PROMO", PMSequenceType.interstitial);
+				PMCrossPromoMechanism.interstitialKeywordsSequence.LoadAdSequence(root["interstitialKeywordsSequence"].ToString(), "CROSS_PROMO", PMSequenceType.interstitial);
 				PMCrossPromoMechanism.interstitialKeywordsSequence.SortByPriorities();
 			}
-			if (dictionary.ContainsKey("videoKeywordsSequence"))
+			if (root.ContainsKey("videoKeywordsSequence"))
 			{
 				PMCrossPromoMechanism.videoKeywordsSequence = new AdSequenceReader();
-				PMCrossPromoMechanism.videoKeywordsSequence.LoadAdSequence(dictionary["videoKeywordsSequence"].ToString(), "CROSS_PROMO", PMSequenceType.video);
+				PMCrossPromoMechanism.videoKeywordsSequence.LoadAdSequence(root["videoKeywordsSequence"].ToString(), "CROSS_PROMO", PMSequenceType.video);
 				PMCrossPromoMechanism.videoKeywordsSequence.SortByPriorities();
 			}
-			if (dictionary.ContainsKey("bannerKeywordsSequence"))
+			if (root.ContainsKey("bannerKeywordsSequence"))
 			{
 				PMCrossPromoMechanism.bannerKeywordsSequence = new AdSequenceReader();
-				PMCrossPromoMechanism.bannerKeywordsSequence.LoadAdSequence(dictionary["bannerKeywordsSequence"].ToString(), "CROSS_PROMO", PMSequenceType.interstitial);
+				PMCrossPromoMechanism.bannerKeywordsSequence.LoadAdSequence(root["bannerKeywordsSequence"].ToString(), "CROSS_PROMO", PMSequenceType.interstitial);
 				PMCrossPromoMechanism.bannerKeywordsSequence.SortByPriorities();
 			}
-			if (dictionary.ContainsKey("radioTracks"))
+			if (root.ContainsKey("radioTracks"))
 			{
-				List<object> list = dictionary["radioTracks"] as List<object>;
-				for (int i = 0; i < list.Count; i++)
+				List<object> radioTracks = root["radioTracks"] as List<object>;
+				for (int i = 0; i < radioTracks.Count; i++)
 				{
 					PMCrossPromoMusicData item = default(PMCrossPromoMusicData);
-					Dictionary<string, object> dictionary2 = list[i] as Dictionary<string, object>;
-					item.title = (dictionary2["title"] as string);
-					item.artist = (dictionary2["artist"] as string);
-					item.songUrl = (dictionary2["trackUrl"] as string);
-					item.album = (dictionary2["album"] as string);
-					Dictionary<string, object> dictionary3 = dictionary2["additionalLinks"] as Dictionary<string, object>;
-					foreach (KeyValuePair<string, object> keyValuePair in dictionary3)
+					Dictionary<string, object> track = radioTracks[i] as Dictionary<string, object>;
+					item.title = (track["title"] as string);
+					item.artist = (track["artist"] as string);
+					item.songUrl = (track["trackUrl"] as string);
+					item.album = (track["album"] as string);
+					Dictionary<string, object> additionalLinks = track["additionalLinks"] as Dictionary<string, object>;
+					foreach (KeyValuePair<string, object> keyValuePair in additionalLinks)
 					{
 						if (item.additionalLinks == null)
 						{
@@ -1285,30 +1284,30 @@ public class PMCrossPromoMechanism : MonoBehaviour
 						}
 						item.additionalLinks.Add(keyValuePair.Key, (string)keyValuePair.Value);
 					}
-					item.bannerUrl = (dictionary2["bannerUrl"] as string);
+					item.bannerUrl = (track["bannerUrl"] as string);
 					if (item.songUrl != string.Empty)
 					{
 						PMCrossPromoMusicDataCollection.musicData.Add(item);
 					}
 				}
 			}
-			if (dictionary.ContainsKey("campaigns"))
+			if (root.ContainsKey("campaigns"))
 			{
-				List<object> list2 = dictionary["campaigns"] as List<object>;
-				for (int j = 0; j != list2.Count; j++)
+				List<object> campaignList = root["campaigns"] as List<object>;
+				for (int j = 0; j != campaignList.Count; j++)
 				{
-					Dictionary<string, object> dictionary4 = list2[j] as Dictionary<string, object>;
-					string key = dictionary4["name"].ToString();
-					List<object> list3 = dictionary4["applications"] as List<object>;
-					if (!this.campaigns.ContainsKey(key))
+					Dictionary<string, object> campaignData = campaignList[j] as Dictionary<string, object>;
+					string campaignName = campaignData["name"].ToString();
+					List<object> applications = campaignData["applications"] as List<object>;
+					if (!this.campaigns.ContainsKey(campaignName))
 					{
-						this.campaigns.Add(key, new PMCrossPromoCampaign(key, list3, text, text2));
+						this.campaigns.Add(campaignName, new PMCrossPromoCampaign(campaignName, applications, domainName, trackerDomain));
 					}
 				}
 			}
-			if (dictionary.ContainsKey("configOverride") && PluginManager.IsPluginManagerReady)
+			if (root.ContainsKey("configOverride") && PluginManager.IsPluginManagerReady)
 			{
-				Dictionary<string, object> diff = dictionary["configOverride"] as Dictionary<string, object>;
+				Dictionary<string, object> diff = root["configOverride"] as Dictionary<string, object>;
 				this.OnConfigUpdate(diff);
 			}
 			this.OnCrossPromoInitSuccess(initialConfig);

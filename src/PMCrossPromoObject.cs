@@ -134,15 +134,15 @@ public class PMCrossPromoObject : MonoBehaviour
         // The last camera named "ValvitixCamera" wins. If none exists, pmCamera stays null and the
         // next line throws, so that camera must exist before Initialize.
         Camera[] cameras = Camera.allCameras;
-        Camera temp = null;
+        Camera valvitixCamera = null;
         for(int i = 0; i != cameras.Length; i++)
         {
             if (cameras[i].name == "ValvitixCamera")
             {
-                temp = cameras[i];
+                valvitixCamera = cameras[i];
             }
         }
-        pmCamera = temp;
+        pmCamera = valvitixCamera;
         transform.parent = pmCamera.transform;
         // Parented to the camera and kept 5 units in front of it, so the overlay follows the
         // camera and stays inside its view.
@@ -181,18 +181,18 @@ public class PMCrossPromoObject : MonoBehaviour
         unityHeight = Screen.height;
         unityAspect = pmCamera.aspect;
 
-        Vector3 closeColiderSetPrefView;
+        Vector3 closeButtonWorldPosition;
 
         if( Screen.width > Screen.height )
         {
             // Same placement rule as SetCorrectClosePosition: 95% across, and down from the top by
             // 5% of the screen width.
-            closeColiderSetPrefView = pmCamera.ScreenToWorldPoint(new Vector3( Screen.width*0.95f, Screen.height - Screen.width*0.05f));
+            closeButtonWorldPosition = pmCamera.ScreenToWorldPoint(new Vector3( Screen.width*0.95f, Screen.height - Screen.width*0.05f));
         }else{
-            closeColiderSetPrefView = pmCamera.ScreenToWorldPoint(new Vector3( Screen.height*0.95f, Screen.height - Screen.height*0.05f));
+            closeButtonWorldPosition = pmCamera.ScreenToWorldPoint(new Vector3( Screen.height*0.95f, Screen.height - Screen.height*0.05f));
         }
         
-        closeCollider.transform.position = new Vector3( closeColiderSetPrefView.x, closeColiderSetPrefView.y , closeColliderPosition.z);
+        closeCollider.transform.position = new Vector3( closeButtonWorldPosition.x, closeButtonWorldPosition.y , closeColliderPosition.z);
 
         CalculateScales();
         
@@ -440,10 +440,10 @@ public class PMCrossPromoObject : MonoBehaviour
             // This is the world point of the screen's bottom-left corner. Adding half the rendered
             // height puts the banner's lower edge on the bottom of the screen. It relies on the
             // renderer bounds already reflecting the scale set just before.
-            Vector3 newTransform = pmCamera.ScreenToWorldPoint(new Vector3(0, 0));
+            Vector3 screenBottomLeftWorld = pmCamera.ScreenToWorldPoint(new Vector3(0, 0));
 
             getItCollider.transform.position = new Vector3(getItCollider.transform.position.x, 
-                                                           newTransform.y + getItCollider.gameObject.GetComponent<Renderer>().bounds.size.y * 0.5f,
+                                                           screenBottomLeftWorld.y + getItCollider.gameObject.GetComponent<Renderer>().bounds.size.y * 0.5f,
                                                            getItCollider.transform.position.z);
         }
         else if (creative.Type == PMCrossPromoCreativeType.screen_ad)
@@ -481,7 +481,7 @@ public class PMCrossPromoObject : MonoBehaviour
 
     private void SetCorrectClosePosition(PMCrossPromoCreative creative)
     {
-        Vector3 setyPref;
+        Vector3 closeButtonWorldPosition;
         if (creative.Type == PMCrossPromoCreativeType.rect)
         {
             Bounds bounds = this.getItCollider.gameObject.GetComponent<Renderer>().bounds;
@@ -489,23 +489,23 @@ public class PMCrossPromoObject : MonoBehaviour
             
             // For a framed interstitial, the close button sits on the top-right corner of the
             // creative's rendered bounds rather than on the screen corner.
-            setyPref = new Vector3(cent.x+this.getItCollider.gameObject.GetComponent<Renderer>().bounds.size.x/2.0f , 
+            closeButtonWorldPosition = new Vector3(cent.x+this.getItCollider.gameObject.GetComponent<Renderer>().bounds.size.x/2.0f , 
                                    this.getItCollider.gameObject.GetComponent<Renderer>().bounds.center.y + this.getItCollider.gameObject.GetComponent<Renderer>().bounds.size.y/2.0f);
         } 
         else if( Screen.width >= Screen.height )
         {
             // Places the close button 5% of the width in from the right and the same number of
             // pixels down from the top, so the offset is equal on both axes.
-            setyPref = pmCamera.ScreenToWorldPoint(new Vector3( Screen.width*0.95f, Screen.height - Screen.width*0.05f));
+            closeButtonWorldPosition = pmCamera.ScreenToWorldPoint(new Vector3( Screen.width*0.95f, Screen.height - Screen.width*0.05f));
         }
         else
         {
-            setyPref = pmCamera.ScreenToWorldPoint(new Vector3( Screen.width*0.95f, Screen.height - Screen.height*0.05f));
+            closeButtonWorldPosition = pmCamera.ScreenToWorldPoint(new Vector3( Screen.width*0.95f, Screen.height - Screen.height*0.05f));
         }
         
         // The z captured in Initialize keeps the close button at its prefab depth relative to the
         // creative.
-        closeCollider.transform.position = new Vector3( setyPref.x, setyPref.y , closeColliderPosition.z);
+        closeCollider.transform.position = new Vector3( closeButtonWorldPosition.x, closeButtonWorldPosition.y , closeColliderPosition.z);
     }
     
     public void ShowInterstitial(PMCrossPromoCreative creative, string location, Texture2D tex)
@@ -729,21 +729,21 @@ public class PMCrossPromoObject : MonoBehaviour
     /// </summary>
     private string GetCampaignOfClickedApp(PMCrossPromoApplication app)
     {
-        string companyId = String.Empty;
+        string campaignId = String.Empty;
         if (creative.Type == PMCrossPromoCreativeType.banner)
         {
-            companyId = "banner_" + PlatformPluginManager.LastBanner.Variant;
+            campaignId = "banner_" + PlatformPluginManager.LastBanner.Variant;
         }
         else if(creative.Type == PMCrossPromoCreativeType.rect || creative.Type == PMCrossPromoCreativeType.fullscreen)
         {
-            companyId = "inter_" + PlatformPluginManager.LastAd.Variant;
+            campaignId = "inter_" + PlatformPluginManager.LastAd.Variant;
         }
         else
         {
-            companyId = "screen_ad";
+            campaignId = "screen_ad";
         }
         
-        return companyId;
+        return campaignId;
     }
     
     private void RegisterCrossPromoClick()

@@ -17,7 +17,7 @@ public class PMCrossPromoPlayableDataCollection {
 
   public static string getPlayableAdURL_inter() {
 
-    float iterator = 0;
+    float cumulativeChance = 0;
     // Chances are read as percentages of 0-100; if they sum below 100, rolls above the sum pick
     // nothing and return empty.
     float rnd = Random.Range(0f, 100f);
@@ -25,9 +25,9 @@ public class PMCrossPromoPlayableDataCollection {
     // Now calculate a random playable from this
     for (int i = 0; i < playableAds_inter.Count; i++) {
       // Running total of chances; e.g. chances 30 and 50 give bands 0-30 and 30-80.
-      iterator += playableAds_inter[i].chance;
+      cumulativeChance += playableAds_inter[i].chance;
 
-      if (iterator >= rnd) {
+      if (cumulativeChance >= rnd) {
         return playableAds_inter[i].playableURL;
       }
     }
@@ -42,14 +42,14 @@ public class PMCrossPromoPlayableDataCollection {
   public static string getPlayableAdURL_video() {
 
     // Same weighted roll as the interstitial picker, over the video list.
-    float iterator = 0;
+    float cumulativeChance = 0;
     float rnd = Random.Range(0f, 100f);
 
     // Now calculate a random playable from this
     for (int i = 0; i < playableAds_video.Count; i++) {
-      iterator += playableAds_video[i].chance;
+      cumulativeChance += playableAds_video[i].chance;
 
-      if (iterator >= rnd) {
+      if (cumulativeChance >= rnd) {
         return playableAds_video[i].playableURL;
       }
     }

@@ -74,39 +74,39 @@ public class PMCrossPromoStandardLogic : IPMCrossPromoLogic
 		int maxPriority = -1;
 		List<int> topGroup = new List<int>();
 
-		Ad keySequence = null;
+		Ad keyword = null;
 		if(type == PMCrossPromoCreativeType.banner)
 		{
 			if(PMCrossPromoMechanism.BannerKeywordsSequence != null)
 			{
-				keySequence = PMCrossPromoMechanism.BannerKeywordsSequence.GetNextAd();
+				keyword = PMCrossPromoMechanism.BannerKeywordsSequence.GetNextAd();
 			}
 		}
 		else if(type == PMCrossPromoCreativeType.screen_ad)
 		{
 			if(PMCrossPromoMechanism.InterstitialKeywordsSequence != null)
 			{
-				keySequence = PMCrossPromoMechanism.InterstitialKeywordsSequence.GetNextAd();
+				keyword = PMCrossPromoMechanism.InterstitialKeywordsSequence.GetNextAd();
 			}
 		}
 		else if(type == PMCrossPromoCreativeType.video)
 		{
 			if(PMCrossPromoMechanism.VideoKeywordsSequence != null)
 			{
-				keySequence = PMCrossPromoMechanism.VideoKeywordsSequence.GetNextAd();
+				keyword = PMCrossPromoMechanism.VideoKeywordsSequence.GetNextAd();
 			}
 		}
 		else if(type == PMCrossPromoCreativeType.interstitialVideo)
 		{
 			if(PMCrossPromoMechanism.VideoKeywordsSequence != null)
 			{
-				keySequence = PMCrossPromoMechanism.VideoKeywordsSequence.GetNextAd();
+				keyword = PMCrossPromoMechanism.VideoKeywordsSequence.GetNextAd();
 			}
 		}
 
 		for (int i = 0; i != queue.Count; i++) 
 		{
-			if(IsAppPossibleToDisplay(queue[i],type,lastApp,keySequence))
+			if(IsAppPossibleToDisplay(queue[i],type,lastApp,keyword))
 			{
 				// When a displayable app has a higher priority than the current group, a pick is
 				// drawn from that group first; if one exists the loop stops there, so a
@@ -141,7 +141,7 @@ public class PMCrossPromoStandardLogic : IPMCrossPromoLogic
 		else
 		{
 			// dla kazdej kolejnej reklamy:
-			applications[wantedId].lastKeyword = keySequence;
+			applications[wantedId].lastKeyword = keyword;
 			return applications[wantedId];
 		}
 	}

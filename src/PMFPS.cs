@@ -190,11 +190,11 @@ public class PMFPS : PMCounter
 			PMPair<int, float> newestFrameTime = frameTimeTable[frameTimeIndex];
 
 			// Counts frames between the oldest and newest noted samples. With one sample, both are
-			// the same entry, so frames and time are both zero.
-			int frames = newestFrameTime.Key - oldestFrameTime.Key;
-			float time = newestFrameTime.Value - oldestFrameTime.Value ;
+			// the same entry, so framesInWindow and secondsInWindow are both zero.
+			int framesInWindow = newestFrameTime.Key - oldestFrameTime.Key;
+			float secondsInWindow = newestFrameTime.Value - oldestFrameTime.Value ;
 
-			return frames / time;
+			return framesInWindow / secondsInWindow;
 		} 
 		// otherwise return total game fps (not exact, it will be exact only until game's first frame notation
 		else if(Time.realtimeSinceStartup > 0)

@@ -166,18 +166,18 @@ public class PMHelper : MonoBehaviour
 		PluginManager.RefreshConfigSuccessEvent += RefreshSuccess;
 		// Both sizes use Screen.width, so each zone is a square of half the screen width; on a
 		// 1080x1920 screen every zone is 540x540.
-		float num = Screen.width / 2f;
-		float num2 = Screen.width / 2f;
+		float zoneWidth = Screen.width / 2f;
+		float zoneHeight = Screen.width / 2f;
 		lastTouchID = 0;
 		// The gesture order is bottom-left, bottom-right, top-right, top-left, then bottom-right
 		// again, in touch coordinates whose origin is bottom-left.
 		screenRects = new Rect[5]
 		{
-			new Rect(0f, 0f, num, num2),
-			new Rect(Screen.width - num, 0f, num, num2),
-			new Rect(Screen.width - num, Screen.height - num2, num, num2),
-			new Rect(0f, Screen.height - num2, num, num2),
-			new Rect(Screen.width - num, 0f, num, num2)
+			new Rect(0f, 0f, zoneWidth, zoneHeight),
+			new Rect(Screen.width - zoneWidth, 0f, zoneWidth, zoneHeight),
+			new Rect(Screen.width - zoneWidth, Screen.height - zoneHeight, zoneWidth, zoneHeight),
+			new Rect(0f, Screen.height - zoneHeight, zoneWidth, zoneHeight),
+			new Rect(Screen.width - zoneWidth, 0f, zoneWidth, zoneHeight)
 		};
 	}
 
@@ -236,12 +236,12 @@ public class PMHelper : MonoBehaviour
 				// Clears PlayerPrefs, then recursively deletes every subfolder of the persistent
 				// data path; files at its top level stay.
 				PlayerPrefs.DeleteAll();
-				string text = PMUtils.PersistentDataPath;
-				if (System.IO.Directory.Exists(text))
+				string dataPath = PMUtils.PersistentDataPath;
+				if (System.IO.Directory.Exists(dataPath))
 				{
-					string[] folderNames = GetFolderNames(text);
+					string[] folderNames = GetFolderNames(dataPath);
 					for (int i = 0; i < folderNames.Length; i++)
-						System.IO.Directory.Delete(text + PMUtils.DirSeparator + System.IO.Path.GetFileName(folderNames[i]), true);
+						System.IO.Directory.Delete(dataPath + PMUtils.DirSeparator + System.IO.Path.GetFileName(folderNames[i]), true);
 				}
 				break;
 			case 1:

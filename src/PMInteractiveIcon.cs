@@ -294,7 +294,7 @@ public class PMInteractiveIcon : IInteractiveIcon
 		OnIconHide(Id);
 	}
 
-	private void TextureLoaded(UnityEngine.Object go, string tag)
+	private void TextureLoaded(UnityEngine.Object resource, string tag)
 	{
 		// Every icon hears every load event, so only the key this icon requested is handled.
 		if (!(tag == "PMII_" + appid + GetAlternative(appid)))
@@ -308,20 +308,20 @@ public class PMInteractiveIcon : IInteractiveIcon
 		loadingTexture = false;
 		PMNewResourceManager.ResourceLoadedEvent -= TextureLoaded;
 		PMNewResourceManager.FailToLoadResourceEvent -= TextureFailToLoad;
-		bool flag;
-		if (!(go is Texture2D))
+		bool shown;
+		if (!(resource is Texture2D))
 		{
-			flag = false;
+			shown = false;
 			if (PM.Utils.PMLogger.DEBUG)
 			{
-				PM.Utils.PMLogger.Log("PMInteractiveIcon : FAIL! Loaded resource is not Texture2D type! " + go);
+				PM.Utils.PMLogger.Log("PMInteractiveIcon : FAIL! Loaded resource is not Texture2D type! " + resource);
 			}
 		}
 		else
 		{
-			flag = ShowInteractiveIcon(go as Texture2D);
+			shown = ShowInteractiveIcon(resource as Texture2D);
 		}
-		if (!flag)
+		if (!shown)
 		{
 			PMNewResourceManager.ReleaseResource("PMII_" + appid + GetAlternative(appid));
 			OnShowIconFail(interactiveIconObj, Id);
@@ -395,8 +395,8 @@ public class PMInteractiveIcon : IInteractiveIcon
 	{
 		if (place.iconSize > 0)
 		{
-			float num = (float)place.iconSize / 128f;
-			iconTransform.localScale = num * Vector3.one;
+			float scale = (float)place.iconSize / 128f;
+			iconTransform.localScale = scale * Vector3.one;
 			return;
 		}
 

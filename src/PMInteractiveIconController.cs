@@ -88,7 +88,7 @@ public class PMInteractiveIconController : MonoBehaviour
 		{
 			return;
 		}
-		scaleDownId = AnimMaster.ScaleTo(base.gameObject, new Vector3(0.9f, 0.9f, 1f), 0.05f);
+		scaleDownId = AnimMaster.ScaleTo(base.gameObject, new Vector3(SCALE_TO_VALUE, SCALE_TO_VALUE, 1f), 0.05f);
 	}
 
 	private void HandleTouchUp(ObserverTouchPMGUI touch)

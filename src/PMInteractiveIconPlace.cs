@@ -26,7 +26,6 @@ public struct PMInteractiveIconPlace
 
 	public Vector3 ToVector3()
 	{
-		Vector3 result = new Vector3(x, y, 0f);
-		return result;
+		return new Vector3(x, y, 0f);
 	}
 }

@@ -126,12 +126,12 @@ public class PMInteractiveIconsManager : MonoBehaviour
         // Only one drag observer is created, and only when none exists in the scene.
         UnityEngine.Object dragObserver = UnityEngine.Object.FindObjectOfType (typeof(DragObserverPMGUI));
         if (dragObserver == null) {
-            GameObject tmpGo = new GameObject ("DragObserverPMGUI", new Type[]{ typeof(DragObserverPMGUI) });
-            tmpGo.transform.parent = transform.parent;
-            DragObserverPMGUI dragObserverGO = (DragObserverPMGUI)tmpGo.GetComponent (typeof(DragObserverPMGUI));
-            dragObserverGO.Cam = pmCamera;
+            GameObject dragObserverObject = new GameObject ("DragObserverPMGUI", new Type[]{ typeof(DragObserverPMGUI) });
+            dragObserverObject.transform.parent = transform.parent;
+            DragObserverPMGUI newDragObserver = (DragObserverPMGUI)dragObserverObject.GetComponent (typeof(DragObserverPMGUI));
+            newDragObserver.Cam = pmCamera;
             // int.MinValue has only bit 31 set, so only layer 31 is observed.
-            dragObserverGO.LayerMask = int.MinValue;
+            newDragObserver.LayerMask = int.MinValue;
         }
 
         interactiveIconPrefab = (GameObject)(Resources.Load ("PluginManager/InteractiveIcons/InteractiveIcon"));
@@ -220,20 +220,20 @@ public class PMInteractiveIconsManager : MonoBehaviour
 		}
 		
 		for (int i = 0; i < toDelete.Count; i++) {
-			int groupElement = toDelete [i];
+			int iconId = toDelete [i];
 			if (PM.Utils.PMLogger.DEBUG)
-				PM.Utils.PMLogger.Log ("Removing icon: " + groupElement, this);
+				PM.Utils.PMLogger.Log ("Removing icon: " + iconId, this);
 			
-			if (usedIconsDict.ContainsKey (groupElement)) {
-				if (actualUsedAppIds.Contains (usedIconsDict [groupElement].Appid))
-					actualUsedAppIds.Remove (usedIconsDict [groupElement].Appid);
-				usedIconsDict.Remove (groupElement);
+			if (usedIconsDict.ContainsKey (iconId)) {
+				if (actualUsedAppIds.Contains (usedIconsDict [iconId].Appid))
+					actualUsedAppIds.Remove (usedIconsDict [iconId].Appid);
+				usedIconsDict.Remove (iconId);
 			}
 			
-			if (usedIcons.Contains (groupElement))
-				usedIcons.Remove (groupElement);
-			if (interactiveIconObjectsHidden.ContainsKey (groupElement))
-				interactiveIconObjectsHidden.Remove (groupElement);
+			if (usedIcons.Contains (iconId))
+				usedIcons.Remove (iconId);
+			if (interactiveIconObjectsHidden.ContainsKey (iconId))
+				interactiveIconObjectsHidden.Remove (iconId);
 		}
 		
 		RefreshQueue ();
@@ -605,22 +605,22 @@ public class PMInteractiveIconsManager : MonoBehaviour
 		if (PM.Utils.PMLogger.DEBUG)
 			PM.Utils.PMLogger.Log ("RepositionScreenIcons", this);
 		if (usedIconsDict.Count > 0) {
-            Dictionary<int, IInteractiveIcon> tmp = new Dictionary<int, IInteractiveIcon>(usedIconsDict.Count);
-            HashSet<int> tmpUsed = new HashSet<int>();
+            Dictionary<int, IInteractiveIcon> iconsById = new Dictionary<int, IInteractiveIcon>(usedIconsDict.Count);
+            HashSet<int> usedIconIds = new HashSet<int>();
 			foreach (KeyValuePair<int, IInteractiveIcon> pair in usedIconsDict) {
                 if (!pair.Value.IsSceneIcon)
                     pair.Value.RepositionIcon(screenResolution);
-                tmp.Add (pair.Value.Id, pair.Value);
+                iconsById.Add (pair.Value.Id, pair.Value);
                 if (usedIcons.Contains (pair.Key))
-                    tmpUsed.Add (pair.Value.Id);
+                    usedIconIds.Add (pair.Value.Id);
 			}
 			usedIconsDict.Clear ();
 			// we have to change a value string because id of icon is now calculated exactly like before resizing screen
 			// so we can't find icon - it needs reseting
-            usedIconsDict = tmp;
+            usedIconsDict = iconsById;
 
             usedIcons.Clear ();
-            usedIcons.UnionWith (tmpUsed);
+            usedIcons.UnionWith (usedIconIds);
 		}
 		
 		// The resolution is stored only after repositioning, so RepositionIcon gets the size from
@@ -796,7 +796,7 @@ public class PMInteractiveIconsManager : MonoBehaviour
 		if (interactiveIconObjectsHidden == null || interactiveIconObjectsHidden.Count < 1 || !interactiveIconObjectsHidden.ContainsKey (iconId)) {
 			if (PM.Utils.PMLogger.DEBUG)
 				PM.Utils.PMLogger.Log ("Try Instantiate prefab: " + interactiveIconPrefab + " for icon: " + iconId, this);
-			GameObject go = (GameObject)Instantiate (interactiveIconPrefab);
+			GameObject go = Instantiate (interactiveIconPrefab);
 			GameObjectAnimationPMGUI goa = go.GetComponent<GameObjectAnimationPMGUI> ();
 			go.SetActive (true);
 			go.transform.parent = transform;
@@ -1045,9 +1045,9 @@ public class PMInteractiveIconsManager : MonoBehaviour
 	{
 		if (appIds.Count <= 0)
 			return String.Empty;
-		var tmp = appIds [0];
+		var appId = appIds [0];
 		appIds.RemoveAt (0);
-		return tmp;
+		return appId;
 	}
 	
 	HashSet<int> unregisteredIcons;

@@ -934,9 +934,7 @@ public class PMNewResourceManager : MonoBehaviour
         private void SaveTexToFile(Texture2D tex, string fileName)
         {
             // Encode texture into PNG
-            byte[] bytes = tex.EncodeToPNG();
-            
-            System.IO.File.WriteAllBytes(fileName, bytes);
+            System.IO.File.WriteAllBytes(fileName, tex.EncodeToPNG());
         }
 
         private void SerializeInfo()

@@ -168,7 +168,7 @@ public class PMProvidersGUI : MonoBehaviour
 	/// <summary>
 	/// Reward amount is unused; any video end just makes the list visible again.
 	/// </summary>
-	private void VideoWatchingSuccess(int one)
+	private void VideoWatchingSuccess(int rewardAmount)
 	{
 		adIsDisplayed = false;
 	}

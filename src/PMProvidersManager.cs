@@ -167,12 +167,12 @@ public class PMProvidersManager : MonoBehaviour, IEnumerable
         
         if (providerToInit == null) providerToInit = new List<PMProvider>();
         
-        string providersPriorityFromServer = PluginManager.GetRemoteParameter("PM_PROVIDER_INIT_TIME");
+        string initTimeFromServer = PluginManager.GetRemoteParameter("PM_PROVIDER_INIT_TIME");
         float time;
-        bool res = float.TryParse(providersPriorityFromServer, out time);
+        bool res = float.TryParse(initTimeFromServer, out time);
         // The check reads the current timeOfPluginsInit rather than the parsed value, so a remote
         // zero or negative is still accepted once the field is positive.
-        if (providersPriorityFromServer != string.Empty && res && timeOfPluginsInit > 0)
+        if (initTimeFromServer != string.Empty && res && timeOfPluginsInit > 0)
         {
             timeOfPluginsInit = time;
         }

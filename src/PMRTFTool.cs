@@ -44,9 +44,9 @@ public class PMRTFTool : MonoBehaviour
 
         sbLog.Append("}");
         fileName = fileName.Replace('/', '-');
-        string path2 = System.IO.Path.Combine(folderPath, fileName);
-        if (PMLogger.DEBUG) PMLogger.Log("PMRTFTool : SaveLogToRTF: '" + path2 + "'", PMLogLevel.LOW);
+        string filePath = System.IO.Path.Combine(folderPath, fileName);
+        if (PMLogger.DEBUG) PMLogger.Log("PMRTFTool : SaveLogToRTF: '" + filePath + "'", PMLogLevel.LOW);
 
-        System.IO.File.WriteAllText(path2, sbLog.ToString());
+        System.IO.File.WriteAllText(filePath, sbLog.ToString());
     }
 }

@@ -212,15 +212,15 @@ public class PMResourcesManager : MonoBehaviour {
         {
             resources = new Dictionary<string, Texture2D>();
         }
-        foreach(var temp in resources)
+        foreach(var entry in resources)
         {
-			if (!resourcesFromAssets.Contains(temp.Value))
+			if (!resourcesFromAssets.Contains(entry.Value))
 			{
-				Object.Destroy(temp.Value);
+				Object.Destroy(entry.Value);
 			}
 			else
 			{
-				resourcesFromAssets.Remove(temp.Value);
+				resourcesFromAssets.Remove(entry.Value);
 			}
         }
         resources.Clear();
@@ -232,15 +232,15 @@ public class PMResourcesManager : MonoBehaviour {
         {
             bubbleIcons = new Dictionary<string, Texture2D>();
         }
-        foreach(var temp in bubbleIcons)
+        foreach(var entry in bubbleIcons)
         {
-			if (!resourcesFromAssets.Contains(temp.Value))
+			if (!resourcesFromAssets.Contains(entry.Value))
 			{
-				Object.Destroy(temp.Value);
+				Object.Destroy(entry.Value);
 			}
 			else
 			{
-				resourcesFromAssets.Remove(temp.Value);
+				resourcesFromAssets.Remove(entry.Value);
 			}
         }
         bubbleIcons.Clear();

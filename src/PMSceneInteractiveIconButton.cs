@@ -41,8 +41,7 @@ public class PMSceneInteractiveIconButton : MonoBehaviour {
     {
         if (initialized && iconEnabled) 
         {
-            PushStatus tmp = pushStatus;
-            if (tmp == PushStatus.ButtonPushed) 
+            if (pushStatus == PushStatus.ButtonPushed) 
             {
                 if (!IsDuringAnimation()) 
                 {
@@ -56,8 +55,7 @@ public class PMSceneInteractiveIconButton : MonoBehaviour {
     {
         if (initialized && iconEnabled) 
         {
-            PushStatus tmp = pushStatus;
-            if (tmp == PushStatus.ButtonPushedOverIcon) 
+            if (pushStatus == PushStatus.ButtonPushedOverIcon) 
             {
                 pushStatus = PushStatus.ButtonPushed;      
                 if (!IsDuringAnimation()) 
