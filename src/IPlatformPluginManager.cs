@@ -203,7 +203,7 @@ public interface IPlatformPluginManager
 	void FacebookInvite(string subject, string inviteMessage, string inviteLink);
 	void FacebookInvite(string subject, string inviteMessage, string inviteLink, List<string> toFBUsers);
 	void FacebookShare(string subject, string link, string picture, string shareMessage);
-	void FacebookShareWithTexture(string subject, string link, Texture2D pictureUrl, string shareMessage);
+	void FacebookShareWithTexture(string subject, string link, Texture2D picture, string shareMessage);
 	void FacebookShareForMacOS(string shareMessage, string shareLink);
 	void FacebookShareForMacOS(string subject, string link, string picture, string shareMessage, string redirectLink);
 	void FacebookLogout();

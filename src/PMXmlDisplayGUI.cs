@@ -105,7 +105,7 @@ public class PMXmlDisplayGUI : MonoBehaviour
         {
             PM.Utils.PMLogger.Log("v." + this.version + " Show: " + headerKey + " - " + headerValue, this);
         }
-        int num = 0;
+        int keyIndex = 0;
         this.headerKey = headerKey;
         this.headerValue = headerValue;
         // Sorting here lets dictKeys list keys alphabetically; dictKeys has exactly dict.Count
@@ -117,7 +117,7 @@ public class PMXmlDisplayGUI : MonoBehaviour
             while (enumerator.MoveNext())
             {
                 KeyValuePair<string, string> current = enumerator.Current;
-                this.dictKeys[num++] = current.Key;
+                this.dictKeys[keyIndex++] = current.Key;
             }
         }
         // Sizes must exist before show is set, or the first OnGUI would draw with zero sizes.
@@ -157,22 +157,22 @@ public class PMXmlDisplayGUI : MonoBehaviour
     private void RecalculateSizeNow()
     {
         this.screenOrientation = Screen.orientation;
-        this.guiStartHeight = PMUtils.GetPixelHeight(0.15f);
-        this.scrollbarWidth = PMUtils.GetPixelWidth(0.06f);
-        this.headerHeight = PMUtils.GetPixelHeight(0.04f);
-        this.fieldHeight = PMUtils.GetPixelHeight(0.04f);
-        this.listHeight = PMUtils.GetPixelHeight(0.74f);
+        this.guiStartHeight = PMUtils.GetPixelHeight(guiStartHeightRatio);
+        this.scrollbarWidth = PMUtils.GetPixelWidth(scrollBarWidthRatio);
+        this.headerHeight = PMUtils.GetPixelHeight(headerHeightRatio);
+        this.fieldHeight = PMUtils.GetPixelHeight(fieldHeightRatio);
+        this.listHeight = PMUtils.GetPixelHeight(listHeightRatio);
         this.listWidth = Screen.width;
         this.backgroundRect = new Rect(0f, (float)this.guiStartHeight, (float)this.listWidth, (float)this.listHeight);
         // The key and value columns take 90% of the width, leaving room for the scrollbar; at 1000
         // px that is 350 and 550.
-        this.keyColumnWidth = Mathf.RoundToInt(0.35f * (float)this.listWidth);
-        this.valueColumnWidth = Mathf.RoundToInt(0.55f * (float)this.listWidth);
+        this.keyColumnWidth = Mathf.RoundToInt(keyColumnWidthRatio * (float)this.listWidth);
+        this.valueColumnWidth = Mathf.RoundToInt(valueColumnWidthRatio * (float)this.listWidth);
     }
 
     private void PrepareStyles()
     {
-        this.backgroundStyle = PMUtils.CreateBackgroundBoxStyle(this.backgroundColor, 0.9f);
+        this.backgroundStyle = PMUtils.CreateBackgroundBoxStyle(this.backgroundColor, backgroundOpacity);
         this.fieldStyle = PMUtils.CreateStyle(GUI.skin.textField, this.fieldHeight / 2);
         this.stylesReady = true;
     }

@@ -151,14 +151,14 @@ public class PadController : MonoBehaviour
 		// for left/right and the 7th for up/down.
 		mPadData [id].rightStickX = Input.GetAxis (pad + "_4th axis");
 		mPadData [id].rightStickY = Input.GetAxis (pad + "_5th axis");
-		float dpad = Input.GetAxis (pad + "_6th axis");
-		mPadData [id].left = (dpad < 0);
-		mPadData [id].right = (dpad > 0);
-		float dpad2 = Input.GetAxis (pad + "_7th axis");
+		float dpadHorizontal = Input.GetAxis (pad + "_6th axis");
+		mPadData [id].left = (dpadHorizontal < 0);
+		mPadData [id].right = (dpadHorizontal > 0);
+		float dpadVertical = Input.GetAxis (pad + "_7th axis");
 		// A positive value on the 7th axis means up here. The SHIELD reader uses the opposite
 		// sign.
-		mPadData [id].up = (dpad2 > 0);
-		mPadData [id].down = (dpad2 < 0);
+		mPadData [id].up = (dpadVertical > 0);
+		mPadData [id].down = (dpadVertical < 0);
 		
 		mPadData [id].leftTrigger = Input.GetAxis (pad + "_9th axis");
 		mPadData [id].rightTrigger = Input.GetAxis (pad + "_10th axis");
@@ -193,14 +193,14 @@ public class PadController : MonoBehaviour
 		mPadData [id].rightStickX = Input.GetAxis (pad + "_3rd axis");
 		mPadData [id].rightStickY = Input.GetAxis (pad + "_4th axis");
 		
-		float dpad = Input.GetAxis (pad + "_5th axis");
-		mPadData [id].left = (dpad < 0);
-		mPadData [id].right = (dpad > 0);
-		float dpad2 = Input.GetAxis (pad + "_6th axis");
+		float dpadHorizontal = Input.GetAxis (pad + "_5th axis");
+		mPadData [id].left = (dpadHorizontal < 0);
+		mPadData [id].right = (dpadHorizontal > 0);
+		float dpadVertical = Input.GetAxis (pad + "_6th axis");
 		// A negative value on the 6th axis means up here, which is the reverse of the Xbox
 		// mapping.
-		mPadData [id].up = (dpad2 < 0);
-		mPadData [id].down = (dpad2 > 0);
+		mPadData [id].up = (dpadVertical < 0);
+		mPadData [id].down = (dpadVertical > 0);
 		
 		// The trigger axes are swapped in order: left is the 13th axis and right is the 12th.
 		mPadData [id].leftTrigger = Input.GetAxis (pad + "_13th axis");

@@ -83,9 +83,9 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 		// The trailing "_*" means zero or more underscores, and IsMatch is unanchored, so each
 		// regex matches any key containing e.g. "AD_VARIANT" anywhere. The length checks and
 		// Substring below rely on the prefix sitting at the start of the key.
-		Regex ad_regxep = new Regex("AD_VARIANT_*");
-		Regex banner_regxep = new Regex("BANNER_VARIANT_*");
-		Regex video_autoreward_regxep = new Regex("VIDEO_VARIANT_*");
+		Regex ad_regexp = new Regex("AD_VARIANT_*");
+		Regex banner_regexp = new Regex("BANNER_VARIANT_*");
+		Regex video_autoreward_regexp = new Regex("VIDEO_VARIANT_*");
 		Regex offer_wall_regexp = new Regex("OFFER_WALL_VARIANT_*");
 		HashSet<string> localizedSequenceNames = new HashSet<string>();
 		// Key order decides what wins: a localized key (X___LANG) found before its plain X records
@@ -95,7 +95,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 		// is enumerated first.
 		foreach (KeyValuePair<string, string> pair in config)
 		{
-			if (ad_regxep.IsMatch(pair.Key))
+			if (ad_regexp.IsMatch(pair.Key))
 			{
 				// A key that is only the prefix would give an empty variant name, so it is
 				// skipped.
@@ -123,7 +123,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 					}
 				}
 			}
-			else if (banner_regxep.IsMatch(pair.Key))
+			else if (banner_regexp.IsMatch(pair.Key))
 			{
 				if ("BANNER_VARIANT_".Length < pair.Key.Length)
 				{
@@ -142,7 +142,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 					}
 				}
 			}
-			else if (video_autoreward_regxep.IsMatch(pair.Key))
+			else if (video_autoreward_regexp.IsMatch(pair.Key))
 			{
 				if ("VIDEO_VARIANT_".Length < pair.Key.Length)
 				{
@@ -287,7 +287,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 		{
 			try
 			{
-				//HACK 5_0_4 Загрузка конфигов из Plist файла.
+				//HACK Загрузка конфигов из Plist файла.
 				Dictionary<string,string> dict = PMNativeUtils.GetPlistDict("LocalConfig");
 				localXML = new Dictionary<string, string>();
 				foreach (KeyValuePair<string,string> pair in dict)
@@ -352,7 +352,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 	
 	//---------------------------------
 	
-	/* CORUTIN ACTIONS */
+	/* COROUTINE ACTIONS */
 	
 	//---------------------------------
 	
@@ -404,7 +404,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 	
 	//-----------------------
 	/// <summary>
-	/// 5_4 Local notification texts download
+	/// Local notification texts download
 	/// </summary>
 	IEnumerator downloadQuotes(string path)
 	{
@@ -434,7 +434,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 	//--------------------------------------------------
 	void PrepareTesterGUI()
 	{
-		// 5_7 71 TESTER INSTANTIATE
+		// TESTER INSTANTIATE
 		GameObject go = GameObject.Find("PMTesterGUI");
 		if (go == null)
 		{
@@ -453,12 +453,12 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 	{
 		// Both '.' and ',' separate parts, so "1,2.3" gives {1,2,3}. A part that is not an
 		// integer, including an empty one from "1..2", becomes 0.
-		string[] tmp = version.Split(new char[]{'.', ','});
+		string[] parts = version.Split(new char[]{'.', ','});
 		
-		int[] vCode = new int[tmp.Length];
-		for (int i = 0; i != tmp.Length; i++)
+		int[] vCode = new int[parts.Length];
+		for (int i = 0; i != parts.Length; i++)
 		{
-			if (!int.TryParse(tmp[i], out vCode[i]))
+			if (!int.TryParse(parts[i], out vCode[i]))
 			{
 				vCode[i] = 0;
 				
@@ -489,9 +489,9 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 		
 		// Shorter versions count as padded with zeros: {1,2} equals {1,2,0}, and {1,2} < {1,2,1}.
 		// Returns 1, -1 or 0; a null argument also yields -1.
-		int c = x.Length > y.Length ? x.Length : y.Length;
+		int maxLength = x.Length > y.Length ? x.Length : y.Length;
 		
-		for (int i = 0; i != c; i++)
+		for (int i = 0; i != maxLength; i++)
 		{
 			if (x.Length > i && y.Length > i)
 			{

@@ -174,10 +174,10 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 		if(PromptWithOneFieldFinishedEvent != null) PromptWithOneFieldFinishedEvent(text);
 	}
 	
-	public void OnPomptFinished(string text1, string test2)
+	public void OnPomptFinished(string text1, string text2)
 	{
 		etceteraDisplayed = false;
-		if(PromptWithTwoFieldFinishedEvent != null) PromptWithTwoFieldFinishedEvent(text1, test2);
+		if(PromptWithTwoFieldFinishedEvent != null) PromptWithTwoFieldFinishedEvent(text1, text2);
 	}
 	
 	public void OnPomptCancelled()

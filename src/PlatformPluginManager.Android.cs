@@ -12,43 +12,43 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 		
 		public event AdActionString FailToGetRewardEvent{
 			add {
-		        AdActionString handler = ccp;
+		        AdActionString handler = failToGetRewardEvent;
 		        AdActionString handlerOld = null;
 		        do {
 		            handlerOld = handler;
 		            // Retry until no other thread has swapped the delegate between the read and
 		            // the exchange; Combine with a null old value yields just the new handler.
-		            handler = System.Threading.Interlocked.CompareExchange<AdActionString>(ref ccp, (AdActionString)System.Delegate.Combine(handlerOld, value), handler);
+		            handler = System.Threading.Interlocked.CompareExchange<AdActionString>(ref failToGetRewardEvent, (AdActionString)System.Delegate.Combine(handlerOld, value), handler);
 		        } while ((object)handler != (object)handlerOld);
 			}
 			remove {
-			    AdActionString handler = ccp;
+			    AdActionString handler = failToGetRewardEvent;
 			    AdActionString handlerOld = null;
 			    do {
 			        handlerOld = handler;
 			        // Same retry loop as add; Remove returns null once the last handler is gone,
 			        // leaving the event empty.
-			        handler = System.Threading.Interlocked.CompareExchange<AdActionString>(ref ccp, (AdActionString)System.Delegate.Remove(handlerOld, value), handler);
+			        handler = System.Threading.Interlocked.CompareExchange<AdActionString>(ref failToGetRewardEvent, (AdActionString)System.Delegate.Remove(handlerOld, value), handler);
 			    } while ((object)handler != (object)handlerOld);
 			}
 		}
 		
 		public event AdAction<string, int> GetRewardSuccessEvent{
 			add {
-			    AdAction<string, int> handler = ccq;
+			    AdAction<string, int> handler = getRewardSuccessEvent;
 			    AdAction<string, int> handlerOld = null;
 			    do {
 			        handlerOld = handler;
 			        // Same lock-free retry as FailToGetRewardEvent, for the success delegate.
-			        handler = System.Threading.Interlocked.CompareExchange<AdAction<string, int>>(ref ccq, (AdAction<string, int>)System.Delegate.Combine(handlerOld, value), handler);
+			        handler = System.Threading.Interlocked.CompareExchange<AdAction<string, int>>(ref getRewardSuccessEvent, (AdAction<string, int>)System.Delegate.Combine(handlerOld, value), handler);
 			    } while ((object)handler != (object)handlerOld);
 			}
 			remove {
-			    AdAction<string, int> handler = ccq;
+			    AdAction<string, int> handler = getRewardSuccessEvent;
 			    AdAction<string, int> handlerOld = null;
 			    do {
 			        handlerOld = handler;
-			        handler = System.Threading.Interlocked.CompareExchange<AdAction<string, int>>(ref ccq, (AdAction<string, int>)System.Delegate.Remove(handlerOld, value), handler);
+			        handler = System.Threading.Interlocked.CompareExchange<AdAction<string, int>>(ref getRewardSuccessEvent, (AdAction<string, int>)System.Delegate.Remove(handlerOld, value), handler);
 			    } while ((object)handler != (object)handlerOld);
 			}
 		}

@@ -57,8 +57,8 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 
 			if (PM.Utils.PMLogger.DEBUG) PM.Utils.PMLogger.Log("LoadNotificationsFromServer "+(i+1));
 
-			float tempFloat;
-			if(float.TryParse(PluginManager.GetRemoteParameter("PM_LOCAL_NOTIFICATION_FIREDATE_"+(i+1)), out tempFloat) && localizedText != string.Empty)
+			float fireDateHours;
+			if(float.TryParse(PluginManager.GetRemoteParameter("PM_LOCAL_NOTIFICATION_FIREDATE_"+(i+1)), out fireDateHours) && localizedText != string.Empty)
 			{		
 				if(PluginManager.GetRemoteParameter("PM_LOCAL_NOTIFICATION_DAYS_"+(i+1) )!= string.Empty)
 				{
@@ -68,16 +68,16 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 				{
 					PlayerPrefs.SetString("PM_LOCAL_NOTIFICATION_TIME_"+(i+1), PluginManager.GetRemoteParameter("PM_LOCAL_NOTIFICATION_TIME_"+(i+1)));
 				}
-				int tempInt;
-				if (PluginManager.GetRemoteParameter("PM_LOCAL_NOTIFICATION_PERIOD_"+(i+1))!=string.Empty && int.TryParse(PluginManager.GetRemoteParameter("PM_LOCAL_NOTIFICATION_PERIOD_"+(i+1)), out tempInt))
+				int period;
+				if (PluginManager.GetRemoteParameter("PM_LOCAL_NOTIFICATION_PERIOD_"+(i+1))!=string.Empty && int.TryParse(PluginManager.GetRemoteParameter("PM_LOCAL_NOTIFICATION_PERIOD_"+(i+1)), out period))
 				{
-					PlayerPrefs.SetInt("PM_LOCAL_NOTIFICATION_PERIOD_"+(i+1), tempInt);
+					PlayerPrefs.SetInt("PM_LOCAL_NOTIFICATION_PERIOD_"+(i+1), period);
 				}
 
-				if (PM.Utils.PMLogger.DEBUG) PM.Utils.PMLogger.Log("LoadNotificationsFromServer "+(i+1)+" with firedate="+tempFloat);
+				if (PM.Utils.PMLogger.DEBUG) PM.Utils.PMLogger.Log("LoadNotificationsFromServer "+(i+1)+" with firedate="+fireDateHours);
 
 				PlayerPrefs.SetString("PM_LOCAL_NOTIFICATION_BODY_"+(i+1), localizedText);
-				PlayerPrefs.SetFloat("PM_LOCAL_NOTIFICATION_FIREDATE_"+(i+1), tempFloat);
+				PlayerPrefs.SetFloat("PM_LOCAL_NOTIFICATION_FIREDATE_"+(i+1), fireDateHours);
 				PlayerPrefs.SetString("PM_LOCAL_NOTIFICATION_UNLOCK_INAPP_"+(i+1), PluginManager.GetRemoteParameter("PM_LOCAL_NOTIFICATION_UNLOCK_INAPP_"+(i+1)));
 
 				if (PM.Utils.PMLogger.DEBUG) PM.Utils.PMLogger.Log("LoadNotificationsFromServer "+(i+1)+" with unlock inapp="+PluginManager.GetRemoteParameter("PM_LOCAL_NOTIFICATION_UNLOCK_INAPP_"+(i+1)));
@@ -408,15 +408,15 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 	string ChangeCampaignForLocation(string campaign, Dictionary<string, string> config)
 	{
 		var lang = androidLang;
-		string loccam, strlocs;
-		if (TryGetString(config, "LOCATION_CAMPAIGN", out loccam) && TryGetString(config, "LOCATIONS_FOR_CHANGE_CAMPAIGN", out strlocs))
+		string sharedLocationCampaign, locationsText;
+		if (TryGetString(config, "LOCATION_CAMPAIGN", out sharedLocationCampaign) && TryGetString(config, "LOCATIONS_FOR_CHANGE_CAMPAIGN", out locationsText))
 		{
-			var locs = strlocs.Split(';');
-			for (int i = 0; i != locs.Length; ++i) 
+			var locations = locationsText.Split(';');
+			for (int i = 0; i != locations.Length; ++i) 
 			{
-				if (locs[i].ToUpper() == lang.ToUpper())
+				if (locations[i].ToUpper() == lang.ToUpper())
 				{
-					campaign = loccam;
+					campaign = sharedLocationCampaign;
 				}
 			}
 		}

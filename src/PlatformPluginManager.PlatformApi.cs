@@ -571,7 +571,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
         if (PMLogger.DEBUG) PMLogger.Log("FacebookShare not implemented for this platform");
     }
     
-    public virtual void FacebookShareWithTexture(string subject, string link, Texture2D pictureUrl, string shareMessage)
+    public virtual void FacebookShareWithTexture(string subject, string link, Texture2D picture, string shareMessage)
     {
         if (PMLogger.DEBUG) PMLogger.Log("FacebookShareWithTexture not implemented for this platform");
     }
@@ -734,7 +734,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
         // use.
         if (Application.platform == RuntimePlatform.Android && PluginManager.GetParameter("PM_DIRECT_NOTIFICATIONS").ToUpper() == "TRUE")
         {
-            int day = (int)(fireDate - System.DateTime.Now).TotalSeconds;
+            int secondsUntilFire = (int)(fireDate - System.DateTime.Now).TotalSeconds;
         }
         else if (Application.platform == RuntimePlatform.IPhonePlayer && PluginManager.GetParameter("PM_DIRECT_NOTIFICATIONS").ToUpper() == "TRUE")
         {

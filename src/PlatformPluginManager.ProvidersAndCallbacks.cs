@@ -400,7 +400,7 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 	{
 		if(!providers.ContainsKey("AA"))
 		{
-			GameObject cpProvider = new GameObject ("PMCrossPromoProvider", typeof(PMCrossPromoProvider));
+			new GameObject ("PMCrossPromoProvider", typeof(PMCrossPromoProvider));
 		}
 	}
     private void OnRTAFail()
@@ -583,10 +583,10 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
         }
     }
 
-    IEnumerator DelayInv(String param, float delayTime)
+    IEnumerator DelayInv(String adVariant, float delayTime)
     {
         yield return new WaitForSeconds(delayTime);
-        PluginManager.ShowAdWithVariant(param);
+        PluginManager.ShowAdWithVariant(adVariant);
     }
 
 
@@ -658,10 +658,10 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
             var excludeProvider = PluginManager.GetRemoteParameter("PM_EXCLUDE" + providerType + "_PROVIDER_WITH_" + kind + "_VERSION").SplitWithoutEmpty(';');
             for (int i = 0; i != excludeProvider.Length; i++)
             {
-                var versions = excludeProvider[i].SplitWithoutEmpty('-');
-                if (versions.Length == 2)
+                var providerAndVersion = excludeProvider[i].SplitWithoutEmpty('-');
+                if (providerAndVersion.Length == 2)
                 {
-                    string provider = versions[0];
+                    string provider = providerAndVersion[0];
                     bool higher = false;
                     if (provider.StartsWith(">") && provider.Length > 1)
                     {
@@ -670,18 +670,18 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
                     }
 
 
-                    int[] osVersion;
+                    int[] currentVersion;
                     if (kind == "IOS")
-                        osVersion = ParseVersion(PMNativeUtils.GetOSVersion().ToString());
+                        currentVersion = ParseVersion(PMNativeUtils.GetOSVersion().ToString());
                     else if (kind == "APP")
-                        osVersion = ParseVersion(PMNativeUtils.GetAppVersion());
+                        currentVersion = ParseVersion(PMNativeUtils.GetAppVersion());
                     else if (kind == "PM")
-                        osVersion = ParseVersion("2.75.1");
+                        currentVersion = ParseVersion("2.75.1");
                     else
                         return;
-                    int[] providerVersion = ParseVersion(versions[1]);
-                    if (CompareVersion(osVersion, providerVersion) <= 0 && !higher ||
-                        CompareVersion(osVersion, providerVersion) >= 0 && higher == true)
+                    int[] providerVersion = ParseVersion(providerAndVersion[1]);
+                    if (CompareVersion(currentVersion, providerVersion) <= 0 && !higher ||
+                        CompareVersion(currentVersion, providerVersion) >= 0 && higher == true)
                     {
                         if (providerType == "_VIDEO")
                         {
@@ -963,16 +963,16 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
     #region GetReward
     private void OnFailToGetReward(string failCode)
     {
-        if (ccp != null)
+        if (failToGetRewardEvent != null)
         {
-            ccp(failCode);
+            failToGetRewardEvent(failCode);
         }
     }
     private void OnGetRewardSuccess(string rewardType, int count)
     {
-        if (ccq != null)
+        if (getRewardSuccessEvent != null)
         {
-            ccq(rewardType, count);
+            getRewardSuccessEvent(rewardType, count);
         }
     }
     #endregion

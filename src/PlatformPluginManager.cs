@@ -296,10 +296,10 @@ public abstract partial class PlatformPluginManager : MonoBehaviour, IPlatformPl
 	private AdActionTripleString cco;
 	
 	[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private AdActionString ccp;
+	private AdActionString failToGetRewardEvent;
 
 	[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private AdAction<string, int> ccq;
+	private AdAction<string, int> getRewardSuccessEvent;
 	
 	/// <summary>
 	/// Static so it can be subscribed to before an instance exists; it is a public field rather

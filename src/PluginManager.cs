@@ -35,9 +35,9 @@ public class PluginManager : MonoBehaviour
 		{
 			// The message is read-once: the getter hands back the stored payload and clears it, so
 			// a second read returns an empty string until a new payload arrives.
-			string aux = _FacebookDeepLinkingMessage;
+			string message = _FacebookDeepLinkingMessage;
 			_FacebookDeepLinkingMessage = string.Empty;
-			return aux;
+			return message;
 		}
 		set
         {
@@ -835,11 +835,11 @@ public class PluginManager : MonoBehaviour
 	#region PromptWithTwoFieldFinishedEvent
 	public static event AdActionDoubleString PromptWithTwoFieldFinishedEvent;
 	
-	protected static void OnPomptFinished(string text1, string test2)
+	protected static void OnPomptFinished(string text1, string text2)
 	{
 		if (PromptWithTwoFieldFinishedEvent != null)
 		{
-			PromptWithTwoFieldFinishedEvent (text1, test2);
+			PromptWithTwoFieldFinishedEvent (text1, text2);
 		}
 	}
 	#endregion
@@ -3154,14 +3154,14 @@ public class PluginManager : MonoBehaviour
 		Instance.facebookShare(subject, link, picture, shareMessage);
 	}
 
-	public static void FacebookShareWithTexture(string subject, string link, Texture2D pictureUrl, string shareMessage)
+	public static void FacebookShareWithTexture(string subject, string link, Texture2D picture, string shareMessage)
 	{
 		if (Instance == null)
 		{
 			return;
 		}
 		
-		Instance.facebookShareWithTexture(subject, link, pictureUrl, shareMessage);
+		Instance.facebookShareWithTexture(subject, link, picture, shareMessage);
 	}
 	
 	public static void FacebookShareForMacOS(string shareMessage, string shareLink)
@@ -4308,9 +4308,9 @@ public class PluginManager : MonoBehaviour
 		platformPluginManager.FacebookShare(subject, link, picture, shareMessage);
 	}
 	
-	private void facebookShareWithTexture(string subject, string link, Texture2D pictureUrl, string shareMessage)
+	private void facebookShareWithTexture(string subject, string link, Texture2D picture, string shareMessage)
 	{
-		platformPluginManager.FacebookShareWithTexture(subject, link, pictureUrl, shareMessage);
+		platformPluginManager.FacebookShareWithTexture(subject, link, picture, shareMessage);
 	}
 	
 	private void facebookShareForMacOS(string shareMessage, string shareLink)

@@ -30,10 +30,10 @@ public static class PluginManagerUtil
 			var intList = new List<int> ();
 			for (var i = 0; i < stringArray.Length; i++) 
 			{
-				int age;
-				if (!string.IsNullOrEmpty (stringArray [i]) && Int32.TryParse (stringArray [i].Trim(), out age)) 
+				int value;
+				if (!string.IsNullOrEmpty (stringArray [i]) && Int32.TryParse (stringArray [i].Trim(), out value)) 
 				{
-					intList.Add (age);
+					intList.Add (value);
 				}
 			}
 

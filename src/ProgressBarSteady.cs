@@ -230,11 +230,11 @@ public class ProgressBarSteady : MonoBehaviour
     /// </summary>
     void PlaceStar()
     {
-        Vector3 localPosition = star.transform.position;
+        Vector3 starPosition = star.transform.position;
         
         Vector3 barPosition = bar.transform.position;
-        localPosition.x = barPosition.x + bar.GetComponent<Renderer>().bounds.extents.x;
+        starPosition.x = barPosition.x + bar.GetComponent<Renderer>().bounds.extents.x;
         
-        star.transform.position = localPosition;
+        star.transform.position = starPosition;
     }
 }

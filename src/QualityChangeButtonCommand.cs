@@ -28,7 +28,7 @@ public class QualityChangeButtonCommand : SwitchButtonCommand
         button.Init += HandleInit;
     }
 
-    void HandleInit (SwitchButton boj)
+    void HandleInit (SwitchButton switchButton)
     {
         // Unsubscribes itself so that initialisation runs only once.
         button.Init -= HandleInit;

@@ -25,8 +25,7 @@ public class RemoveLightMapsOnOpenGLES2 : MonoBehaviour {
         {
             Debug.Log("------------------------- DEACTIVATE");
 
-            var ren = FindObjectsOfType<Renderer>();
-            foreach (var t in ren)
+            foreach (var t in FindObjectsOfType<Renderer>())
             {
                 // A lightmapIndex of -1 turns off lightmapping on every renderer in the scene.
                 t.lightmapIndex = -1;

@@ -97,14 +97,14 @@ public class StateControll : TouchSurface
 	private void ChangeState(ObserverTouch touch)
 	{
 		Vector3 relative = this.GetRelativePosition();
-		float num = Mathf.Abs(touch.position[(int)this.axis] - this.touchDownPosition[(int)this.axis]);
+		float slideDistance = Mathf.Abs(touch.position[(int)this.axis] - this.touchDownPosition[(int)this.axis]);
 		// Swipe: direction from the touch-down point decides. Tap: the side of the control's
 		// screen centre decides, with exactly on centre counting as decrease.
-		if ((touch.position[(int)this.axis] > this.touchDownPosition[(int)this.axis] && num >= this.minimumSlideDistance) || (touch.position[(int)this.axis] > relative[(int)this.axis] && num < this.minimumSlideDistance))
+		if ((touch.position[(int)this.axis] > this.touchDownPosition[(int)this.axis] && slideDistance >= this.minimumSlideDistance) || (touch.position[(int)this.axis] > relative[(int)this.axis] && slideDistance < this.minimumSlideDistance))
 		{
 			this.IncreaseState();
 		}
-		else if ((touch.position[(int)this.axis] < this.touchDownPosition[(int)this.axis] && num >= this.minimumSlideDistance) || (touch.position[(int)this.axis] <= relative[(int)this.axis] && num < this.minimumSlideDistance))
+		else if ((touch.position[(int)this.axis] < this.touchDownPosition[(int)this.axis] && slideDistance >= this.minimumSlideDistance) || (touch.position[(int)this.axis] <= relative[(int)this.axis] && slideDistance < this.minimumSlideDistance))
 		{
 			this.DecreaseState();
 		}

@@ -20,7 +20,6 @@ public class SteeringIndicator : MonoBehaviour
 	{
 
 		// Steer is scaled to ±maxRotation degrees, 30 by default.
-		float currentRotation = this.maxRotation * (float) PlayerInput.Instance.Steer;
-		return currentRotation;
+		return this.maxRotation * PlayerInput.Instance.Steer;
 	}
 }

@@ -43,10 +43,10 @@ public class ValvitixAdsProvider : MonoBehaviour, IProvider, IAdsProvider, IBann
 		// Create Valvitix scene
 		if (ValvitixBanner.Instance == null)
 		{
-			// The prefab is expected to contain a ValvitixBanner, since InitEventHandlers casts
+			// The prefab is expected to contain a ValvitixBanner, since InitEventHandlers uses
 			// ValvitixBanner.Instance right after this and would fail on null.
-			GameObject b = (GameObject)Instantiate(Resources.Load("PluginManager/ValvitixBannerAll"));
-			b.transform.parent = this.transform;
+			GameObject bannerObject = (GameObject)Instantiate(Resources.Load("PluginManager/ValvitixBannerAll"));
+			bannerObject.transform.parent = this.transform;
 		}
 		
 		InitEventHandlers();
@@ -97,7 +97,7 @@ public class ValvitixAdsProvider : MonoBehaviour, IProvider, IAdsProvider, IBann
 	
 	private void InitEventHandlers()
 	{
-		((ValvitixBanner)ValvitixBanner.Instance).EndOfFullscreenAdEvent += EndOfFullscreenAd;
+		ValvitixBanner.Instance.EndOfFullscreenAdEvent += EndOfFullscreenAd;
 	}
 	
 	void EndOfFullscreenAd()
@@ -118,9 +118,9 @@ public class ValvitixAdsProvider : MonoBehaviour, IProvider, IAdsProvider, IBann
 
 	public bool ShowAd(string variant)
 	{
-		((ValvitixBanner)ValvitixBanner.Instance).interestitialProvider = ProviderName;
-		((ValvitixBanner)ValvitixBanner.Instance).ShowFullScreen ();
-		((ValvitixBanner)ValvitixBanner.Instance).interestitialProvider = ValvitixBanner.InterestitialProvider.whatever;
+		ValvitixBanner.Instance.interestitialProvider = ProviderName;
+		ValvitixBanner.Instance.ShowFullScreen ();
+		ValvitixBanner.Instance.interestitialProvider = ValvitixBanner.InterestitialProvider.whatever;
 
 		// Set here and cleared when the fullscreen ad ends.
 		isAdShow = true;
@@ -129,7 +129,7 @@ public class ValvitixAdsProvider : MonoBehaviour, IProvider, IAdsProvider, IBann
 	
 	public bool ShowMoreGames(string variant)
 	{
-		((ValvitixBanner)ValvitixBanner.Instance).ShowFullScreen ();
+		ValvitixBanner.Instance.ShowFullScreen ();
 		return true;
 	}
 
@@ -142,18 +142,18 @@ public class ValvitixAdsProvider : MonoBehaviour, IProvider, IAdsProvider, IBann
 		// banner at bottom landscape sits at 768-90=678.
 		if (PluginManager.GetLocalParameter("isLandscape") == "true")
 		{
-			if (((ValvitixBanner)(ValvitixBanner.Instance)).actDeviceType == ValvitixBanner.DeviceType.IPAD2 || ((ValvitixBanner)(ValvitixBanner.Instance)).actDeviceType == ValvitixBanner.DeviceType.IPAD3)
-				((ValvitixBanner)(ValvitixBanner.Instance)).ShowSmallBannerWithSpecificPosition (20f, isBottom ? 678 : 0, 728f, 90f);
+			if (ValvitixBanner.Instance.actDeviceType == ValvitixBanner.DeviceType.IPAD2 || ValvitixBanner.Instance.actDeviceType == ValvitixBanner.DeviceType.IPAD3)
+				ValvitixBanner.Instance.ShowSmallBannerWithSpecificPosition (20f, isBottom ? 678 : 0, 728f, 90f);
 			else
-				((ValvitixBanner)(ValvitixBanner.Instance)).ShowSmallBannerWithSpecificPosition (80f, isBottom ? 270 : 0, 320f, 50f);
+				ValvitixBanner.Instance.ShowSmallBannerWithSpecificPosition (80f, isBottom ? 270 : 0, 320f, 50f);
 		}
 		else
 		{
 			// Portrait iPad bottom: 1024-90=934, so the banner touches the lower edge.
-			if (((ValvitixBanner)(ValvitixBanner.Instance)).actDeviceType == ValvitixBanner.DeviceType.IPAD2 || ((ValvitixBanner)(ValvitixBanner.Instance)).actDeviceType == ValvitixBanner.DeviceType.IPAD3)
-				((ValvitixBanner)(ValvitixBanner.Instance)).ShowSmallBannerWithSpecificPosition (20f, isBottom ? 934 : 0, 728f, 90f);
+			if (ValvitixBanner.Instance.actDeviceType == ValvitixBanner.DeviceType.IPAD2 || ValvitixBanner.Instance.actDeviceType == ValvitixBanner.DeviceType.IPAD3)
+				ValvitixBanner.Instance.ShowSmallBannerWithSpecificPosition (20f, isBottom ? 934 : 0, 728f, 90f);
 			else
-				((ValvitixBanner)(ValvitixBanner.Instance)).ShowSmallBannerWithSpecificPosition (0f, isBottom ? 430 : 0, 320f, 50f);
+				ValvitixBanner.Instance.ShowSmallBannerWithSpecificPosition (0f, isBottom ? 430 : 0, 320f, 50f);
 		}
 	
 		return true;
@@ -161,7 +161,7 @@ public class ValvitixAdsProvider : MonoBehaviour, IProvider, IAdsProvider, IBann
 	
 	public bool HideBanner()
 	{
-		((ValvitixBanner)(ValvitixBanner.Instance)).HideSmallBanner();
+		ValvitixBanner.Instance.HideSmallBanner();
 		
 		// Reported to the game every time, whether or not a banner was actually showing.
 		OnBannerHide();

@@ -424,10 +424,9 @@ public class ValvitixBanner : MonoBehaviour {
 	
 	public void DiscoverDeviceType()
 	{
-		// Width and height are swapped on purpose only as far as the checks go: each test matches
-		// either side, so orientation does not matter.
-		int height = Screen.width;
-		int width = Screen.height;
+		// Each test matches either side, so orientation does not matter.
+		int width = Screen.width;
+		int height = Screen.height;
 		
 		// In the editor actDeviceType keeps its serialized value, default IPAD2.
 		if (!Application.isEditor)

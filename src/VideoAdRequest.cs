@@ -177,10 +177,9 @@ public class VideoAdRequest {
     /// </summary>
     public bool isVideoAdAvailable(VideoAdVariant videoAdVariant)
     {
-        string param = PluginManagerUtil.GetRemoteParameter("DISABLE_AD_REQUESTS");
         // This returns before SignalAvailabilityChange, so no change event fires and the stored
         // last state is left as it was.
-        if (param == "TRUE")
+        if (PluginManagerUtil.GetRemoteParameter("DISABLE_AD_REQUESTS") == "TRUE")
         {
             return false;
         }

@@ -9,7 +9,7 @@ public class WignAnim : MonoBehaviour
     private float animSpeed = 0;
     public string animName = "wing";
 
-    float thro = 0;
+    float throttle = 0;
     private Animation _anim;
     private void Start()
     {
@@ -27,12 +27,12 @@ public class WignAnim : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        thro = PlayerInput.Instance.Throttle;
-        if (thro > 0.10f)
+        throttle = PlayerInput.Instance.Throttle;
+        if (throttle > 0.10f)
         {
             // Eases toward twice the throttle, so throttle 0.5 aims at speed 1.0 before clamping
             // to 0.5..maxSpeedAnim.
-            animSpeed = Mathf.Lerp(animSpeed, thro * 2f, Time.deltaTime * 0.5f);
+            animSpeed = Mathf.Lerp(animSpeed, throttle * 2f, Time.deltaTime * 0.5f);
         }
         else
         {

@@ -23,9 +23,9 @@ namespace ParkingGame
 			return TimeStamp() + UnityEngine.Random.Range(0, 1000000);
 		}
 		public static int TimeStamp() {
-			DateTime t1 = DateTime.Now;
-			DateTime t2 = new DateTime(1970, 1, 1);
-			return (int)((long)(t1 - t2.ToLocalTime()).TotalMilliseconds % int.MaxValue);
+			DateTime now = DateTime.Now;
+			DateTime unixEpoch = new DateTime(1970, 1, 1);
+			return (int)((long)(now - unixEpoch.ToLocalTime()).TotalMilliseconds % int.MaxValue);
 		}
 		/// <summary>
 		/// Record-separator control character placed between colour components by ColorToString and
@@ -72,13 +72,13 @@ namespace ParkingGame
 		public static void MoveToLayer(Transform root, int layer) {
 			// An explicit stack avoids recursion on deep hierarchies; the root is included and
 			// order is depth-first.
-			var queue = new Stack<Transform>();
-			queue.Push(root);
-			while (queue.Count != 0) {
-				var item = queue.Pop();
+			var stack = new Stack<Transform>();
+			stack.Push(root);
+			while (stack.Count != 0) {
+				var item = stack.Pop();
 				item.gameObject.layer = layer;
 				foreach (Transform child in item) {
-					queue.Push(child);
+					stack.Push(child);
 				}
 			}
 		}
@@ -191,13 +191,13 @@ namespace ParkingGame
 			int width = 2;
 			int height = 2;
 
-			int numTris = width * height;
+			int vertexCount = width * height;
 
 			// Sized by vertex count: four vertices, indexed z * width + x.
-			Vector3[] ver = new Vector3[numTris];
-			Vector2[] uv = new Vector2[numTris];
-			Vector2[] uv1 = new Vector2[numTris];
-			Vector2[] uv2 = new Vector2[numTris];
+			Vector3[] ver = new Vector3[vertexCount];
+			Vector2[] uv = new Vector2[vertexCount];
+			Vector2[] uv1 = new Vector2[vertexCount];
+			Vector2[] uv2 = new Vector2[vertexCount];
 
 			int i;
 			for ( int x = 0; x < width; x++) {
@@ -299,7 +299,7 @@ namespace ParkingGame
 				Color finalColor;
 				float xFactor=(float)tex.width/(float)width;
 				float yFactor=(float)tex.height/(float)height;
-				float pixelX, pixelY, differenceX, differenceY, oppositeDifferenceX, oppositeDifferenceY;
+				float lowRowValue, highRowValue, differenceX, differenceY, oppositeDifferenceX, oppositeDifferenceY;
 				int lowX, lowY, highX, highY;
 
 				for(int x=0; x<width; x++) {
@@ -324,17 +324,17 @@ namespace ParkingGame
 						color2=tex.GetPixel(lowX, highY);
 						color3=tex.GetPixel(highX, highY);
 
-						pixelX=(oppositeDifferenceX*color0.b)+(differenceX*color1.b);
-						pixelY=(oppositeDifferenceX*color2.b)+(differenceX*color3.b);
-						finalColor.b=(oppositeDifferenceY*pixelX)+(differenceY*pixelY);
+						lowRowValue=(oppositeDifferenceX*color0.b)+(differenceX*color1.b);
+						highRowValue=(oppositeDifferenceX*color2.b)+(differenceX*color3.b);
+						finalColor.b=(oppositeDifferenceY*lowRowValue)+(differenceY*highRowValue);
 
-						pixelX=(oppositeDifferenceX*color0.g)+(differenceX*color1.g);
-						pixelY=(oppositeDifferenceX*color2.g)+(differenceX*color3.g);
-						finalColor.g=(oppositeDifferenceY*pixelX)+(differenceY*pixelY);
+						lowRowValue=(oppositeDifferenceX*color0.g)+(differenceX*color1.g);
+						highRowValue=(oppositeDifferenceX*color2.g)+(differenceX*color3.g);
+						finalColor.g=(oppositeDifferenceY*lowRowValue)+(differenceY*highRowValue);
 
-						pixelX=(oppositeDifferenceX*color0.r)+(differenceX*color1.r);
-						pixelY=(oppositeDifferenceX*color2.r)+(differenceX*color3.r);
-						finalColor.r=(oppositeDifferenceY*pixelX)+(differenceY*pixelY);
+						lowRowValue=(oppositeDifferenceX*color0.r)+(differenceX*color1.r);
+						highRowValue=(oppositeDifferenceX*color2.r)+(differenceX*color3.r);
+						finalColor.r=(oppositeDifferenceY*lowRowValue)+(differenceY*highRowValue);
 
 						Result.SetPixel(x, y, new Color(finalColor.r, finalColor.g, finalColor.b));
 					}
@@ -557,8 +557,8 @@ namespace ParkingGame
 			float ver = -1.0f;
 			// "iPhone OS 9.3.2" gives 9. Unparseable input returns 0, since TryParse overwrites
 			// ver.
-			string tmp = SystemInfo.operatingSystem.Replace("iPhone OS ", string.Empty);
-			string major = tmp.Split('.')[0];
+			string versionText = SystemInfo.operatingSystem.Replace("iPhone OS ", string.Empty);
+			string major = versionText.Split('.')[0];
 			float.TryParse(major, out ver);
 			return ver;
 		}

@@ -81,9 +81,9 @@ namespace PortCustoms
         /// Entering the cabin view hides every child renderer and leaves the hidden flag set.
         /// Leaving it shows them again, only if they were hidden, and clears the flag.
         /// </summary>
-        private void CameraSettingsManager_Instance_CameraPositionChanged(RelativeCameraPosition arg1, CameraType arg2)
+        private void CameraSettingsManager_Instance_CameraPositionChanged(RelativeCameraPosition cameraPosition, CameraType cameraType)
         {
-            if(arg2 == CameraType.Cabin)
+            if(cameraType == CameraType.Cabin)
             {
                 foreach (MeshRenderer meshRenderer in meshRendererList)
                 {

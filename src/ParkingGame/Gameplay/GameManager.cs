@@ -388,7 +388,7 @@ namespace ParkingGame.Gameplay
 
 
     // handle level unlocked
-    void HandleLevelUnlocked(GameMode arg1, GameDifficulty arg2, VehicleType arg3, int arg4)
+    void HandleLevelUnlocked(GameMode gameMode, GameDifficulty gameDifficulty, VehicleType vehicleType, int levelIndex)
     {
       // reload current levels data
       ReloadCurrentLevelsData();
@@ -679,8 +679,7 @@ namespace ParkingGame.Gameplay
 
       // OnVehicleLoaded runs only when a vehicle was actually reloaded; the level-loaded signal is
       // sent either way.
-      var ret = LevelDataManager.Instance.ReloadVehicle();
-      if (ret != null)
+      if (LevelDataManager.Instance.ReloadVehicle() != null)
       {
         OnVehicleLoaded();
       }
@@ -759,9 +758,8 @@ namespace ParkingGame.Gameplay
 
     void OpenHelpFirstTime()
     {
-      PrefNamesInt key = PrefNamesInt.WasHelpOpened;
       // The flag is set at once, so Help opens automatically only the first time.
-      if (PluginAgents.RemotePrefsAgent.GetInt(key.ToString()) == 0)
+      if (PluginAgents.RemotePrefsAgent.GetInt(PrefNamesInt.WasHelpOpened.ToString()) == 0)
       {
         MenuManager.Instance.MenuClosed += HandleMenuClosed;
         MenuManager.Instance.OpenMenu("Help");
@@ -775,9 +773,9 @@ namespace ParkingGame.Gameplay
     /// <summary>
     /// Only closing the Help menu resumes play and removes this handler; other menus are ignored.
     /// </summary>
-    void HandleMenuClosed(MenuWindow obj)
+    void HandleMenuClosed(MenuWindow menu)
     {
-      if (obj.name == "Help")
+      if (menu.name == "Help")
       {
         MenuManager.Instance.MenuClosed -= HandleMenuClosed;
         PauseLevel(false);
@@ -1283,11 +1281,11 @@ namespace ParkingGame.Gameplay
     {
       GameMode[] arrayLevelModes = GameConfigDataManager.Instance.Config.GameModeOrder;
       // A mode missing from the order gives index -1, so the first mode in the order is returned.
-      int result = Array.FindIndex(arrayLevelModes, x => x.Equals(mode));
+      int currentIndex = Array.FindIndex(arrayLevelModes, x => x.Equals(mode));
 
-      if (result + 1 < arrayLevelModes.Length)
+      if (currentIndex + 1 < arrayLevelModes.Length)
       {
-        return arrayLevelModes[result + 1];
+        return arrayLevelModes[currentIndex + 1];
       }
       else
       {

@@ -98,14 +98,14 @@ namespace ParkingGame.Scoring
 		{
 			int rating = CalculateTimeScore();
 
-			float twoStars = LevelScoreValues.TimeScoreMax;
-			float oneStar = LevelScoreValues.TimeScoreMax * 0.5f;
+			float threeStarThreshold = LevelScoreValues.TimeScoreMax;
+			float twoStarThreshold = LevelScoreValues.TimeScoreMax * 0.5f;
 
-			if (rating >= twoStars)
+			if (rating >= threeStarThreshold)
 			{
 				return 3;
 			}
-			if (rating >= oneStar)
+			if (rating >= twoStarThreshold)
 			{
 				return 2;
 			}
@@ -116,8 +116,7 @@ namespace ParkingGame.Scoring
 		{
 			// The rating is the point total rounded to the nearest integer, so a total of 1000
 			// sits exactly on the 3-star threshold.
-			float pointCount = PointsManager.Instance.GetTotalPoints();
-			return Mathf.RoundToInt(pointCount);
+			return Mathf.RoundToInt(PointsManager.Instance.GetTotalPoints());
 		}
 	}
 }

@@ -93,16 +93,16 @@ namespace ParkingGame.Scoring
 		{
 			int rating = CalculateTimeScore();
 
-			float twoStars = LevelScoreValues.TimeScoreMax;
-			float oneStar = LevelScoreValues.TimeScoreMax * 0.5f;
+			float threeStarThreshold = LevelScoreValues.TimeScoreMax;
+			float twoStarThreshold = LevelScoreValues.TimeScoreMax * 0.5f;
 
 			// A rating of TimeScoreMax, meaning the player matched BestTime, earns 3 stars. Half
 			// of it, meaning twice BestTime, earns 2. Any successful finish earns at least 1.
-			if (rating >= twoStars)
+			if (rating >= threeStarThreshold)
 			{
 				return 3;
 			}
-			if (rating >= oneStar)
+			if (rating >= twoStarThreshold)
 			{
 				return 2;
 			}
@@ -111,24 +111,24 @@ namespace ParkingGame.Scoring
 
 		public int CalculateTimeScore()
 		{
-			float yard_time = GameManager.Instance.BestTime;
-			float time_time = GameManager.Instance.ElapsedTime + GameManager.Instance.PenaltyTime;
+			float bestTime = GameManager.Instance.BestTime;
+			float playerTime = GameManager.Instance.ElapsedTime + GameManager.Instance.PenaltyTime;
 
-			float difference = LevelScoreValues.TimeScoreMax;
+			float score = LevelScoreValues.TimeScoreMax;
 			// The score scales by BestTime over the player's time. With BestTime 30 and a time of
 			// 60, the score is half of TimeScoreMax, and beating BestTime pushes it above
 			// TimeScoreMax.
-			if (time_time > 0.05f)
+			if (playerTime > 0.05f)
 			{
-				difference *= yard_time / time_time; 
+				score *= bestTime / playerTime; 
 			}
 			else
 			{
 				// Times of 0.05 or less are divided by 0.1 instead, which avoids dividing by zero.
-				difference *= yard_time / 0.1f;
+				score *= bestTime / 0.1f;
 			}
 
-			return Mathf.RoundToInt(difference);
+			return Mathf.RoundToInt(score);
 		}
 	}
 }

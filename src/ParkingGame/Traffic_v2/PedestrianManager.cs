@@ -202,7 +202,7 @@ namespace ParkingGame.Traffic_v2
             }
         }
 
-        private void CreatePedestrianInstnace(Pool.PedestrianPoolData poolData, string prefix)
+        private void CreatePedestrianInstnace(Pool.PedestrianPoolData poolData, string nameSuffix)
         {
             GameObject pedestrianObject = Instantiate(poolData.pedestrianPrefab);
             pedestrianObject.transform.parent = transform;
@@ -212,7 +212,7 @@ namespace ParkingGame.Traffic_v2
 
             // Instances start inactive and are only shown by SpawnPedestrian.
             pedestrian.gameObject.SetActive(false);
-            pedestrian.gameObject.name += prefix;
+            pedestrian.gameObject.name += nameSuffix;
         }
 
         private PedestrianBehaviour SpawnPedestrian(TrafficPointData point, PedestrianBehaviour pedestrian = null)
@@ -296,10 +296,10 @@ namespace ParkingGame.Traffic_v2
                 // A group holding maxPedestriansOnGroup or more pedestrians gets no more.
                 if (TrafficGroups[inRangePoints[i].groupId].ObjectsOnGroup < maxPedestriansOnGroup)
                 {
-                    bool inRange = true;
+                    bool canSpawn = true;
 
                     for (int j = 0;
-                        GameManager.Instance.Trailers != null && j < GameManager.Instance.Trailers.Length && inRange != false;
+                        GameManager.Instance.Trailers != null && j < GameManager.Instance.Trailers.Length && canSpawn != false;
                         j++)
                     {
                         float distance = Vector3.SqrMagnitude(inRangePoints[i].cachedGlobalPosition -
@@ -308,25 +308,25 @@ namespace ParkingGame.Traffic_v2
                         if (distance >= spawnFromDinstance * spawnFromDinstance &&
                             distance <= Mathf.Pow(spawnFromDinstance + spawnRange, 2))
                         {
-                            inRange = false;
+                            canSpawn = false;
                             break;
                         }
                     }
 
                     // Keeps spawned pedestrians at least spawnDistanceToOthePedestrians apart.
-                    for (int j = 0; j < ActivePedestrians.Count && inRange != false; j++)
+                    for (int j = 0; j < ActivePedestrians.Count && canSpawn != false; j++)
                     {
                         if (Vector3.SqrMagnitude(inRangePoints[i].cachedGlobalPosition -
                                                  ActivePedestrians[j].PedestrianPosition) <
                             spawnDistanceToOthePedestrians * spawnDistanceToOthePedestrians)
                         {
-                            inRange = false;
+                            canSpawn = false;
                             break;
                         }
                     }
 
                     // An empty pool ends the pass, since no later point could be filled.
-                    if (inRange && SpawnPedestrian(inRangePoints[i]) == null)
+                    if (canSpawn && SpawnPedestrian(inRangePoints[i]) == null)
                     {
                         break;
                     }
@@ -367,11 +367,11 @@ namespace ParkingGame.Traffic_v2
                 if (distance >= spawnFromDinstance * spawnFromDinstance &&
                     distance <= Mathf.Pow(spawnFromDinstance + spawnRange, 2))
                 {
-                    bool inRange = TrafficGroups[pointsClone[i].groupId].ObjectsOnGroup < maxPedestriansOnGroup;
+                    bool canSpawn = TrafficGroups[pointsClone[i].groupId].ObjectsOnGroup < maxPedestriansOnGroup;
 
                     for (int j = 0;
                         GameManager.Instance.Trailers != null &&
-                        j < GameManager.Instance.Trailers.Length && inRange;
+                        j < GameManager.Instance.Trailers.Length && canSpawn;
                         j++)
                     {
                         distance =
@@ -380,23 +380,23 @@ namespace ParkingGame.Traffic_v2
                         if (distance >= spawnFromDinstance * spawnFromDinstance &&
                             distance <= Mathf.Pow(spawnFromDinstance + spawnRange, 2))
                         {
-                            inRange = false;
+                            canSpawn = false;
                             break;
                         }
                     }
 
-                    for (int j = 0; j < ActivePedestrians.Count && inRange; j++)
+                    for (int j = 0; j < ActivePedestrians.Count && canSpawn; j++)
                     {
                         if (Vector3.SqrMagnitude(pointsClone[i].cachedGlobalPosition -
                                                  ActivePedestrians[j].PedestrianPosition) <
                             spawnDistanceToOthePedestrians * spawnDistanceToOthePedestrians)
                         {
-                            inRange = false;
+                            canSpawn = false;
                             break;
                         }
                     }
 
-                    if (inRange)
+                    if (canSpawn)
                     {
                         yield return null;
 

@@ -105,19 +105,19 @@ namespace ParkingGame.Traffic_v2
 				return;
 			
 			// Debug output: checks that the root holds the smallest cost.
-			var s = 10000000000f;
-			var stst = string.Empty;
+			var minCost = 10000000000f;
+			var costsText = string.Empty;
 			for (int i = 0; i < heap.Count; i++)
 			{
-				stst += heap[i].AStarCost + " ; " ;
-				if (s > heap[i].AStarCost)
+				costsText += heap[i].AStarCost + " ; " ;
+				if (minCost > heap[i].AStarCost)
 				{
-					s = heap[i].AStarCost;
+					minCost = heap[i].AStarCost;
 				}
 			}
 			
-			Debug.Log(stst);
-			Debug.Log((s == heap[0].AStarCost) + "    " + s +string.Empty) ;
+			Debug.Log(costsText);
+			Debug.Log((minCost == heap[0].AStarCost) + "    " + minCost +string.Empty) ;
 		}
 	}
 }

@@ -75,7 +75,7 @@ namespace ParkingGame.Traffic_v2 {
 
 		private float _currentLookAheadDistance;
 		private Vector3 _pathPosition;
-		private float _calculationSteep = 0.1f;
+		private float _calculationStep = 0.1f;
 
 		private float _sqrDistanceFromPath;
 
@@ -336,7 +336,7 @@ namespace ParkingGame.Traffic_v2 {
 			_pathPosition = Route[0].cachedGlobalPosition;
 			_sqrDistanceFromPath = Vector3.SqrMagnitude(CarPosition - _pathPosition);
 
-			var ccrossMax = _pathPositionDelta;
+			var searchStartT = _pathPositionDelta;
 
 			var pointNumber = 0;
 			if(Route.Count > pointNumber + 1) {
@@ -359,11 +359,11 @@ namespace ParkingGame.Traffic_v2 {
 					}
 				} else {
 					if(pointNumber > 0) {
-						ccrossMax = pointNumber;
+						searchStartT = pointNumber;
 					}
 
 					// calculate position on bezier curve
-					for(var t = ccrossMax; t <= pointNumber + 1; t += _calculationSteep) {
+					for(var t = searchStartT; t <= pointNumber + 1; t += _calculationStep) {
 						var bezierPosition = Vector3.zero;
 
 						switch(Route[pointNumber + 1].transitionType) {
@@ -401,7 +401,7 @@ namespace ParkingGame.Traffic_v2 {
 
 			// The point behind the car is dropped once it is within one step of the next point; at
 			// least two points are always kept ahead.
-			if(_pathPositionDelta >= 1f - _calculationSteep && Route.Count >= 3) {
+			if(_pathPositionDelta >= 1f - _calculationStep && Route.Count >= 3) {
 				if(Route[1].newGroup) {
 					RouteWrapper.RemoveFromCrossroad(Route[1].crossing);
 				}
@@ -557,7 +557,7 @@ namespace ParkingGame.Traffic_v2 {
 								currentPointNumber == 0 ? _pathPositionDelta : 0);
 						}
                         
-						for(var t = currentPointNumber == 0 ? _pathPositionDelta : 0; t < 1; t += _calculationSteep)
+						for(var t = currentPointNumber == 0 ? _pathPositionDelta : 0; t < 1; t += _calculationStep)
 						{
 							Vector3 newBezierPosition;
 							if(Route[currentPointNumber + 1].transitionType == TransitionType.CurveBezier2)
@@ -566,7 +566,7 @@ namespace ParkingGame.Traffic_v2 {
 									Route[currentPointNumber].cachedGlobalPosition,
 									Route[currentPointNumber + 1].cachedGlobalPosition,
 									Route[currentPointNumber + 1].curvePoint1,
-									t + _calculationSteep);
+									t + _calculationStep);
 							} 
 							else 
 							{
@@ -575,7 +575,7 @@ namespace ParkingGame.Traffic_v2 {
 									Route[currentPointNumber + 1].cachedGlobalPosition,
 									Route[currentPointNumber].cachedGlobalPosition + Route[currentPointNumber + 1].curvePoint2,
 									Route[currentPointNumber + 1].cachedGlobalPosition + Route[currentPointNumber + 1].curvePoint1,
-									t + _calculationSteep);
+									t + _calculationStep);
 							}
 							
 							var tempDistance = Vector3.Distance(bezierPosition, newBezierPosition);
@@ -651,21 +651,21 @@ namespace ParkingGame.Traffic_v2 {
 							currentPointNumber == 0 ? _pathPositionDelta : 0);
 					}
 
-					for(var t = currentPointNumber == 0 ? _pathPositionDelta : 0; t < 1; t += _calculationSteep) {
+					for(var t = currentPointNumber == 0 ? _pathPositionDelta : 0; t < 1; t += _calculationStep) {
 						Vector3 newBezierPosition;
 						if(Route[currentPointNumber + 1].transitionType == TransitionType.CurveBezier2) {
 							newBezierPosition = TrafficUtils.Bezier2(
 								Route[currentPointNumber].cachedGlobalPosition,
 								Route[currentPointNumber + 1].cachedGlobalPosition,
 								Route[currentPointNumber + 1].curvePoint1,
-								t + _calculationSteep);
+								t + _calculationStep);
 						} else {
 							newBezierPosition = TrafficUtils.Bezier3(
 								Route[currentPointNumber].cachedGlobalPosition,
 								Route[currentPointNumber + 1].cachedGlobalPosition,
 								Route[currentPointNumber].cachedGlobalPosition + Route[currentPointNumber + 1].curvePoint2,
 								Route[currentPointNumber + 1].cachedGlobalPosition + Route[currentPointNumber + 1].curvePoint1,
-								t + _calculationSteep);
+								t + _calculationStep);
 						}
 
 						var tempDistance = Vector3.Distance(bezierPosition, newBezierPosition);
@@ -748,8 +748,8 @@ namespace ParkingGame.Traffic_v2 {
 				}
 			}
 
-			var mt = motorTorque;
-			var bt = brakeTorque;
+			var appliedMotorTorque = motorTorque;
+			var appliedBrakeTorque = brakeTorque;
 
 			// Brakes only when over the target speed and also at or above the curve's allowed
 			// speed for the obstacle distance.
@@ -761,17 +761,17 @@ namespace ParkingGame.Traffic_v2 {
 			// On steep climbs of more than 0.5 units per segment, the rear wheels are also driven
 			// at half torque.
 			if(Route.Count > 1 && Route[1].cachedGlobalPosition.y - Route[0].cachedGlobalPosition.y > 0.5f && !wheelBraking) {
-				bt *= 1.5f;
-				mt *= 0.5f;
+				appliedBrakeTorque *= 1.5f;
+				appliedMotorTorque *= 0.5f;
 
-				wheelColliders[2].motorTorque = wheelColliders[3].motorTorque = CurrentVelocity < TargetVelocity ? mt : 0;
+				wheelColliders[2].motorTorque = wheelColliders[3].motorTorque = CurrentVelocity < TargetVelocity ? appliedMotorTorque : 0;
 			} else {
 				wheelColliders[2].motorTorque = wheelColliders[3].motorTorque = 0;
 			}
 
-			wheelColliders[0].motorTorque = wheelColliders[1].motorTorque = CurrentVelocity < TargetVelocity && !wheelBraking ? mt : 0;
+			wheelColliders[0].motorTorque = wheelColliders[1].motorTorque = CurrentVelocity < TargetVelocity && !wheelBraking ? appliedMotorTorque : 0;
 
-			wheelColliders[0].brakeTorque = wheelColliders[1].brakeTorque = wheelColliders[2].brakeTorque = wheelColliders[3].brakeTorque = wheelBraking ? bt : 0;
+			wheelColliders[0].brakeTorque = wheelColliders[1].brakeTorque = wheelColliders[2].brakeTorque = wheelColliders[3].brakeTorque = wheelBraking ? appliedBrakeTorque : 0;
 		}
 
 		private Vector3 _flatSteringPathPoint;

@@ -34,10 +34,10 @@ namespace ParkingGame.VehicleDamage
 			MenuManager.Instance.MenuOpened += HandleMenuOpened;
 		}
 
-		void HandleMenuOpened(MenuWindow menuName)
+		void HandleMenuOpened(MenuWindow menu)
 		{
 			// Saves only when the pause menu opens inside the game scene.
-			if (menuName.name == "PauseMenu" && UnitySceneManager.CurrentSceneEquals(UnitySceneManager.GameSceneName))
+			if (menu.name == "PauseMenu" && UnitySceneManager.CurrentSceneEquals(UnitySceneManager.GameSceneName))
 			{
 				SaveCurrentVehicleDamage();
 			}

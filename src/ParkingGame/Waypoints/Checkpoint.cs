@@ -57,7 +57,7 @@ namespace ParkingGame.Waypoints
         private float[] angles;
         private float alignment;
         private float angleMultiplier;
-        private float tmpCheckpoint;
+        private float initialCheckpointTime;
 
 
         /// <summary>
@@ -68,7 +68,7 @@ namespace ParkingGame.Waypoints
         {
             base.Start();
             checkpointTimeLeft = checkpointTime;
-            tmpCheckpoint = checkpointTime;
+            initialCheckpointTime = checkpointTime;
             if (GameManager.Instance.Vehicle != null)
             {
                 InitTextObject();
@@ -111,13 +111,13 @@ namespace ParkingGame.Waypoints
             {
                 //nabavljanje kopije timer objekta koji ce se koristiti za GUI
 
-                timerObjectInstance = Instantiate(timerObj) as GameObject;
+                timerObjectInstance = Instantiate(timerObj);
                 {
                     // Falls back to 5 when there is no visual to take the spot's length from.
-                    float offset = 5F;
+                    float spotLength = 5F;
                     if (waypointVisualInstance != null)
                     {
-                        offset = waypointVisualInstance.Size.z;
+                        spotLength = waypointVisualInstance.Size.z;
                     }
 
                     timer = timerObjectInstance.transform.GetChild(0).
@@ -134,7 +134,7 @@ namespace ParkingGame.Waypoints
                     translator.worldTarget = transform;
                     // In the cab camera the text sits ahead of the spot by 1.2 times its length
                     // and 3 units up; outside the cab it sits 4 units straight above the spot.
-                    translator.targetOffsetCabCam = (offset * 1.2F) * translator.worldTarget.forward + translator.worldTarget.up * 3.0F + this.textOffset;
+                    translator.targetOffsetCabCam = (spotLength * 1.2F) * translator.worldTarget.forward + translator.worldTarget.up * 3.0F + this.textOffset;
                     translator.targetOffsetOutsideCam = translator.worldTarget.up * 4.0F + this.textOffset;
                     translator.scaleWithDistance = true;
                     // A text object is created only when a timerObj prefab is assigned; timer
@@ -177,9 +177,9 @@ namespace ParkingGame.Waypoints
 
                     if (CheckPointCounter.instance != null)
                     {
-                        // tmpCheckpoint holds the checkpoint time taken in Start, so the 3-2-1
-                        // thresholds are thirds of that value.
-                        string txt = SetTextBasedOnTime(tmpCheckpoint);
+                        // initialCheckpointTime holds the checkpoint time taken in Start, so the
+                        // 3-2-1 thresholds are thirds of that value.
+                        string txt = SetTextBasedOnTime(initialCheckpointTime);
                         if (timer != null)
                         {
                             timer.text = string.Empty;
@@ -492,13 +492,13 @@ namespace ParkingGame.Waypoints
 
             if (visibility == 1F && WaypointManager.Instance.ActiveWaypoint == this)
             {
-                StartCoroutine(ColorChangeCourutine(new Color(0F, 1F, 0F, 0.75F), 0.5F));
+                StartCoroutine(ColorChangeCoroutine(new Color(0F, 1F, 0F, 0.75F), 0.5F));
             }
             else
             {
                 Color color = outlineFrame.DefaultColor;
                 color.a = color.a * visibility;
-                StartCoroutine(ColorChangeCourutine(color, 0.5F));
+                StartCoroutine(ColorChangeCoroutine(color, 0.5F));
             }
         }
 
@@ -506,17 +506,17 @@ namespace ParkingGame.Waypoints
         /// Uses real time so the fade still runs when the game is paused or time is scaled.
         /// Color.Lerp clamps its factor, so the last step lands exactly on the target color.
         /// </summary>
-        private IEnumerator ColorChangeCourutine(Color targetColor, float animationTime)
+        private IEnumerator ColorChangeCoroutine(Color targetColor, float animationTime)
         {
-            float time = Time.realtimeSinceStartup;
-            float timer = 0F;
+            float startTime = Time.realtimeSinceStartup;
+            float elapsed = 0F;
             Color color = outlineFrame.Color;
 
-            while (timer < animationTime)
+            while (elapsed < animationTime)
             {
-                timer = Time.realtimeSinceStartup - time;
-                outlineFrame.Color = Color.Lerp(color, targetColor, timer / animationTime);
-                outlineFrame.visibility = Mathf.Lerp(color.a, targetColor.a, timer / animationTime);
+                elapsed = Time.realtimeSinceStartup - startTime;
+                outlineFrame.Color = Color.Lerp(color, targetColor, elapsed / animationTime);
+                outlineFrame.visibility = Mathf.Lerp(color.a, targetColor.a, elapsed / animationTime);
                 yield return null;
             }
         }

@@ -158,11 +158,11 @@ namespace ParkingGame.Waypoints
 		{
 			if (this.timerObj != null)
 			{
-				timerObjectInstance = UnityEngine.Object.Instantiate(this.timerObj) as GameObject;
-				float checkpointHeight = 5.0f;
+				timerObjectInstance = UnityEngine.Object.Instantiate(this.timerObj);
+				float checkpointLength = 5.0f;
 				if (waypointVisualInstance != null)
 				{
-					checkpointHeight = waypointVisualInstance.Size.z;
+					checkpointLength = waypointVisualInstance.Size.z;
 				}
 
 				timer = timerObjectInstance.transform.GetChild(0).GetComponent<exSpriteFont>();
@@ -175,7 +175,7 @@ namespace ParkingGame.Waypoints
 				translatePosition.worldTarget = transform;
 				// Inside the cab the label sits ahead of the spot by 1.2 times the checkpoint
 				// length, with a 5 m default when there is no visual.
-				translatePosition.targetOffsetCabCam = checkpointHeight * 1.2f * translatePosition.worldTarget.forward + translatePosition.worldTarget.up * 3.0f + textOffset;
+				translatePosition.targetOffsetCabCam = checkpointLength * 1.2f * translatePosition.worldTarget.forward + translatePosition.worldTarget.up * 3.0f + textOffset;
 				translatePosition.targetOffsetOutsideCam = translatePosition.worldTarget.up * 4 + textOffset;
 				translatePosition.scaleWithDistance = true;
 				translatePosition.guiCamDepthOffset = 32.0f;
@@ -202,7 +202,7 @@ namespace ParkingGame.Waypoints
 			}
 		}
 
-		private bool CalculateAngle()
+		private bool IsFacingBackwards()
 		{
 			float angle = 0;
 			if (GameManager.Instance.Vehicle != null)
@@ -242,7 +242,7 @@ namespace ParkingGame.Waypoints
 					{
 						if (IsInFinishZoneStopped && timer.text != warningText)
 						{
-							if (CalculateAngle())
+							if (IsFacingBackwards())
 								timer.text = warningText;
 						}
 					}
@@ -483,8 +483,7 @@ namespace ParkingGame.Waypoints
 				var coSize = GameManager.Instance.VehicleSize.totalBounds.size;
 				waypointVisualInstance.Size = coSize;
 
-				var height = waypointCollider.size.y;
-				coSize.y = height;
+				coSize.y = waypointCollider.size.y;
 				coSize.x = coSize.x / transform.localScale.x;
 				coSize.z = coSize.z / transform.localScale.z;
 				waypointCollider.size = coSize;

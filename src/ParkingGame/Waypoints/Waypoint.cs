@@ -161,7 +161,7 @@ namespace ParkingGame.Waypoints
 						GameObject go = Resources.Load(waypointVisualPathTab[(int)waypointVisualType]) as GameObject;
 						if(go != null)
 						{
-							go = Instantiate(go) as GameObject;
+							go = Instantiate(go);
 							waypointVisualInstance = go.GetComponent<WaypointVisual>();
 							BoxCollider boxCollider = GetComponent<Collider>() as BoxCollider;
 							// The visual is sized from the collider in world scale, e.g. size
@@ -199,7 +199,7 @@ namespace ParkingGame.Waypoints
 						GameObject go = Resources.Load(waypointVisualPathTab[(int)waypointVisualType]) as GameObject;
 						if(go != null)
 						{
-							go = Instantiate(go) as GameObject;
+							go = Instantiate(go);
 							waypointVisualInstance = go.GetComponent<WaypointVisual>();
 							BoxCollider boxCollider = GetComponent<Collider>() as BoxCollider;
 							Vector3 colliderSize = Vector3.Scale(boxCollider.size, transform.localScale);
@@ -224,7 +224,7 @@ namespace ParkingGame.Waypoints
 						GameObject go = Resources.Load(waypointVisualPathTab[(int)waypointVisualType]) as GameObject;
 						if(go != null)
 						{
-							go = Instantiate(go) as GameObject;
+							go = Instantiate(go);
 							waypointVisualInstance = go.GetComponent<WaypointVisual>();
 							BoxCollider boxCollider = GetComponent<Collider>() as BoxCollider;
 							Vector3 colliderSize = Vector3.Scale(boxCollider.size, transform.localScale);
@@ -244,7 +244,7 @@ namespace ParkingGame.Waypoints
 					// Unlike the typed cases, there is no null check on the loaded prefab, so the
 					// default path must exist.
 					GameObject go = Resources.Load(waypointVisualPath) as GameObject;
-					go = Instantiate(go) as GameObject;
+					go = Instantiate(go);
 					waypointVisualInstance = go.GetComponent<WaypointVisual>();
 					BoxCollider boxCollider = GetComponent<Collider>() as BoxCollider;
 					Vector3 colliderSize = Vector3.Scale(boxCollider.size, transform.localScale);

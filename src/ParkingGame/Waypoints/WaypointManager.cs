@@ -283,16 +283,16 @@ namespace ParkingGame.Waypoints
         {
         	// Real time is used, so fades still finish while the game is paused.
         	float startTime = Time.realtimeSinceStartup;
-        	float progress = 0f;
+        	float elapsed = 0f;
         	
-        	while(progress < animationTime)
+        	while(elapsed < animationTime)
         	{
-        		progress = Time.realtimeSinceStartup - startTime;
+        		elapsed = Time.realtimeSinceStartup - startTime;
         		// Lerps from the current value each frame, so the fade eases out rather than
         		// running linearly.
-        		float visibility = Mathf.Lerp(waypoint.waypointVisualInstance.Visibility, targetVisibility, progress/animationTime);
+        		float visibility = Mathf.Lerp(waypoint.waypointVisualInstance.Visibility, targetVisibility, elapsed/animationTime);
         		waypoint.SetActive(visibility);
-        		waypoint.waypointVisualInstance.Color = Color.Lerp(waypoint.waypointVisualInstance.Color, col, progress/animationTime);
+        		waypoint.waypointVisualInstance.Color = Color.Lerp(waypoint.waypointVisualInstance.Color, col, elapsed/animationTime);
         		yield return null;
         	}
         }
@@ -411,9 +411,9 @@ namespace ParkingGame.Waypoints
             HandleWaypointWaypointVisited(waypoint, true);
         }
         /// <summary>
-        /// result is true for a drive-through and false for a skip detected by distance.
+        /// drivenThrough is true for a drive-through and false for a skip detected by distance.
         /// </summary>
-        private void HandleWaypointWaypointVisited(Waypoint waypoint, bool result)
+        private void HandleWaypointWaypointVisited(Waypoint waypoint, bool drivenThrough)
         {
             // Only the active marker can be visited, and nothing more counts once the route is
             // complete.
@@ -440,7 +440,7 @@ namespace ParkingGame.Waypoints
             	StartCoroutine(AnimateWaypointVisibility(waypoint, 0, new Color(1f, 1f, 0f, 0.5f), waypointAppearanceTime));
             }
             MarkActiveWaypoint();
-            OnWaypointVisited(waypoint, result);
+            OnWaypointVisited(waypoint, drivenThrough);
             
             if(VisitedAll)
             {
@@ -451,10 +451,10 @@ namespace ParkingGame.Waypoints
 
 		public event Action<Waypoint, bool> WaypointVisited;
 		
-		void OnWaypointVisited (Waypoint waypoint, bool result)
+		void OnWaypointVisited (Waypoint waypoint, bool drivenThrough)
 		{
 			if (WaypointVisited != null)
-				WaypointVisited (waypoint, result);
+				WaypointVisited (waypoint, drivenThrough);
 		}
         #endregion
     }
