@@ -189,7 +189,7 @@ public class PMCrossPromoObject : MonoBehaviour
             // 5% of the screen width.
             closeButtonWorldPosition = pmCamera.ScreenToWorldPoint(new Vector3( Screen.width*0.95f, Screen.height - Screen.width*0.05f));
         }else{
-            closeButtonWorldPosition = pmCamera.ScreenToWorldPoint(new Vector3( Screen.height*0.95f, Screen.height - Screen.height*0.05f));
+            closeButtonWorldPosition = pmCamera.ScreenToWorldPoint(new Vector3( Screen.width*0.95f, Screen.height - Screen.height*0.05f));
         }
         
         closeCollider.transform.position = new Vector3( closeButtonWorldPosition.x, closeButtonWorldPosition.y , closeColliderPosition.z);
