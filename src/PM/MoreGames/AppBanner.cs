@@ -193,30 +193,30 @@ namespace PM.MoreGames
         {
             while (true)
             {
-            if (apps.Count > 0)
-            {
-                isWaitingForBannerToLoad = true;		
-                RequestBannerResource();
+                if (apps.Count > 0)
+                {
+                    isWaitingForBannerToLoad = true;		
+                    RequestBannerResource();
 
-                if (PMLogger.DEBUG)
-                    PMLogger.Log("Start waiting for BANNER to load: " + isWaitingForBannerToLoad, PMLogLevel.LOW, this);
+                    if (PMLogger.DEBUG)
+                        PMLogger.Log("Start waiting for BANNER to load: " + isWaitingForBannerToLoad, PMLogLevel.LOW, this);
 
-                // Cleared by either the loaded or the failed callback, or right away when no
-                // uninstalled app is left.
-                yield return new WaitWhile(()=>isWaitingForBannerToLoad);
-                if (PMLogger.DEBUG)
-                    PMLogger.Log("Finished waiting for BANNER to load", PMLogLevel.LOW, this);
-                // Initial banner has finished downloading
-            }
-            // Runs even when no app was requested, so existing banners still rotate.
-            settingBannerGraphic = true;
-            SetBannerTexture();
+                    // Cleared by either the loaded or the failed callback, or right away when no
+                    // uninstalled app is left.
+                    yield return new WaitWhile(()=>isWaitingForBannerToLoad);
+                    if (PMLogger.DEBUG)
+                        PMLogger.Log("Finished waiting for BANNER to load", PMLogLevel.LOW, this);
+                    // Initial banner has finished downloading
+                }
+                // Runs even when no app was requested, so existing banners still rotate.
+                settingBannerGraphic = true;
+                SetBannerTexture();
 
-            yield return new WaitWhile(()=>settingBannerGraphic);
-            ShowBannerTexture();
+                yield return new WaitWhile(()=>settingBannerGraphic);
+                ShowBannerTexture();
 
-            waitBeforeLoadNextBanner = WaitBeforeLoadNextBanner();
-            yield return StartCoroutine(waitBeforeLoadNextBanner);
+                waitBeforeLoadNextBanner = WaitBeforeLoadNextBanner();
+                yield return StartCoroutine(waitBeforeLoadNextBanner);
             }
         }
 
