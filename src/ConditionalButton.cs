@@ -18,6 +18,7 @@ public class ConditionalButton : Button {
             buttonConditions=GetComponents<ButtonCondition>();
 
         if(buttonConditions!=null) {
+                buttonConditions=Array.FindAll(buttonConditions, condition=>condition!=null);
                 // Sorts by priority, lowest first, so TryFullfill works through them in that
                 // order.
                 Array.Sort(buttonConditions, (a,b)=>a.conditionPriority.CompareTo(b.conditionPriority));

@@ -594,9 +594,11 @@ public class MenuWindow : MenuElement
 	public void ResetPlacementDisabled()
 	{
 		// Places the window beyond the configured screen edge, sized by its collider bounds plus
-		// the margin.
+		// the margin; a window without a collider by the bounds of what it shows.
+		Collider windowCollider = GetComponent<Collider>();
+		Bounds bounds = windowCollider != null ? windowCollider.bounds : ParkingGame.Util.CalculateObjectBounds(gameObject);
 		Vector3 screenEdgePosition = PlacementManager.Instance.GetScreenEdgePosition( defaultPlacementData.defaultOffscreenPosition, transform, transform.localPosition,
-		                                                                        GetComponent<Collider>().bounds, defaultPlacementData.defaultOffscreenMargin,
+		                                                                        bounds, defaultPlacementData.defaultOffscreenMargin,
 		                                                                              defaultPlacementData.useLocalPosition, false);
 		
 		transform.localPosition = screenEdgePosition;

@@ -116,8 +116,8 @@ public class PMCrossPromoCampaign {
 
 					// parametry statyczne
 					app.appId = appDictionary[0].ToString();
-					// The last display time is set to the moment of parsing, so frequency rules
-					// that depend on it count from when the campaign was loaded.
+					// The stored last display time is loaded under the app's key; the Priority
+					// setter loads it again if a priority changes that key.
 					app.RefreshLastDisplayTime();
 					
 					// Creatives are parsed before the type check. Banners and screen ads are

@@ -1072,7 +1072,9 @@ public class PMCrossPromoMechanism : MonoBehaviour
 		yield return www;
 		if (www.isDone && string.IsNullOrEmpty(www.error))
 		{
-			Texture2D texture2D = new Texture2D(www.texture.width, www.texture.height, TextureFormat.ETC2_RGB, false);
+			Texture2D downloaded = www.texture;
+			Texture2D texture2D = new Texture2D(downloaded.width, downloaded.height, TextureFormat.ETC2_RGB, false);
+			UnityEngine.Object.Destroy(downloaded);
 			www.LoadImageIntoTexture(texture2D);
 			if (texture2D != null)
 			{
@@ -1169,7 +1171,9 @@ public class PMCrossPromoMechanism : MonoBehaviour
 		yield return www;
 		if (www.isDone && string.IsNullOrEmpty(www.error))
 		{
-			Texture2D texture2D = new Texture2D(www.texture.width, www.texture.height, TextureFormat.ETC2_RGB, false);
+			Texture2D downloaded = www.texture;
+			Texture2D texture2D = new Texture2D(downloaded.width, downloaded.height, TextureFormat.ETC2_RGB, false);
+			UnityEngine.Object.Destroy(downloaded);
 			www.LoadImageIntoTexture(texture2D);
 			if (texture2D != null)
 			{

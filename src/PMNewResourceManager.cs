@@ -652,8 +652,9 @@ public class PMNewResourceManager : MonoBehaviour
     
         private Texture2D LoadWwwTextureIgnoreHalfRes(WWW www)
         {
-            Texture2D tex = www.texture;
-            tex = new Texture2D(www.texture.width, www.texture.height, TextureFormat.ETC2_RGB, false);
+            Texture2D downloaded = www.texture;
+            Texture2D tex = new Texture2D(downloaded.width, downloaded.height, TextureFormat.ETC2_RGB, false);
+            Destroy(downloaded);
             www.LoadImageIntoTexture(tex);
             return tex;
         }

@@ -484,14 +484,8 @@ public class PMProvidersGUI : MonoBehaviour
 				// Interstitial
 				if (provider is IAdsProvider)
 				{
-					// Already cached
-					if (cachedAds.Contains(providerName))
-					{
-						continue;
-					}
-					
-					// Apparently not
-					else
+					// Not cached yet
+					if (!cachedAds.Contains(providerName))
 					{
 						// Cached?
 						if (provider is ICachedInterstitial && 

@@ -714,7 +714,7 @@ public class PMTesterGUI : MonoBehaviour
 
 	private void ForceDebugLog()
 	{
-		PMLogger.DEBUG = false;
+		PMLogger.DEBUG = true;
 		if (!Console.isInstance)
 		{
 			Console.isInstance = true;

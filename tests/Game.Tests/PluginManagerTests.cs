@@ -196,7 +196,7 @@ namespace Game.Tests
             Assert.Contains("label: WRONG CODE, PLEASE TRY AGAIN", run.Screen);
         }
 
-        // The overlay opens by its corner drag; FPS, providers, plist, clear prefs and the test-config switch do what they say.
+        // The overlay opens by its corner drag; FPS, providers, plist, clear prefs, the test-config switch and the forced debug log do what they say.
         [Fact]
         public void TesterTools_CornerDragOpensOverlay_ButtonsDoWhatTheySay()
         {
@@ -213,6 +213,8 @@ namespace Game.Tests
             Assert.DoesNotContain("HAVE_XML_FROM_SERVER", run.Prefs.Keys);
             run.Do("click Show Config Editor", "frames 2", "click Start With Test Config", "frames 2");
             Assert.Equal(Server + "config.xml_TEST", run.Prefs["PM_NEW_START_CNF_FOR_TEST"]);
+            run.Do("click FORCE DEBUG LOG", "frames 2");
+            Assert.DoesNotContain("button: FORCE DEBUG LOG", run.Screen);    // the debug log is on: its button goes
 
             // The test config shows the FPS counter from the start and refreshes itself on every return.
             Run again = Run.Start(run.DataPath).Do("frames 30");

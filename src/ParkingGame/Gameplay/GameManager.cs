@@ -614,10 +614,10 @@ namespace ParkingGame.Gameplay
           Debug.Log("levelName???????????" + levelName); 
           LevelDataManager.Instance.LoadLevel(levelData);
           downloadCallback(null);
-        }
 
-        CurrentLevelSettings = SetLevelSettings(levelData);
-        StartCoroutine("WaitForAwakesAndSignalLevelLoaded");
+          CurrentLevelSettings = SetLevelSettings(levelData);
+          StartCoroutine("WaitForAwakesAndSignalLevelLoaded");
+        }
       }
     }
 

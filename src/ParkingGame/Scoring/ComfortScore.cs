@@ -92,8 +92,8 @@ namespace ParkingGame.Scoring
 			float points = ComfortPoints.Instance.currentPoints - ComfortPoints.Instance.minPoints;
 
 			if (points >= 0.8f * fullRange) return 1;
-			if (points >= 0.5f * fullRange) return (points - 0.8f * fullRange) / (0.8f * fullRange);
-			return (points - 0.5f * fullRange) / (0.5f * fullRange);
+			if (points >= 0.5f * fullRange) return (points - 0.5f * fullRange) / (0.3f * fullRange);
+			return points / (0.5f * fullRange);
 
 		}
 
